@@ -1,0 +1,6 @@
+public enum AllyState {
+	Free,
+	Action,
+	Damaged,
+	Charge
+}

@@ -1,0 +1,5 @@
+public enum CameraAngle {
+	EyeLevel,
+	Normal,
+	High
+}

@@ -1,0 +1,7 @@
+public enum ClearRank {
+	None,
+	Bronze,
+	Silver,
+	Gold,
+	Crystal
+}

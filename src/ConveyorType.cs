@@ -1,0 +1,11 @@
+public enum ConveyorType {
+	Stop = 1,
+	Front,
+	Back,
+	Left,
+	Right,
+	FrontJump,
+	BackJump,
+	LeftJump,
+	RightJump,
+}

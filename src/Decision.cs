@@ -1,0 +1,7 @@
+public enum Decision {
+    Once,
+    Occupy,
+    Idle,
+    RequestOnce,
+    RequestOccupy,
+}

@@ -1,0 +1,4 @@
+public enum FlagType {
+    And,
+    Or
+}

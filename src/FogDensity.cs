@@ -1,0 +1,7 @@
+public enum FogDensity {
+	None,
+	Sparse,
+	Normal,
+	Dense,
+	Hard
+}

@@ -1,0 +1,78 @@
+using UnityEngine;
+
+/// <summary>
+/// ゲームスプラッシュ操作
+/// </summary>
+public class GUISplash :
+	MonoBehaviour
+{
+	// メンバ変数
+	private float timer;
+	private GUITextureEx texture1;
+	private GUITextureEx texture2;
+
+	// プロパティ
+	public Texture texture;
+	public float period = 2f;
+	public float size = 1f;
+	public float y = 0.5f;
+
+	// オブジェクトへGUIMaterialを追加して取得
+	public static GUISplash CreateSplash(GameObject obj, Texture texture, float size)
+	{
+		GUISplash comp = obj.GetComponent<GUISplash>();
+		if (comp == null) comp = obj.AddComponent<GUISplash>();
+		comp.texture = texture;
+		comp.size = size;
+		return comp;
+	}
+	
+	// スプラッシュの素材を生成する
+	void Awake()
+	{
+		texture1 = GUITextureEx.CreateGUITexture(gameObject, null, new Vector2(1f, 0.5f), 1f, new Rect(0, 0, 1f, 1f), 1f);
+		texture2 = GUITextureEx.CreateGUITexture(gameObject, null, new Vector2(1f, 0.45f), 1f, new Rect(0, 0, 1f, 1f), 0.8f);
+		texture2.color = new Color(0, 0, 0, 0.5f);
+	}
+
+	// 毎フレーム更新処理
+	void Update()
+	{
+		// 更新
+		if (timer < period) {
+			texture1.texture = texture;
+			texture2.texture = texture;
+			texture1.size = size;
+			texture2.size = size;
+			texture1.color = new Color(1f, 1f, 1f, Mathf.Clamp01(2f - 2f * timer / period));
+			texture2.color = new Color(0f, 0f, 0f, 0.5f * Mathf.Clamp01(1f - timer / period));
+			texture1.position = new Vector2(1f - timer * timer / period / period, y);
+			texture2.position = new Vector2(1f - timer / period, y - 0.05f);
+		}
+		else
+		{
+			// 終了
+			Destroy(this);
+		}
+		timer += Time.deltaTime;
+	}
+
+	// アクティブ
+	void OnEnable()
+	{
+		texture1.enabled = true;
+		texture2.enabled = true;
+	}
+
+	// 非アクティブ
+	void OnDisable()
+	{
+		texture1.enabled = false;
+		texture2.enabled = false;
+	}
+	void OnDestroy()
+	{
+		Destroy(texture1);
+		Destroy(texture2);
+	}
+}

@@ -1,0 +1,137 @@
+using UnityEngine;
+
+public class IoLifeRingLogic : MonoBehaviour
+{
+    TextureCell textureCell;
+
+    GUINumber guiNumberEx;
+
+    float afterEffect = 3;
+    float afterTimer = 5;
+    float breakingTimer;
+    float levelupTimer;
+    float preLife, preLevel;
+    AudioClip breakClip;
+
+    void Reflect()
+    {
+        int i = Mathf.FloorToInt(preLife * 63);
+        textureCell.horizontalIndex = i % 8;
+        textureCell.verticalIndex = 8 + i / 8;
+    }
+
+
+    void Awake()
+    {
+        textureCell = TextureCell.Attach(gameObject);
+
+        textureCell.horizontalCount = 16;
+        textureCell.verticalCount = 16;
+
+        guiNumberEx = GUINumber.CreateGUINumber(gameObject, string.Empty, GraphicsSingleton.WorldToScreen(transform.position + Vector3.up * 0.5f), 0.12f, 0.9f);
+        guiNumberEx.centered = true;
+        guiNumberEx.enabled = true;
+
+        breakClip = Resources.Load<AudioClip>("General/Charactors/Players/Io/res/LifeRingSound");
+
+        Reflect();
+    }
+
+    void Start()
+    {
+        preLife = ProgressSingleton.StageData.Life;
+        preLevel = ProgressSingleton.StageData.Level;
+
+        Reflect();
+    }
+
+    void Update()
+    {
+        if (breakingTimer > 0)
+        {
+            guiNumberEx.enabled = true;
+            guiNumberEx.size = 0.12f;
+
+            textureCell.horizontalCount = 8;
+            textureCell.verticalCount = 8;
+
+            transform.localScale = new Vector3(1, 1, 0);
+            int i = 15 - UnityEngine.Mathf.FloorToInt(breakingTimer * 7.5f);
+            if(i > 7)
+            {
+                preLevel = ProgressSingleton.StageData.Level;
+
+                guiNumberEx.text = preLevel.ToString();
+
+                if (ProgressSingleton.StageData.Level == 0)
+                    textureCell.horizontalIndex = 4 + i % 4;
+                else
+                    textureCell.horizontalIndex = 0 + i % 4;
+                textureCell.verticalIndex = i / 4;
+            }
+            else
+            {
+                guiNumberEx.text = preLevel.ToString();
+
+                textureCell.horizontalIndex = 4 + i % 4;
+                textureCell.verticalIndex = i / 4;
+            }
+
+            preLife = ProgressSingleton.StageData.Life;
+
+            breakingTimer -= Time.deltaTime;
+        }
+        else if (levelupTimer > 0)
+        {
+			guiNumberEx.enabled = true;
+            if(levelupTimer < 1)
+                preLevel = ProgressSingleton.StageData.Level;
+
+            guiNumberEx.text = preLevel.ToString();
+            guiNumberEx.size = 0.12f + 0.04f * (1 - Mathf.Abs(levelupTimer - 1));
+
+            preLife = ProgressSingleton.StageData.Life;
+
+            levelupTimer -= Time.deltaTime;
+        }
+        else
+        {
+            guiNumberEx.enabled = false;
+            guiNumberEx.size = 0.12f;
+
+            textureCell.horizontalCount = 16;
+            textureCell.verticalCount = 16;
+
+            transform.localScale = new Vector3(0.5f, 0.5f, 0);
+            if (Mathf.Abs(ProgressSingleton.StageData.Life - preLife) > 0.0001)
+            {
+                preLife += Mathf.Clamp(ProgressSingleton.StageData.Life - preLife, -1.5f * Time.deltaTime, 1.5f * Time.deltaTime);
+                Reflect();
+
+                afterTimer = afterEffect;
+            }
+
+            guiNumberEx.text = preLevel.ToString();
+
+            if (preLevel > ProgressSingleton.StageData.Level)
+            {
+                SoundSingleton.Play(breakClip);
+                breakingTimer = 2;
+            }
+            if (preLevel < ProgressSingleton.StageData.Level)
+            {
+                levelupTimer = 2;
+            }
+        }
+
+        guiNumberEx.position = GraphicsSingleton.WorldToScreen(transform.position + Vector3.down * 0.1f);
+
+        renderer.enabled = false;
+        if(afterTimer > 0)
+        {
+            afterTimer -= Time.deltaTime;
+
+            renderer.enabled = true;
+        }
+    }
+}

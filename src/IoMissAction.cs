@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class IoMissAction : MonoBehaviour
+{
+    FallListener fallListener;
+    LifeParameter lifeParameter;
+    ViewParameter viewParameter;
+    AudioClip missClip;
+
+    Decision Condition()
+    {
+        if (fallListener.Positive)
+            return Decision.Occupy;
+        return Decision.Idle;
+    }
+    void Awake()
+    {
+        lifeParameter = LifeParameter.Attach(gameObject);
+        fallListener = FallListener.Attach(gameObject);
+        viewParameter = ViewParameter.Attach(gameObject);
+
+        missClip = Resources.Load<AudioClip>("General/Charactors/Players/Io/res/IoFallSound");
+    }
+    void OnActivate()
+    {
+        viewParameter.view = "Die";
+        ProgressSingleton.StageData.Life--;
+        
+        FadeEndEffect.Raise(Application.loadedLevel, 1, 1);
+
+        CameraSingleton.Visit(transform.position);
+        SoundSingleton.Play(missClip);
+
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class IoStartLogic : MonoBehaviour
+{
+    BasicActor actor;
+    DirectionParameter directionParameter;
+
+    void Awake()
+    {
+        ShadowCaster.Attach(gameObject, float.NaN);
+
+        directionParameter = DirectionParameter.Attach(gameObject);
+
+        CameraSingleton.Look(transform.position);
+        CameraSingleton.Chase(gameObject);
+
+        actor = BasicActor.Attach(gameObject);
+        actor.AddAction<IoMoveAction>("Move");
+        actor.AddAction<IoFallAction>("Fall");
+        actor.AddAction<IoStopAction>("Stop");
+    }
+    void Update()
+    {
+        WorldSingleton.playerPosition = transform.position;
+        WorldSingleton.playerObject = gameObject;
+        directionParameter.direction = InputSingleton.getDirection(2);
+
+        if (InputSingleton.getDirected(2))
+        {
+            actor.GetAction<IoMoveAction>().velocity = InputSingleton.getDirection(2);
+            actor.Request("Move");
+        }
+
+        if (InputSingleton.getActing(2))
+            actor.Request("Attack");
+
+    }
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+using System.Collections.Generic;
+public class JetRiccoleView : MonoBehaviour {
+	DirectionParameter directionParameter;
+	ViewParameter viewParameter;
+	TextureCell cell;
+	float timer = 0f;
+	static Dictionary<string, int> viewIndices;
+	void Start() {
+		cell=TextureCell.Attach(gameObject);
+		directionParameter=DirectionParameter.Attach(transform.parent.gameObject);
+		viewParameter=ViewParameter.Attach(transform.parent.gameObject);
+	}
+	void Update() {
+		cell.verticalIndex=directionParameter.quadrant-1;
+		switch(viewParameter.view) {
+		case "Die":
+			cell.horizontalIndex=2;
+			break;
+		case "Damage":
+			cell.horizontalIndex=2;
+			break;
+		case "Attack":
+			cell.horizontalIndex=3;
+			break;
+		case "Menace":
+			cell.horizontalIndex=3;
+			break;
+		case "Fly":
+			cell.horizontalIndex=transform.parent.rigidbody.velocity.y<0f?1:0;
+			break;
+		case "Hover":
+			cell.horizontalIndex=0;
+			break;
+		default:
+			cell.horizontalIndex=1;
+			break;
+		}
+		timer+=Time.deltaTime;
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class NaoPlayerStopAction : MonoBehaviour
+{
+    ViewParameter viewParameter;
+
+    Decision Condition;
+
+    void Awake()
+    {
+        viewParameter = ViewParameter.Attach(gameObject);
+    }
+    void OnActivate()
+    {
+        viewParameter.view = "Stop";
+    }
+    void Update()
+    {
+        viewParameter.view = "Stop";
+    }
+    void OnDeactivate()
+    {
+        viewParameter.view = null;
+    }
+}

@@ -1,0 +1,5 @@
+public enum PlayState {
+	Playing,
+	Restart,
+	Central
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class PomAttackAction : MonoBehaviour
+{
+    AudioClip dashClip;
+    ViewParameter viewParameter;
+    float timer;
+    public Vector3 direction;
+    float maxSpeed = 5;
+    Decision Condition = Decision.RequestOccupy;
+
+	void Awake()
+	{
+        dashClip = Resources.Load<AudioClip>("General/Charactors/Enemies/Poms/res/PomDash");
+        viewParameter = ViewParameter.Attach(gameObject);
+    }
+
+    void OnActivate()
+    {
+        timer = 0;
+        viewParameter.view = "Attack";
+        SoundSingleton.Play(dashClip, transform.position);
+        direction.y = 0;
+        direction = Vector3.ClampMagnitude(direction, 1) * Random.Range(5f, 9f);
+        maxSpeed = Random.Range(7f, 9f);
+        rigidbody.AddForce(direction, ForceMode.VelocityChange);
+    }
+
+    void Update()
+    {
+        if (timer > 1)
+        {
+            enabled = false;
+        }
+        timer += Time.deltaTime;
+    }
+
+    void FixedUpdate()
+    {
+    }
+
+    void OnDeactivate()
+    {
+        viewParameter.view = null;
+    }
+}

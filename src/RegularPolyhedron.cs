@@ -1,0 +1,7 @@
+public enum RegularPolyhedron {
+    Tetrahedron,
+    Hexahedron,
+    Octahedron,
+    Dodecahedron,
+    Icosahedron
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class SkyPomView : MonoBehaviour
+{
+    DirectionParameter directionParameter;
+    ViewParameter viewParameter;
+    TextureCell cell;
+    float timer;
+
+    static Dictionary<string, int> dic = new Dictionary<string, int>()
+    {
+        { null, 0 },
+        { "Die", 2 },
+        { "Damage", 2 },
+        { "Attack", 3 },
+        { "Menace", 3 },
+        { "Fly", 0 },
+        { "Hover", 0 },
+    };
+
+	void Start()
+	{
+        cell = TextureCell.Attach(gameObject);
+        directionParameter = DirectionParameter.Attach(transform.parent.gameObject);
+        viewParameter = ViewParameter.Attach(transform.parent.gameObject);
+    }
+
+    void Update()
+    {
+        cell.verticalIndex = directionParameter.quadrant - 1;
+        switch (viewParameter.view)
+        {
+            case "Die":
+                cell.horizontalIndex = 2;
+                break;
+            case "Damage":
+                cell.horizontalIndex = 2;
+                break;
+            case "Attack":
+                cell.horizontalIndex = 3;
+                break;
+            case "Menace":
+                cell.horizontalIndex = 3;
+                break;
+            case "Fly":
+                cell.horizontalIndex = transform.parent.rigidbody.velocity.y < 0 ? 1 : 0;
+                break;
+            case "Hover":
+                cell.horizontalIndex = 0;
+                break;
+            default:
+                cell.horizontalIndex = 1;
+                break;
+        }
+
+        timer += Time.deltaTime;
+    }
+}

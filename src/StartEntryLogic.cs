@@ -1,0 +1,21 @@
+using Extensions;
+using UnityEngine;
+
+public class StartEntryLogic : MonoBehaviour
+{
+    public int stage;
+
+    private void Awake()
+    {
+        InputSingleton.layer = 2;
+        switch (ProgressSingleton.GameData.PlayerType)
+        {
+            case PlayerType.Io:
+                Instantiate(Resources.Load("General/Charactors/Players/IoStart/IoStart"), transform.position, Quaternion.identity);
+                break;
+            case PlayerType.Nao:
+                Instantiate(Resources.Load("General/Charactors/Players/Nao/Nao"), transform.position, Quaternion.identity);
+                break;
+        } 
+     }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct StructureBufferInfo {
+	public int physicsCount;
+	public int rendererCount;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct StructurePhysicsInfo {
+    public StructureShape shape;
+    public IntBounds area;
+}

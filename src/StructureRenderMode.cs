@@ -1,0 +1,4 @@
+public enum StructureRenderMode {
+	Water,
+	Road
+}

@@ -1,0 +1,5 @@
+public enum SwitcherEvent {
+	Activate,
+	Update,
+	Deactivate
+}
