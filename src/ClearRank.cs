@@ -3,5 +3,6 @@ public enum ClearRank {
 	Bronze,
 	Silver,
 	Gold,
-	Crystal
+	Crystal,
+	RankE = None, RankD, RankC, RankB, RankA
 }

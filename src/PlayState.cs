@@ -1,5 +1,8 @@
 public enum PlayState {
 	Playing,
 	Restart,
-	Central
+	Central,
+	Init = Restart,
+	Play = Playing,
+	Finished = Central
 }

@@ -1,4 +1,5 @@
 public enum PlayerType {
 	Io,
-	Nao
+	Nao,
+	Player = Io
 }

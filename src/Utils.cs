@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public static class Utils
+{
+	//	t (0..1) をS字に曲げて from から to へ（gain が大きいほど急）
+	public static float SigmoidLerp(float from, float to, float t, float gain)
+	{
+		float s0 = Sigmoid(-6 * gain);
+		float s1 = Sigmoid(6 * gain);
+		float s = Sigmoid(6 * gain * (2 * Mathf.Clamp01(t) - 1));
+		return Mathf.Lerp(from, to, (s - s0) / (s1 - s0));
+	}
+
+	private static float Sigmoid(float x)
+	{
+		return 1 / (1 + Mathf.Exp(-x));
+	}
+
+	//	min 以上 max 以下
+	public static bool Within(int value, int min, int max)
+	{
+		return min <= value && value <= max;
+	}
+}

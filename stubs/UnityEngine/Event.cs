@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine (UnityEngine.Event): the GUI event of the current OnGUI call; not Unity's code.
+namespace UnityEngine
+{
+	public sealed class Event
+	{
+		public static Event current { get; internal set; }
+		public EventType rawType { get; private set; }
+		public EventType type { get { return rawType; } }
+		internal Event(EventType type) { rawType = type; }
+	}
+}

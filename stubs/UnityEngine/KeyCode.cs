@@ -1,0 +1,5 @@
+// Stand-in for the Unity engine (UnityEngine.KeyCode): the keys the game reads; not Unity's code.
+namespace UnityEngine
+{
+	public enum KeyCode { None = 0, Escape = 27 }
+}

@@ -1,0 +1,41 @@
+// Stand-in for the Unity engine (UnityEngine.LineRenderer): keeps the points, widths and colours so results can be read back; draws nothing; not Unity's code.
+namespace UnityEngine
+{
+	public sealed class LineRenderer : Renderer
+	{
+		Vector3[] mPositions = new Vector3[0];
+		float mStartWidth = 1f, mEndWidth = 1f;
+		Color mStartColor = Color.white, mEndColor = Color.white;
+		bool mUseWorldSpace = true;
+
+		public bool useWorldSpace { get { return mUseWorldSpace; } set { mUseWorldSpace = value; } }
+		// Read-back members (Unity 4 has only the setters): the widths, colours and points last set.
+		public float startWidth { get { return mStartWidth; } }
+		public float endWidth { get { return mEndWidth; } }
+		public Color startColor { get { return mStartColor; } }
+		public Color endColor { get { return mEndColor; } }
+		public int positionCount { get { return mPositions.Length; } }
+		public Vector3 GetPosition(int index) { return mPositions[index]; }
+
+		public void SetWidth(float start, float end) { mStartWidth = start; mEndWidth = end; }
+		public void SetColors(Color start, Color end) { mStartColor = start; mEndColor = end; }
+		public void SetVertexCount(int count) { System.Array.Resize(ref mPositions, System.Math.Max(0, count)); }
+		public void SetPosition(int index, Vector3 position)
+		{
+			if (index >= 0 && index < mPositions.Length) mPositions[index] = position;
+		}
+
+		public override Bounds bounds
+		{
+			get
+			{
+				if (mPositions.Length == 0) return new Bounds(transform.position, Vector3.zero);
+				var b = new Bounds(World(mPositions[0]), Vector3.zero);
+				foreach (Vector3 p in mPositions) b.Encapsulate(World(p));
+				return b;
+			}
+		}
+
+		Vector3 World(Vector3 p) { return mUseWorldSpace ? p : transform.TransformPoint(p); }
+	}
+}

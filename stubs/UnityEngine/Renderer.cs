@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine (UnityEngine.Renderer): keeps materials and switches so results can be read back; draws nothing; not Unity's code.
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		bool mEnabled = true;
+		Material mSharedMaterial;
+		bool mCastShadows = true, mReceiveShadows = true, mUseLightProbes;
+
+		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
+		public bool castShadows { get { return mCastShadows; } set { mCastShadows = value; } }
+		public bool receiveShadows { get { return mReceiveShadows; } set { mReceiveShadows = value; } }
+		public bool useLightProbes { get { return mUseLightProbes; } set { mUseLightProbes = value; } }
+		public Material sharedMaterial { get { return mSharedMaterial; } set { mSharedMaterial = value; } }
+
+		// As in Unity: the first read makes this renderer its own copy of the shared material and uses it from then on.
+		public Material material
+		{
+			get
+			{
+				if (mSharedMaterial == null) return null;
+				if (mSharedMaterial.owner != this)
+				{
+					var copy = new Material(mSharedMaterial);
+					copy.name = mSharedMaterial.name + " (Instance)";
+					copy.owner = this;
+					mSharedMaterial = copy;
+				}
+				return mSharedMaterial;
+			}
+			set { mSharedMaterial = value; }
+		}
+
+		public virtual Bounds bounds
+		{
+			get
+			{
+				MeshFilter filter = GetComponent<MeshFilter>();
+				Mesh mesh = filter == null ? null : filter.sharedMesh;
+				if (mesh == null) return new Bounds(transform.position, Vector3.zero);
+				Bounds local = mesh.bounds;
+				Vector3 min = local.min, max = local.max;
+				var world = new Bounds(transform.TransformPoint(min), Vector3.zero);
+				for (int i = 1; i < 8; i++)
+					world.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
+				return world;
+			}
+		}
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine (UnityEngine.Touch): one finger on the screen, as the host sets it; not Unity's code.
+namespace UnityEngine
+{
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position;
+		public Vector2 deltaPosition;
+	}
+}
