@@ -33,8 +33,8 @@ namespace UnityEngine
 
 		public static bool operator ==(Color lhs, Color rhs)
 		{
-			Vector4 d = new Vector4(lhs.r - rhs.r, lhs.g - rhs.g, lhs.b - rhs.b, lhs.a - rhs.a);
-			return d.sqrMagnitude < Vector4.kEpsilon * Vector4.kEpsilon;
+			float r = lhs.r - rhs.r, g = lhs.g - rhs.g, b = lhs.b - rhs.b, a = lhs.a - rhs.a;
+			return r * r + g * g + b * b + a * a < 1e-10f;
 		}
 
 		public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
