@@ -29,4 +29,10 @@ public static class CameraSingleton
 		camera.transform.position = eye;
 		camera.transform.LookAt(target);
 	}
+
+	//	今の位置から target を向く
+	public static void LookAt(Vector3 target)
+	{
+		camera.transform.LookAt(target);
+	}
 }

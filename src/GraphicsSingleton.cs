@@ -8,4 +8,20 @@ public static class GraphicsSingleton
 	{
 		get { return (float)Screen.width / Screen.height; }
 	}
+
+	//	side の辺から測った位置を、画面中央を原点とする位置に直す（Right, Bottom は向きが逆）
+	public static Vector2 Transpose(Vector2 pos, Side2D side)
+	{
+		Rect r = Transpose(new Rect(pos.x, pos.y, 0, 0), side);
+		return new Vector2(r.x, r.y);
+	}
+
+	public static Rect Transpose(Rect rect, Side2D side)
+	{
+		if ((side & Side2D.Left) != 0) rect.x = rect.x - aspectRatio / 2;
+		if ((side & Side2D.Right) != 0) rect.x = aspectRatio / 2 - rect.x - rect.width;
+		if ((side & Side2D.Top) != 0) rect.y = rect.y - 0.5f;
+		if ((side & Side2D.Bottom) != 0) rect.y = 0.5f - rect.y - rect.height;
+		return rect;
+	}
 }

@@ -21,4 +21,10 @@ public static class Utils
 	{
 		return min <= value && value <= max;
 	}
+
+	//	cols × rows に分けた (col, row) 番目の升（左上から数える）
+	public static Rect RectByDivision(int cols, int rows, int col, int row)
+	{
+		return new Rect((float)col / cols, (float)row / rows, 1f / cols, 1f / rows);
+	}
 }
