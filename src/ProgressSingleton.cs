@@ -222,7 +222,7 @@ public class ProgressSingleton : MonoBehaviour
 		}
 
 		int totalClearLevelCount = 0;
-		for (int stage = 0; stage < 5; stage++)
+		for (int stage = 1; stage < 6; stage++)
 		{
 			for (int levelID = 1; levelID <= 3; levelID++)
 			{
@@ -255,7 +255,7 @@ public class ProgressSingleton : MonoBehaviour
 			IOSingleton.WriteInt("Root/Record/Rank", recordRank);
 		}
 
-		IOSingleton.ReadBool("Root/Game/Finished", true);
+		IOSingleton.WriteBool("Root/Game/Finished", true);
 	}
 
 	public class SceneUserData
