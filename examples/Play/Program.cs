@@ -14,6 +14,26 @@ static class Program
 	{
 		Host.RegisterScene("OpeningScene", () => new GameObject("OpeningGUI").AddComponent<OpeningGUI>());
 		Host.RegisterScene("TitleScene", () => new GameObject("TitleGUI").AddComponent<TitleGUI>());
+		Host.RegisterScene("ResumeScene", () =>
+		{
+			var go = new GameObject("ResumeLogic");
+			go.AddComponent<Commenter>().text = new[] { "CONTINUE" };
+			go.AddComponent<ResumeLogic>();
+		});
+		Host.RegisterScene("GameOverScene", () => new GameObject("GameOverGUI").AddComponent<GameOverGUI>());
+		Host.RegisterScene("EndingScene", () =>
+		{
+			var go = new GameObject("EndingGUI");
+			go.AddComponent<Commenter>().text = new[] {
+				"All the stages are cleared.", "The long way is over.",
+				"The doors are closed,", "the bubbles are still.",
+				"The island is quiet again.", "Io looks back on the way.",
+				"Other doors wait", "for another day.",
+				"Thank you for playing!",
+				"Rank: BRONZE", "Rank: SILVER", "Rank: GOLD", "Rank: CRYSTAL",
+			};
+			go.AddComponent<EndingGUI>();
+		});
 		Host.SceneLoaded = name => Console.WriteLine(name);
 
 		var lines = new ConcurrentQueue<string>();
