@@ -33,9 +33,9 @@ public class GUIFrame :
 	private float mDepth = 0.5f;
 
 	// オブジェクトへGUIMaterialを追加して取得
-	public static GUITextureEx CreateGUIMaterial(GameObject obj, Material material, Vector2 position, float size, Rect texCoords, float depth = 0.5f)
+	public static GUIFrame CreateGUIMaterial(GameObject obj, Material material, Vector2 position, float size, Rect texCoords, float depth = 0.5f)
 	{
-		GUITextureEx comp = obj.AddComponent<GUITextureEx>() as GUITextureEx;
+		GUIFrame comp = obj.AddComponent<GUIFrame>() as GUIFrame;
 		comp.material 	= material;
 		comp.position 	= position;
 		comp.size		= size;
@@ -43,9 +43,9 @@ public class GUIFrame :
 		comp.depth		= depth;
 		return comp;
 	}
-	public static GUITextureEx CreateGUITexture(GameObject obj, Texture tex, Vector2 position, float size, Rect texCoords, float depth = 0.5f)
+	public static GUIFrame CreateGUITexture(GameObject obj, Texture tex, Vector2 position, float size, Rect texCoords, float depth = 0.5f)
 	{
-		GUITextureEx comp = obj.AddComponent<GUITextureEx>() as GUITextureEx;
+		GUIFrame comp = obj.AddComponent<GUIFrame>() as GUIFrame;
 		comp.texture = tex;
 		comp.position 	= position;
 		comp.size		= size;
