@@ -8,4 +8,10 @@ public static class GraphicsSingleton
 	{
 		get { return (float)Screen.width / Screen.height; }
 	}
+
+	//	カメラの位置
+	public static Vector3 cameraPosition
+	{
+		get { return Camera.main.transform.position; }
+	}
 }

@@ -1,4 +1,6 @@
 public enum StructureRenderMode {
 	Water,
-	Road
+	Road,
+	Building,
+	X_RAY
 }

@@ -1,0 +1,63 @@
+using UnityEngine;
+
+//	ワールド（ステージの地形とプレイヤー）の値
+public static class WorldSingleton
+{
+	//	地形のブロック（水を除く）
+	private static IntBounds[] blocks = new IntBounds[0];
+
+	//	プレイヤーの当たりの範囲
+	public static Bounds playerBounds;
+
+	//	地形の透け方
+	public static StructureRenderMode structureRenderMode = StructureRenderMode.Water;
+
+	//	プレイヤーの中心
+	public static Vector3 center
+	{
+		get { return playerBounds.center; }
+	}
+
+	//	プレイヤーのまわり（この範囲の外は止める）
+	public static bool InLimit(Bounds bounds)
+	{
+		return new Bounds(center, Vector3.one * 32.0f).Intersects(bounds);
+	}
+
+	public static void Reset(IntBounds[] blocks)
+	{
+		WorldSingleton.blocks = blocks;
+	}
+
+	//	from から side の向きに最初のブロックまでのセル数（なければ NaN）
+	public static float Raycast(IntVector3 from, Side3D side)
+	{
+		int axis = side == Side3D.Left || side == Side3D.Right ? 0 : side == Side3D.Top || side == Side3D.Bottom ? 1 : 2;
+		bool forward = side == Side3D.Right || side == Side3D.Top || side == Side3D.Back;
+		int[] p = { from.x, from.y, from.z };
+		float distance = float.NaN;
+		foreach (IntBounds block in blocks)
+		{
+			int[] min = { block.min.x, block.min.y, block.min.z };
+			int[] max = { block.max.x, block.max.y, block.max.z };
+			bool across = true;
+			for (int i = 0; i < 3; i++)
+			{
+				if (i != axis && (p[i] < min[i] || p[i] > max[i]))
+				{
+					across = false;
+				}
+			}
+			if (!across || (forward ? max[axis] <= p[axis] : min[axis] >= p[axis]))
+			{
+				continue;
+			}
+			int d = Mathf.Max(forward ? min[axis] - p[axis] : p[axis] - max[axis], 1);
+			if (float.IsNaN(distance) || d < distance)
+			{
+				distance = d;
+			}
+		}
+		return distance;
+	}
+}
