@@ -358,7 +358,7 @@ public class StructurePreRenderer : MonoBehaviour {
 						ninfo.next = next;
 						ninfo.period = skins[i].frames[j].period;
 						rinfos.Add(ninfo);
-						next = rinfos.Count - 2;
+						next = rinfos.Count - 1;
 					}
 				}
 			}
