@@ -31,4 +31,10 @@ public static class GraphicsSingleton
 		Vector3 v = Camera.main.WorldToViewportPoint(position);
 		return new Vector2((v.x - 0.5f) * aspectRatio, 0.5f - v.y);
 	}
+
+	//	カメラの位置
+	public static Vector3 cameraPosition
+	{
+		get { return Camera.main.transform.position; }
+	}
 }
