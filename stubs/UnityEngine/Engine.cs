@@ -82,8 +82,12 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.children.ToArray())
 				if (child.gameObject.activeSelf && IsLive(go)) Activate(child.gameObject);
 		}
+		// In edit mode (Application.isPlaying false) only [ExecuteInEditMode] scripts get their messages.
+		static bool Runs(Component c) { return Application.isPlaying || !(c is MonoBehaviour) || c.GetType().IsDefined(typeof(ExecuteInEditMode), true); }
+
 		internal static void Activate(Component c)
 		{
+			if (!Runs(c)) return;
 			if (!c.awoken) { c.awoken = true; Call(c, "Awake"); }
 			Behaviour b = c as Behaviour;
 			if (b != null && b.enabled && !c.onEnabled && !c.destroyed && IsLive(c.gameObject)) { c.onEnabled = true; Call(c, "OnEnable"); }
@@ -143,7 +147,7 @@ namespace UnityEngine
 		{
 			foreach (Behaviour b in LiveBehaviours())
 			{
-				if (b.destroyed || !b.enabled || !IsLive(b.gameObject) || b.started == starting) continue;
+				if (b.destroyed || !b.enabled || !IsLive(b.gameObject) || b.started == starting || !Runs(b)) continue;
 				if (starting) b.started = true;
 				Call(b, message);
 			}
