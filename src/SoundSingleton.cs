@@ -23,4 +23,13 @@ public static class SoundSingleton
 		Initialize();
 		audioSource.PlayOneShot(clip);
 	}
+
+	//	position で鳴らす（カメラから遠いほど小さく）
+	public static void Play(AudioClip clip, Vector3 position)
+	{
+		Initialize();
+		Camera camera = Camera.main;
+		float distance = camera != null ? Vector3.Distance(camera.transform.position, position) : 0;
+		audioSource.PlayOneShot(clip, Mathf.Clamp01(10 / (10 + distance)));
+	}
 }

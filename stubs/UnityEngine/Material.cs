@@ -8,6 +8,7 @@ namespace UnityEngine
 		Shader mShader;
 		Dictionary<string, Texture> mTextures = new Dictionary<string, Texture>();
 		Dictionary<string, Color> mColors = new Dictionary<string, Color> { { "_Color", Color.white } };
+		Vector2 mOffset, mScale = new Vector2(1f, 1f);
 		internal Renderer owner;
 
 		internal Material() { }
@@ -18,11 +19,15 @@ namespace UnityEngine
 			name = source.name;
 			mTextures = new Dictionary<string, Texture>(source.mTextures);
 			mColors = new Dictionary<string, Color>(source.mColors);
+			mOffset = source.mOffset;
+			mScale = source.mScale;
 		}
 
 		public Shader shader { get { return mShader; } set { mShader = value; } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Vector2 mainTextureOffset { get { return mOffset; } set { mOffset = value; } }
+		public Vector2 mainTextureScale { get { return mScale; } set { mScale = value; } }
 
 		public void SetTexture(string propertyName, Texture texture) { mTextures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { Texture t; return mTextures.TryGetValue(propertyName, out t) ? t : null; }
