@@ -1,16 +1,20 @@
 using UnityEngine;
 
-//	ワールド（ステージの地形とプレイヤー）の値
+//	世界（プレイヤーの居場所と、そのまわりの動かす範囲）
 public static class WorldSingleton
 {
 	//	地形のブロック（水を除く）
 	private static IntBounds[] blocks = new IntBounds[0];
 
-	//	プレイヤーの当たりの範囲
-	public static Bounds playerBounds;
+	//	動かす範囲（プレイヤーからの縦横高さの距離）
+	private const float LIMIT = 16;
 
-	//	地形の透け方
-	public static StructureRenderMode structureRenderMode = StructureRenderMode.Water;
+	public static Vector3 playerPosition = Vector3.zero;
+	public static Bounds playerBounds = new Bounds(Vector3.zero, Vector3.zero);
+	public static GameObject playerObject = null;
+
+	//	地形の見せ方
+	public static StructureRenderMode structureRenderMode = StructureRenderMode.Road;
 
 	//	プレイヤーの中心
 	public static Vector3 center
@@ -18,10 +22,14 @@ public static class WorldSingleton
 		get { return playerBounds.center; }
 	}
 
-	//	プレイヤーのまわり（この範囲の外は止める）
 	public static bool InLimit(Bounds bounds)
 	{
-		return new Bounds(center, Vector3.one * 32.0f).Intersects(bounds);
+		return new Bounds(playerPosition, Vector3.one * LIMIT * 2).Intersects(bounds);
+	}
+
+	public static bool InLimit(Vector3 position)
+	{
+		return InLimit(new Bounds(position, Vector3.zero));
 	}
 
 	public static void Reset(IntBounds[] blocks)

@@ -263,14 +263,14 @@ public class StructureTests : GameTest
 	[Fact]
 	public void PhysicsEnablesOnlyTheCollidersNearThePlayer()
 	{
-		WorldSingleton.playerBounds = new Bounds(new Vector3(1000, 0, 0), Vector3.one);
+		WorldSingleton.playerBounds = new Bounds(WorldSingleton.playerPosition = new Vector3(1000, 0, 0), Vector3.one);
 		var go = PlayLevel(SmallLevel(), false);
 		var colliders = Children(go, "StructureColider").Select(c => c.GetComponent<Collider>()).ToArray();
 		Host.Step();
 		Assert.All(colliders, c => Assert.False(c.enabled));
 		Assert.Equal(0, DebugSingleton.ints["Colliders(Active)"]);
 
-		WorldSingleton.playerBounds = new Bounds(new Vector3(2, 1, 0), Vector3.one);
+		WorldSingleton.playerBounds = new Bounds(WorldSingleton.playerPosition = new Vector3(2, 1, 0), Vector3.one);
 		Host.Step();
 		Assert.All(colliders, c => Assert.True(c.enabled));
 		Assert.Equal(4, DebugSingleton.ints["Colliders(Active)"]);
