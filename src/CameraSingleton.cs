@@ -35,4 +35,38 @@ public static class CameraSingleton
 	{
 		camera.transform.LookAt(target);
 	}
+
+	//	水の中など、目の高さから
+	public const CameraAngle EYELEVEL_ANGLE = CameraAngle.EyeLevel;
+
+	private static CameraChaser chaser
+	{
+		get
+		{
+			var it = camera.GetComponent<CameraChaser>();
+			return it != null ? it : camera.gameObject.AddComponent<CameraChaser>();
+		}
+	}
+
+	//	今の角度から position をすぐ見る
+	public static void Look(Vector3 position)
+	{
+		chaser.target = null;
+		chaser.point = position;
+		chaser.Place();
+	}
+
+	//	target を angle から追う
+	public static void Chase(GameObject target, CameraAngle angle = CameraAngle.Normal)
+	{
+		chaser.target = target;
+		chaser.angle = angle;
+	}
+
+	//	position を見たまま止まる（追っていたものが消えても）
+	public static void Visit(Vector3 position)
+	{
+		chaser.target = null;
+		chaser.point = position;
+	}
 }

@@ -9,4 +9,11 @@ public static class DebugSingleton
 	{
 		ints[key] = value;
 	}
+
+	public static readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+
+	public static void WriteBool(string key, bool value)
+	{
+		bools[key] = value;
+	}
 }

@@ -14,18 +14,18 @@ public class IoFallAction : MonoBehaviour
     {
         viewParameter = ViewParameter.Attach(gameObject);
     }
-    void Activate()
+    void OnActivate()
     {
         viewParameter.view = "Fall";
     }
     void Update()
     {
         if (rigidbody.velocity.y > 0)
-            viewParameter.view += "Jump";
+            viewParameter.view = "Jump";
         else
-            viewParameter.view += "Fall";
+            viewParameter.view = "Fall";
     }
-    void Deactivate()
+    void OnDeactivate()
     {
         viewParameter.view = null;
     }

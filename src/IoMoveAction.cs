@@ -16,7 +16,7 @@ public class IoMoveAction : MonoBehaviour
         waterListener = WaterListener.Attach(gameObject);
         viewParameter = ViewParameter.Attach(gameObject);
     }
-    void Activate()
+    void OnActivate()
     {
         viewParameter.view = "Move";
     }
@@ -48,9 +48,9 @@ public class IoMoveAction : MonoBehaviour
             speed = Mathf.Lerp(minSpeed, Mathf.Max(maxSpeed, speed + 0.004f), Vector3.Dot(velocity, rigidbody.velocity));
         }
     }
-    void Deactivate()
+    void OnDeactivate()
     {
-        viewParameter = null;
+        viewParameter.view = null;
         rigidbody.drag = 0;
     }
 }
