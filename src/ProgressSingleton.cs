@@ -270,14 +270,14 @@ public class ProgressSingleton : MonoBehaviour
 			}
 		}
 
-		public static bool GetBool(string key, bool def)
+		public static bool GetBool(string key, bool def = false)
 		{
 			Initialize();
 
 			return singleton.boolBuffer.ContainsKey(key) ? singleton.boolBuffer[key] : def;
 		}
 		
-		public static int GetInt(string key, int def)
+		public static int GetInt(string key, int def = 0)
 		{
 			Initialize();
 			

@@ -68,4 +68,50 @@ public static class WorldSingleton
 		}
 		return distance;
 	}
+
+	//	ブロックが押さえているセル（シーンごと: temporaryObject が作り直されたら空にする）
+	private static System.Collections.Generic.HashSet<IntVector3> locks = new System.Collections.Generic.HashSet<IntVector3>();
+	private static GameObject lockScene = null;
+
+	private static System.Collections.Generic.HashSet<IntVector3> locked
+	{
+		get
+		{
+			if (lockScene == null)
+			{
+				lockScene = SystemSingleton.temporaryObject;
+				locks.Clear();
+			}
+			return locks;
+		}
+	}
+
+	//	地形にも他のブロックにもふさがれていないか
+	public static bool Lockable(IntVector3 cell)
+	{
+		foreach (IntBounds block in blocks)
+		{
+			if (cell.x >= block.min.x && cell.x <= block.max.x && cell.y >= block.min.y && cell.y <= block.max.y && cell.z >= block.min.z && cell.z <= block.max.z)
+			{
+				return false;
+			}
+		}
+		return !locked.Contains(cell);
+	}
+
+	//	セルを押さえる（ふさがっていれば false）
+	public static bool Lock(IntVector3 cell)
+	{
+		if (!Lockable(cell))
+		{
+			return false;
+		}
+		locked.Add(cell);
+		return true;
+	}
+
+	public static void Unlock(IntVector3 cell)
+	{
+		locked.Remove(cell);
+	}
 }
