@@ -35,4 +35,10 @@ public static class CameraSingleton
 	{
 		camera.transform.LookAt(target);
 	}
+
+	//	プレイヤーが消えた後、カメラはその場に残って position を見る
+	public static void Visit(Vector3 position)
+	{
+		LookAt(position);
+	}
 }

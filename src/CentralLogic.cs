@@ -29,7 +29,7 @@ public class CentralLogic : MonoBehaviour {
 			ProgressSingleton.exitInfo = null;
 			ProgressSingleton.Save();
 			startEntries [info.Stage].SetActive (true);
-			if (info.Stage > 0 && info.State == ClearState.Search) {
+			if (info.Stage > 0 && info.State == ExitState.Cleared) {
 				if (info.Cleared && info.Stage < 7) {
 					particles [info.Stage].SetActive (true);
 					SoundSingleton.Play ("Specific/Scenes/CentralScene/res/NextStageSound");

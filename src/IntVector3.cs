@@ -70,4 +70,14 @@ public struct IntVector3
 	{
 		return x ^ (y << 10) ^ (z << 20);
 	}
+
+	public static IntVector3 left { get { return new IntVector3(-1, 0, 0); } }
+	public static IntVector3 right { get { return new IntVector3(1, 0, 0); } }
+	public static IntVector3 front { get { return new IntVector3(0, 0, 1); } }
+	public static IntVector3 back { get { return new IntVector3(0, 0, -1); } }
+
+	public static IntVector3 operator *(IntVector3 a, int d)
+	{
+		return new IntVector3(a.x * d, a.y * d, a.z * d);
+	}
 }

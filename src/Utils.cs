@@ -27,4 +27,10 @@ public static class Utils
 	{
 		return new Rect((float)col / cols, (float)row / rows, 1f / cols, 1f / rows);
 	}
+
+	//	(cx, cy) を中心に一辺 size の正方形
+	public static Rect RectByCenterSize(float cx, float cy, float size)
+	{
+		return new Rect(cx - size / 2, cy - size / 2, size, size);
+	}
 }
