@@ -40,10 +40,10 @@ public class CentralLogic : MonoBehaviour {
 				if (info.LevelRecorded1) {
 					startGauges [info.Stage - 1].SendMessage("EngaugeStar1");
 				}
-				if (info.LevelRecorded1) {
+				if (info.LevelRecorded2) {
 					startGauges [info.Stage - 1].SendMessage("EngaugeStar2");
 				}
-				if (info.LevelRecorded1) {
+				if (info.LevelRecorded3) {
 					startGauges [info.Stage - 1].SendMessage("EngaugeStar3");
 				}
 			}
