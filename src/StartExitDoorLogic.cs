@@ -5,6 +5,7 @@ public class StartExitDoorLogic : MonoBehaviour
 	AudioClip doorClip;
 	PlayerListener listener;
 	public int entryId;
+	public int stage;
 	public string destination = "CentralScene";
 
 	GUITextureEx tex;
@@ -27,7 +28,7 @@ public class StartExitDoorLogic : MonoBehaviour
 			Destroy(listener.playerObject);
 			CameraSingleton.Visit(transform.position);
 			SoundSingleton.Play(doorClip);
-			ProgressSingleton.ExitScene(destination, entryId);
+			ProgressSingleton.EnterStage(stage, destination);
 			tex.enabled = true;
 			tex.position = GraphicsSingleton.Transpose(new Vector2(0.15f, 0.05f), Side2D.BottomRight);
 			SmoothEndEffect.Raise(destination, 1.0f, 1.0f);
