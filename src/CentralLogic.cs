@@ -29,7 +29,7 @@ public class CentralLogic : MonoBehaviour {
 			ProgressSingleton.exitInfo = null;
 			ProgressSingleton.Save();
 			startEntries [info.Stage].SetActive (true);
-			if (info.Stage > 0 && info.State == ClearState.Search) {
+			if (info.Stage > 0 && info.State == ExitState.Cleared) {
 				if (info.Cleared && info.Stage < 7) {
 					particles [info.Stage].SetActive (true);
 					SoundSingleton.Play ("Specific/Scenes/CentralScene/res/NextStageSound");
@@ -40,10 +40,10 @@ public class CentralLogic : MonoBehaviour {
 				if (info.LevelRecorded1) {
 					startGauges [info.Stage - 1].SendMessage("EngaugeStar1");
 				}
-				if (info.LevelRecorded1) {
+				if (info.LevelRecorded2) {
 					startGauges [info.Stage - 1].SendMessage("EngaugeStar2");
 				}
-				if (info.LevelRecorded1) {
+				if (info.LevelRecorded3) {
 					startGauges [info.Stage - 1].SendMessage("EngaugeStar3");
 				}
 			}
