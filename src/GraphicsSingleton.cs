@@ -37,4 +37,21 @@ public static class GraphicsSingleton
 	{
 		get { return Camera.main.transform.position; }
 	}
+
+	private static Quaternion mCameraDeltaRotation = Quaternion.identity;
+
+	//	カメラに足す回転（画面を視線のまわりに回す）。前の回転を外して新しい回転をかける
+	public static Quaternion cameraDeltaRotation
+	{
+		get { return mCameraDeltaRotation; }
+		set
+		{
+			Camera camera = Camera.main;
+			if (camera != null)
+			{
+				camera.transform.rotation = camera.transform.rotation * Quaternion.Inverse(mCameraDeltaRotation) * value;
+			}
+			mCameraDeltaRotation = value;
+		}
+	}
 }

@@ -109,9 +109,9 @@ public class IoShadowLogic : MonoBehaviour
 				{
 					if (rand < 0.2f)
 					{
-						var t = transform.position + listener.Direction + director.GetDirection() * 4;
-						t.y = 1;
-						this.actor.GetAction<IoShadowWarpAction>().target = t;
+						var u = transform.position + listener.Direction + director.GetDirection() * 4;
+						u.y = 1;
+						this.actor.GetAction<IoShadowWarpAction>().target = u;
 						this.actor.Request("Warp");
 					}
 				}

@@ -32,4 +32,26 @@ public static class SoundSingleton
 		float distance = camera != null ? Vector3.Distance(camera.transform.position, position) : 0;
 		audioSource.PlayOneShot(clip, Mathf.Clamp01(10 / (10 + distance)));
 	}
+
+	private static AudioSource loopSource = null;
+
+	//	StopLoop まで clip を繰り返し鳴らす
+	public static void StartLoop(AudioClip clip)
+	{
+		if (loopSource == null)
+		{
+			loopSource = SystemSingleton.systemObject.AddComponent<AudioSource>();
+		}
+		loopSource.clip = clip;
+		loopSource.loop = true;
+		loopSource.Play();
+	}
+
+	public static void StopLoop()
+	{
+		if (loopSource != null)
+		{
+			loopSource.Stop();
+		}
+	}
 }

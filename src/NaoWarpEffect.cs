@@ -1,0 +1,11 @@
+using UnityEngine;
+
+//	ナオが瞬間移動した跡の光（position に出して消す）
+public static class NaoWarpEffect
+{
+	public static void Raise(Vector3 position)
+	{
+		var effect = (GameObject)Object.Instantiate(Resources.Load("General/Effects/NaoWarpEffect"), position, Quaternion.identity);
+		Object.Destroy(effect, 1);
+	}
+}
