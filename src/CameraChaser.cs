@@ -24,7 +24,7 @@ public class CameraChaser : MonoBehaviour
 		Quaternion rotation = Quaternion.Euler(pitch, 0, 0);
 		Vector3 wanted = point - rotation * Vector3.forward * DISTANCE;
 		transform.position += wanted - placed;
-		transform.rotation = rotation;
+		transform.rotation = rotation * GraphicsSingleton.cameraDeltaRotation;
 		placed = wanted;
 	}
 
