@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The enemy families, the generator, the dust and the Geoleco pillar, built as their prefabs are.
+public class EnemyTests : GameTest
+{
+	public EnemyTests()
+	{
+		UnityEngine.Random.seed = 7;
+		// The ground (top at y = 0).
+		var floor = new GameObject("Floor");
+		floor.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+		floor.transform.position = new Vector3(0, -0.5f, 0);
+	}
+
+	// Root with Rigidbody (drag stands for the floor's friction), BoxCollider and <name>Logic; the child <view> draws the sprite sheet; other named children.
+	static GameObject Enemy(string name, Vector3 at, string view = null, params string[] children)
+	{
+		GameObject prefab = Host.CreatePrefab("General/Charactors/Enemies/" + name);
+		var viewObject = new GameObject(view ?? name + "View");
+		viewObject.transform.parent = prefab.transform;
+		viewObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse"));
+		viewObject.AddComponent(Type.GetType((view ?? name + "View") + ", Assembly-CSharp"));
+		foreach (string child in children) new GameObject(child).transform.parent = prefab.transform;
+		if (Array.IndexOf(children, "Particle System") >= 0) prefab.transform.FindChild("Particle System").gameObject.AddComponent<ParticleSystem>();
+		prefab.AddComponent<Rigidbody>().drag = 1;
+		prefab.AddComponent<BoxCollider>();
+		prefab.AddComponent(Type.GetType(name + "Logic, Assembly-CSharp"));
+		return (GameObject)Object.Instantiate(prefab, at, Quaternion.identity);
+	}
+
+	// The player as the enemies meet it: its AllyEmitter on the root, its DamageListener on the "IoDamage" child.
+	static GameObject Player(Vector3 at)
+	{
+		var player = new GameObject("Io");
+		player.transform.position = at;
+		var damage = new GameObject("IoDamage");
+		damage.transform.parent = player.transform;
+		damage.transform.localPosition = Vector3.zero;
+		damage.AddComponent<BoxCollider>().isTrigger = true;
+		DamageListener.Attach(damage);
+		AllyEmitter.Attach(player);
+		WorldSingleton.playerObject = player;
+		WorldSingleton.playerPosition = at;
+		return player;
+	}
+
+	// The player's attack barrier, shown for two frames where it overlaps the enemy.
+	static void Strike(Vector3 at)
+	{
+		var barrier = new GameObject("IoBarrierView");
+		barrier.transform.position = at;
+		barrier.AddComponent<BoxCollider>().isTrigger = true;
+		AttackEmitter.Attach(barrier);
+		Host.Step(2);
+		Object.Destroy(barrier);
+	}
+
+	// Steps until the actor runs the action (or the time is up).
+	static bool RunUntil(Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds; t += Host.frameTime)
+		{
+			if (done()) return true;
+			Host.Step();
+		}
+		return done();
+	}
+
+	// A water volume from y = -1 to 3 around the point.
+	static void Water(Vector3 at)
+	{
+		var water = new GameObject("Water");
+		water.transform.position = at + Vector3.up;
+		BoxCollider area = water.AddComponent<BoxCollider>();
+		area.size = new Vector3(12, 4, 12);
+		area.isTrigger = true;
+		WaterEmitter.Attach(water).waterLevel = 3;
+	}
+
+	// Each Pom holds still while the player is just out of its radius, then attacks it once it steps in.
+	[Theory]
+	[InlineData("DarkPom", 5, "Attack")]
+	[InlineData("GhostPom", 4, "Attack")]
+	[InlineData("RockPom", 5, "Action")]
+	[InlineData("SkyPom", 5, "Attack")]
+	[InlineData("WaterPom", 4, "Attack")]
+	public void EachPomAttacksThePlayerWithinItsRadiusInItsOwnWay(string name, float radius, string attack)
+	{
+		float high = name == "SkyPom" ? 2 : 0;
+		if (name == "WaterPom") Water(Vector3.zero);
+		Vector3 home = new Vector3(0, 0.5f + high, 0);
+		GameObject pom = Enemy(name, home, null, name == "RockPom" ? new[] { "Particle System" } : new string[0]);
+		var actor = pom.GetComponent<BasicActor>();
+		Host.Step(2);
+		var cell = pom.GetComponentInChildren<TextureCell>();
+		// Just out of reach, wherever it goes.
+		GameObject player = Player(Vector3.zero);
+		for (int i = 0; i < 30; i++, Host.Step())
+		{
+			player.transform.position = pom.transform.position + new Vector3(Mathf.Sqrt(Sq(radius + 0.3f) - high * high), -high, 0);
+			Assert.NotEqual("Menace", actor.current);
+			Assert.NotEqual("Jump1", actor.current);
+		}
+
+		// Just within reach whenever it is idle (but the Sky Pom is left to fly home after its dive).
+		Vector3 inside = new Vector3(Mathf.Sqrt(Sq(radius - 0.3f) - high * high), -high, 0);
+		var seen = new List<string>();
+		float nearest = float.MaxValue, alpha = 1, life = 0, drag = 0, back = 0;
+		bool hidden = true, rainbow = false, away = false, after = false;
+		string then = name == "DarkPom" ? "Jump1" : name == "SkyPom" ? "Hover" : attack;
+		for (int i = 0; i < 400 && !(after && actor.current == null); i++)
+		{
+			if (actor.current == null && !after && (name != "SkyPom" || !seen.Contains(attack))) player.transform.position = pom.transform.position + inside;
+			Vector3 before = pom.rigidbody.velocity;
+			Host.Step();
+			if (!seen.Contains(actor.current)) seen.Add(actor.current);
+			if (back == 0 && seen.Contains(attack) && actor.current != attack) back = Vector3.Distance(pom.transform.position, home);
+			after |= seen.Contains(attack) && actor.current == then;
+			if (actor.current == attack) nearest = Mathf.Min(nearest, Vector3.Distance(pom.transform.position, player.transform.position));
+			if (actor.current == attack && drag == 0) drag = pom.rigidbody.drag;
+			if (actor.current == "Menace" || actor.current == attack) alpha = Mathf.Min(alpha, cell.color.a);
+			if (actor.current == "Menace") hidden &= !pom.GetComponent<ShadowCaster>().enabled;
+			if (actor.current == "Jump1") away |= Vector3.Dot(pom.rigidbody.velocity - before, player.transform.position - pom.transform.position) < -1;
+			if (actor.current == "Action" && !rainbow)
+			{
+				rainbow = cell.color != Color.white && pom.GetComponentInChildren<ParticleSystem>().isPlaying;
+				Strike(pom.transform.position);
+				life = pom.GetComponent<LifeParameter>().life;
+			}
+		}
+		Assert.Contains(attack, seen);
+		Assert.True(nearest < radius - 2.5f, name + " came within " + nearest);
+		switch (name)
+		{
+			// It may also hop back from the player.
+			case "DarkPom": Assert.True(away); break;
+			// Unseen in mid-dash, and without a shadow from its menace on.
+			case "GhostPom": Assert.True(alpha < 0.1f && hidden); break;
+			// Its rainbow dash cannot be hurt.
+			case "RockPom":
+				Assert.True(rainbow);
+				Assert.Equal(2f, life);
+				RunUntil(() => actor.current != "Action", 1);
+				Assert.False(pom.GetComponentInChildren<ParticleSystem>().isPlaying);
+				Assert.Equal(Color.white, cell.color);
+				break;
+			// It flies back home after the dive.
+			case "SkyPom": Assert.True(Vector3.Distance(pom.transform.position, home) < back - 1); break;
+			// In the water it dashes through the water, with the water's drag.
+			case "WaterPom": Assert.DoesNotContain("Attack2", seen); Assert.Equal(3f, drag); break;
+		}
+		Assert.Empty(Host.exceptions);
+	}
+
+	static float Sq(float x) { return x * x; }
+}
