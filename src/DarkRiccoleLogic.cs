@@ -66,7 +66,7 @@ public class DarkRiccoleLogic : MonoBehaviour {
 			else if(timer > 0.8f){
 				var dir = director.GetDirection();
 				directionParameter.direction = dir;
-				var jump = actor.GetAction<EnemyJumpAction>("Jump2");
+				var jump = actor.GetAction<EnemyJumpAction>("Jump1");
 				jump.height = 0.5f;
 				jump.target = dir * 1.5f;
 				actor.Request("Charge1");

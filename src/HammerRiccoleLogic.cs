@@ -68,7 +68,7 @@ public class HammerRiccoleLogic : MonoBehaviour {
 			else if(timer > 1.2f){
 				var dir = director.GetDirection();
 				directionParameter.direction = dir;
-				var jump = actor.GetAction<EnemyJumpAction>("Jump2");
+				var jump = actor.GetAction<EnemyJumpAction>("Jump1");
 				jump.height = 0.5f;
 				jump.target = dir * 1.5f;
 				actor.Request("Charge1");

@@ -53,7 +53,7 @@ public class RiccoleLogic : MonoBehaviour {
 			} else if(timer>0.8f) {
 				Vector3 direction=director.GetDirection();
 				directionParameter.direction=direction;
-				EnemyJumpAction action=actor.GetAction<EnemyJumpAction>("Jump2");
+				EnemyJumpAction action=actor.GetAction<EnemyJumpAction>("Jump1");
 				action.height=0.8f;
 				action.target=direction*1.5f;
 				actor.Request("Charge1");

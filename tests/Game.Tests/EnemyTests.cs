@@ -9,6 +9,7 @@ public class EnemyTests : GameTest
 {
 	public EnemyTests()
 	{
+		Spawned.all.Clear();
 		UnityEngine.Random.seed = 7;
 		// The ground (top at y = 0).
 		var floor = new GameObject("Floor");
@@ -152,6 +153,84 @@ public class EnemyTests : GameTest
 			case "SkyPom": Assert.True(Vector3.Distance(pom.transform.position, home) < back - 1); break;
 			// In the water it dashes through the water, with the water's drag.
 			case "WaterPom": Assert.DoesNotContain("Attack2", seen); Assert.Equal(3f, drag); break;
+		}
+		Assert.Empty(Host.exceptions);
+	}
+
+	// Records each object made from a prefab that carries it.
+	class Spawned : MonoBehaviour
+	{
+		public static readonly List<GameObject> all = new List<GameObject>();
+		void Awake() { all.Add(gameObject); }
+	}
+
+	// A projectile's prefab: Rigidbody, BoxCollider, the listener and emitter its logic fetches, and the logic.
+	static void Projectile(string path, string logic, bool gravity)
+	{
+		GameObject prefab = Host.CreatePrefab("General/Charactors/Enemies/Riccoles/" + path);
+		prefab.AddComponent<Spawned>();
+		prefab.AddComponent<Rigidbody>().useGravity = gravity;
+		prefab.AddComponent<BoxCollider>().size = Vector3.one * 0.3f;
+		prefab.AddComponent<AttackListener>();
+		prefab.AddComponent<DamageEmitter>();
+		prefab.AddComponent(Type.GetType(logic + ", Assembly-CSharp"));
+	}
+
+	// Each Riccole hops about when idle, and charges, jumps and throws its own projectile at the player.
+	[Theory]
+	[InlineData("Riccole", "Riccole/RiccoleBomb", "RiccoleBombLogic", true)]
+	[InlineData("BeamRiccole", "BeamRiccole/RiccoleBeam", "RiccoleBeamLogic", false)]
+	[InlineData("BoomerangRiccole", "BoomerangRiccole/RiccoleBoomerang", "RiccoleBoomerangLogic", false)]
+	[InlineData("DarkRiccole", "DarkRiccole/DarkRiccoleBomb", "DarkRiccoleBombLogic", true)]
+	[InlineData("HammerRiccole", "HammerRiccole/RiccoleHammer", "RiccoleHammerLogic", true)]
+	[InlineData("JetRiccole", "JetRiccole/RiccoleFire", "RiccoleFireLogic", false)]
+	public void EachRiccoleThrowsItsProjectileAtThePlayer(string name, string projectile, string logic, bool gravity)
+	{
+		Projectile(projectile, logic, gravity);
+		foreach (string effect in new[] { "ExplosionEffect", "SmallExplosionEffect" })
+			Host.CreatePrefab("General/Effects/" + effect).AddComponent<Spawned>();
+		bool jet = name == "JetRiccole", beam = name == "BeamRiccole";
+		if (beam) Water(Vector3.zero);
+		GameObject riccole = Enemy(name, new Vector3(0, jet ? 2.5f : 0.5f, 0));
+		var actor = riccole.GetComponent<BasicActor>();
+		if (!jet && !beam)
+		{
+			// Its wander hop goes somewhere.
+			Assert.True(RunUntil(() => actor.current == "Jump1", 3));
+			Vector3 from = riccole.transform.position;
+			Assert.True(RunUntil(() => actor.current == null, 3));
+			Vector3 hop = riccole.transform.position - from;
+			Assert.True(new Vector2(hop.x, hop.z).magnitude > 0.5f, name + " hopped " + hop);
+		}
+
+		GameObject player = Player(riccole.transform.position + new Vector3(3, jet ? -2 : 0, 0));
+		var hurt = player.GetComponentInChildren<DamageListener>();
+		Assert.True(RunUntil(() => Spawned.all.Count > 0, 3));
+		GameObject thrown = Spawned.all[0];
+		Assert.NotNull(thrown.GetComponent(logic));
+		if (beam) Strike(thrown.transform.position);
+		bool hit = false;
+		float scale = 0, time = 0;
+		RunUntil(() =>
+		{
+			hit |= hurt.damage > 0;
+			time += Host.frameTime;
+			if (thrown != null) scale = Mathf.Max(scale, thrown.transform.localScale.x);
+			return thrown == null;
+		}, 6);
+		Assert.True(thrown == null);
+		switch (name)
+		{
+			// The bombs explode where they land.
+			case "Riccole": Assert.StartsWith("SmallExplosionEffect", Spawned.all[1].name); break;
+			case "DarkRiccole": Assert.StartsWith("ExplosionEffect", Spawned.all[1].name); break;
+			// The beam is gone when hit.
+			case "BeamRiccole": Assert.True(time < 0.05f); break;
+			// The boomerang homes on the player for 5 s.
+			case "BoomerangRiccole": Assert.True(hit); Assert.InRange(time, 4.9f, 5.1f); break;
+			case "HammerRiccole": Assert.InRange(time, 1.9f, 2.1f); break;
+			// The fire grows as it flies at the player, for 3 s.
+			case "JetRiccole": Assert.True(hit); Assert.InRange(scale, 1.4f, 1.5f); Assert.InRange(time, 2.9f, 3.1f); break;
 		}
 		Assert.Empty(Host.exceptions);
 	}
