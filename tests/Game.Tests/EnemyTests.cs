@@ -235,5 +235,102 @@ public class EnemyTests : GameTest
 		Assert.Empty(Host.exceptions);
 	}
 
+	// Each Wilda faces the player in its radius, charges and launches its volley of pooled bullets, and hides them when hit.
+	[Theory]
+	[InlineData("Wilda", 6, 40)]
+	[InlineData("BlackWilda", 6, 20)]
+	[InlineData("GreenWilda", 6, 26)]
+	[InlineData("OrangeWilda", 6, 40)]
+	[InlineData("PinkWilda", 6, 20)]
+	[InlineData("YellowWilda", 4, 20)]
+	public void EachWildaLaunchesItsVolleyAndHidesItWhenHit(string name, float radius, int count)
+	{
+		GameObject bullet = Host.CreatePrefab("General/Charactors/Enemies/Wildas/" + name + "/" + name + "Bullet");
+		bullet.AddComponent<Rigidbody>().useGravity = false;
+		BoxCollider area = bullet.AddComponent<BoxCollider>();
+		area.size = Vector3.one * 0.2f;
+		area.isTrigger = true;
+		bullet.AddComponent<DamageEmitter>();
+		GameObject wilda = Enemy(name, new Vector3(0, 0.5f, 0));
+		var actor = wilda.GetComponent<BasicActor>();
+		var bullets = new List<Transform>();
+		foreach (Transform child in wilda.transform) if (child.rigidbody != null) bullets.Add(child);
+		Assert.Equal(count, bullets.Count);
+		Host.Step(2);
+		GameObject player = Player(new Vector3(0, 0.5f, radius + 0.3f));
+		Assert.False(RunUntil(() => actor.current != null && actor.current != "Fall", 1));
+
+		player.transform.position = new Vector3(0, 0.5f, radius - 0.3f);
+		var seen = new List<string>();
+		int most = 0;
+		bool up = false;
+		RunUntil(() =>
+		{
+			if (!seen.Contains(actor.current)) seen.Add(actor.current);
+			int shown = bullets.FindAll(b => b.gameObject.activeSelf).Count;
+			most = Mathf.Max(most, shown);
+			foreach (Transform b in bullets) up |= b.gameObject.activeSelf && Mathf.Abs(b.rigidbody.velocity.y) > 0.1f;
+			return shown == count;
+		}, 3);
+		Assert.Equal(count, most);
+		// Only the Yellow Wilda's volley is three-dimensional.
+		Assert.Equal(name == "YellowWilda", up);
+		Assert.Equal(3, wilda.GetComponent<DirectionParameter>().quadrant);
+
+		Strike(wilda.transform.position);
+		Assert.NotEqual("Launch", actor.current);
+		Assert.True(bullets.TrueForAll(b => !b.gameObject.activeSelf));
+		Assert.Empty(Host.exceptions);
+	}
+
+	// Each Dezo moves in its pattern while its view runs through its four frames.
+	[Theory]
+	[InlineData("Dezo")]
+	[InlineData("ChaseDezo")]
+	[InlineData("CircularDezo")]
+	[InlineData("LinearDezo")]
+	public void EachDezoMovesInItsPattern(string name)
+	{
+		GameObject prefab = Host.CreatePrefab("General/Charactors/Enemies/Dezos/" + name);
+		var view = new GameObject("DezoView");
+		view.transform.parent = prefab.transform;
+		view.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse"));
+		view.AddComponent<TextureCell>();
+		view.AddComponent<DezoView>();
+		prefab.AddComponent<Rigidbody>().drag = 1;
+		prefab.AddComponent<BoxCollider>();
+		Component logic = prefab.AddComponent(Type.GetType(name + "Logic, Assembly-CSharp"));
+		if (logic is CircularDezoLogic) ((CircularDezoLogic)logic).center = new Vector3(2, 0, 0);
+		if (logic is LinearDezoLogic) ((LinearDezoLogic)logic).direction = new Vector3(3, 0, 0);
+		Vector3 home = new Vector3(0, 0.5f, 0);
+		GameObject dezo = (GameObject)Object.Instantiate(prefab, home, Quaternion.identity);
+		GameObject player = Player(new Vector3(0, 0.5f, 6));
+		if (name == "Dezo") dezo.rigidbody.position = new Vector3(3, 0.5f, 0);
+		var cell = dezo.GetComponentInChildren<TextureCell>();
+		var frames = new HashSet<int>();
+		var path = new List<Vector3>();
+		float alpha = 1;
+		for (int i = 0; i < 360; i++)
+		{
+			Host.Step();
+			frames.Add(cell.horizontalIndex);
+			path.Add(dezo.transform.position - home);
+			alpha = Mathf.Min(alpha, cell.color.a);
+		}
+		Assert.Equal(new HashSet<int> { 0, 1, 2, 3 }, frames);
+		switch (name)
+		{
+			// Pulled back home.
+			case "Dezo": Assert.True(path[299].magnitude < 0.3f); break;
+			// Toward the player, at about 1.2 m/s.
+			case "ChaseDezo": Assert.InRange(path[59].z, 1, 1.5f); Assert.InRange(path[179].z, 3, 4.5f); break;
+			// Round the circle through home in 2 s.
+			case "CircularDezo": Assert.True((path[59] - new Vector3(4, 0, 0)).magnitude < 0.3f && path[119].magnitude < 0.3f); break;
+			// Out to its end, fades away, and fades in again at home.
+			case "LinearDezo": Assert.True(path.Exists(p => p.x > 2.9f) && alpha == 0 && path[239] == Vector3.zero); break;
+		}
+		Assert.Empty(Host.exceptions);
+	}
+
 	static float Sq(float x) { return x * x; }
 }
