@@ -13,7 +13,7 @@ public class EnemyGeneratorLogic : MonoBehaviour
     private void Awake()
     {
         ins = (GameObject)Instantiate(prefab, transform.position, Quaternion.identity);
-        ins.SetActiveRecursively(false);
+        ins.SetActive(false);
         param = ins.GetComponent<LifeParameter>();
         listener = PlayerListener.Attach(gameObject);
         listener.radius = radius;
@@ -26,14 +26,14 @@ public class EnemyGeneratorLogic : MonoBehaviour
             case GeneratorState.Prenatal:
                 if (!listener.Positive) break;
                 EnemyAppearEffect.Raise(transform.position);
-                ins.SetActiveRecursively(true);
+                ins.SetActive(true);
                 state = GeneratorState.Appeared;
                 break;
             case GeneratorState.Appeared:
                 if (ins == null || param.life <= 0) state = GeneratorState.Destroyed;
                 else if (!WorldSingleton.InLimit(ins.collider.bounds))
                 {
-                    ins.SetActiveRecursively(false);
+                    ins.SetActive(false);
                     ins.rigidbody.position = transform.position;
                     ins.rigidbody.velocity = Vector3.zero;
                     state = GeneratorState.Disappeared;
@@ -42,7 +42,7 @@ public class EnemyGeneratorLogic : MonoBehaviour
             case GeneratorState.Disappeared:
                 if (WorldSingleton.InLimit(transform.position))
                 {
-                    ins.SetActiveRecursively(true);
+                    ins.SetActive(true);
                     state = GeneratorState.Appeared;
                 }
                 break;

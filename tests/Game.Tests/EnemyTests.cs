@@ -18,8 +18,14 @@ public class EnemyTests : GameTest
 	}
 
 	// Root with Rigidbody (drag stands for the floor's friction), BoxCollider and <name>Logic; the child <view> draws the sprite sheet; other named children.
-	static GameObject Enemy(string name, Vector3 at, string view = null, params string[] children)
+	static GameObject Enemy(string name, Vector3 at, params string[] children)
 	{
+		return (GameObject)Object.Instantiate(Prefab(name, children), at, Quaternion.identity);
+	}
+
+	static GameObject Prefab(string name, params string[] children)
+	{
+		string view = null;
 		GameObject prefab = Host.CreatePrefab("General/Charactors/Enemies/" + name);
 		var viewObject = new GameObject(view ?? name + "View");
 		viewObject.transform.parent = prefab.transform;
@@ -30,14 +36,13 @@ public class EnemyTests : GameTest
 		prefab.AddComponent<Rigidbody>().drag = 1;
 		prefab.AddComponent<BoxCollider>();
 		prefab.AddComponent(Type.GetType(name + "Logic, Assembly-CSharp"));
-		return (GameObject)Object.Instantiate(prefab, at, Quaternion.identity);
+		return prefab;
 	}
 
 	// The player as the enemies meet it: its AllyEmitter on the root, its DamageListener on the "IoDamage" child.
 	static GameObject Player(Vector3 at)
 	{
 		var player = new GameObject("Io");
-		player.transform.position = at;
 		var damage = new GameObject("IoDamage");
 		damage.transform.parent = player.transform;
 		damage.transform.localPosition = Vector3.zero;
@@ -45,8 +50,15 @@ public class EnemyTests : GameTest
 		DamageListener.Attach(damage);
 		AllyEmitter.Attach(player);
 		WorldSingleton.playerObject = player;
-		WorldSingleton.playerPosition = at;
+		MoveTo(player, at);
 		return player;
+	}
+
+	// Where the player's logic would put it and tell the world.
+	static void MoveTo(GameObject player, Vector3 at)
+	{
+		player.transform.position = at;
+		WorldSingleton.playerPosition = at;
 	}
 
 	// The player's attack barrier, shown for two frames where it overlaps the enemy.
@@ -94,7 +106,7 @@ public class EnemyTests : GameTest
 		float high = name == "SkyPom" ? 2 : 0;
 		if (name == "WaterPom") Water(Vector3.zero);
 		Vector3 home = new Vector3(0, 0.5f + high, 0);
-		GameObject pom = Enemy(name, home, null, name == "RockPom" ? new[] { "Particle System" } : new string[0]);
+		GameObject pom = Enemy(name, home, name == "RockPom" ? new[] { "Particle System" } : new string[0]);
 		var actor = pom.GetComponent<BasicActor>();
 		Host.Step(2);
 		var cell = pom.GetComponentInChildren<TextureCell>();
@@ -235,6 +247,17 @@ public class EnemyTests : GameTest
 		Assert.Empty(Host.exceptions);
 	}
 
+	// A Wilda's bullet: a Rigidbody without gravity, a small trigger and the DamageEmitter that hurts the player.
+	static void Bullet(string wilda)
+	{
+		GameObject bullet = Host.CreatePrefab("General/Charactors/Enemies/Wildas/" + wilda + "/" + wilda + "Bullet");
+		bullet.AddComponent<Rigidbody>().useGravity = false;
+		BoxCollider area = bullet.AddComponent<BoxCollider>();
+		area.size = Vector3.one * 0.2f;
+		area.isTrigger = true;
+		bullet.AddComponent<DamageEmitter>();
+	}
+
 	// Each Wilda faces the player in its radius, charges and launches its volley of pooled bullets, and hides them when hit.
 	[Theory]
 	[InlineData("Wilda", 6, 40)]
@@ -245,12 +268,7 @@ public class EnemyTests : GameTest
 	[InlineData("YellowWilda", 4, 20)]
 	public void EachWildaLaunchesItsVolleyAndHidesItWhenHit(string name, float radius, int count)
 	{
-		GameObject bullet = Host.CreatePrefab("General/Charactors/Enemies/Wildas/" + name + "/" + name + "Bullet");
-		bullet.AddComponent<Rigidbody>().useGravity = false;
-		BoxCollider area = bullet.AddComponent<BoxCollider>();
-		area.size = Vector3.one * 0.2f;
-		area.isTrigger = true;
-		bullet.AddComponent<DamageEmitter>();
+		Bullet(name);
 		GameObject wilda = Enemy(name, new Vector3(0, 0.5f, 0));
 		var actor = wilda.GetComponent<BasicActor>();
 		var bullets = new List<Transform>();
@@ -329,6 +347,46 @@ public class EnemyTests : GameTest
 			// Out to its end, fades away, and fades in again at home.
 			case "LinearDezo": Assert.True(path.Exists(p => p.x > 2.9f) && alpha == 0 && path[239] == Vector3.zero); break;
 		}
+		Assert.Empty(Host.exceptions);
+	}
+
+	[Fact]
+	public void GeneratorSpawnsItsEnemyNearThePlayerBringsItBackWhenOutOfReachAndStopsOnceItIsKilled()
+	{
+		Bullet("Wilda");
+		GameObject wilda = Prefab("Wilda");
+		wilda.AddComponent<Spawned>();
+		GameObject prefab = Host.CreatePrefab("Generator");
+		prefab.AddComponent<EnemyGeneratorLogic>().prefab = wilda;
+		Vector3 home = new Vector3(0, 0.5f, 0);
+		Object.Instantiate(prefab, home, Quaternion.identity);
+		GameObject enemy = Spawned.all[0];
+		GameObject player = Player(new Vector3(8, 0.5f, 0));
+		Host.Step(5);
+		Assert.False(enemy.activeSelf);
+
+		MoveTo(player, new Vector3(4, 0.5f, 0));
+		Host.Step();
+		Assert.True(enemy.activeInHierarchy && enemy.transform.GetChild(0).gameObject.activeInHierarchy);
+		// Its pooled bullets stay hidden.
+		Assert.Equal(1, Array.FindAll(enemy.GetComponentsInChildren<Transform>(), t => t.gameObject.activeSelf && t.rigidbody != null).Length);
+
+		// Out of the active part of the world: hidden and put back, then shown again as its home is in reach.
+		enemy.rigidbody.position = new Vector3(0, 0.5f, 30);
+		Host.Step();
+		Assert.False(enemy.activeSelf);
+		Assert.Equal(home, enemy.transform.position);
+		Host.Step();
+		Assert.True(enemy.activeSelf);
+
+		Strike(home);
+		Host.Run(1);
+		Assert.True(enemy == null);
+		MoveTo(player, new Vector3(40, 0.5f, 0));
+		Host.Step(2);
+		MoveTo(player, new Vector3(4, 0.5f, 0));
+		Host.Step(2);
+		Assert.Single(Spawned.all);
 		Assert.Empty(Host.exceptions);
 	}
 
