@@ -17,20 +17,20 @@ public class EnemyTests : GameTest
 		floor.transform.position = new Vector3(0, -0.5f, 0);
 	}
 
-	// Root with Rigidbody (drag stands for the floor's friction), BoxCollider and <name>Logic; the child <view> draws the sprite sheet; other named children.
 	static GameObject Enemy(string name, Vector3 at, params string[] children)
 	{
 		return (GameObject)Object.Instantiate(Prefab(name, children), at, Quaternion.identity);
 	}
 
+	// Root with Rigidbody (drag stands for the floor's friction), BoxCollider and <name>Logic; the child <name>View
+	// draws the sprite sheet; other named children.
 	static GameObject Prefab(string name, params string[] children)
 	{
-		string view = null;
 		GameObject prefab = Host.CreatePrefab("General/Charactors/Enemies/" + name);
-		var viewObject = new GameObject(view ?? name + "View");
-		viewObject.transform.parent = prefab.transform;
-		viewObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse"));
-		viewObject.AddComponent(Type.GetType((view ?? name + "View") + ", Assembly-CSharp"));
+		var view = new GameObject(name + "View");
+		view.transform.parent = prefab.transform;
+		view.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse"));
+		view.AddComponent(Type.GetType(name + "View, Assembly-CSharp"));
 		foreach (string child in children) new GameObject(child).transform.parent = prefab.transform;
 		if (Array.IndexOf(children, "Particle System") >= 0) prefab.transform.FindChild("Particle System").gameObject.AddComponent<ParticleSystem>();
 		prefab.AddComponent<Rigidbody>().drag = 1;
@@ -72,7 +72,7 @@ public class EnemyTests : GameTest
 		Object.Destroy(barrier);
 	}
 
-	// Steps until the actor runs the action (or the time is up).
+	// Steps until done (or the time is up).
 	static bool RunUntil(Func<bool> done, float seconds)
 	{
 		for (float t = 0; t < seconds; t += Host.frameTime)
@@ -388,6 +388,48 @@ public class EnemyTests : GameTest
 		Host.Step(2);
 		Assert.Single(Spawned.all);
 		Assert.Empty(Host.exceptions);
+	}
+
+	[Fact]
+	public void DustShowsAfterAMomentShrinksOverItsLifeAndIsGone()
+	{
+		var dust = new GameObject("Dust");
+		dust.AddComponent<MeshRenderer>();
+		DustLogic logic = dust.AddComponent<DustLogic>();
+		logic.size = 2;
+		logic.lifeTime = 1;
+		Host.Run(0.1f);
+		Assert.False(dust.renderer.enabled);
+		Host.Run(0.6f);
+		Assert.True(dust.renderer.enabled);
+		Assert.InRange(dust.transform.localScale.x, 0.9f, 1.1f);
+		Host.Run(0.6f);
+		Assert.True(dust == null);
+	}
+
+	[Fact]
+	public void GeolecoSpreadsItsFloorDropsItsPillarThenShrinksBoth()
+	{
+		var geoleco = new GameObject("Geoleco");
+		geoleco.transform.position = new Vector3(0, 1, 0);
+		GameObject body = new GameObject("GeolecoBody"), floor = new GameObject("GeolecoFloor");
+		body.transform.parent = floor.transform.parent = geoleco.transform;
+		body.SetActive(false);
+		floor.SetActive(false);
+		geoleco.AddComponent<GeolecoLogic>().Raise();
+
+		Host.Run(0.25f);
+		Assert.True(floor.activeSelf && !body.activeSelf);
+		Assert.InRange(floor.transform.localScale.x, 1.8f, 2.2f);
+		Host.Run(0.75f);
+		Assert.True(body.activeSelf);
+		Assert.Equal(new Vector3(3, 100, 3), body.transform.localScale);
+		Assert.InRange(body.transform.position.y, 129, 133);
+		Host.Run(0.75f);
+		Assert.Equal(100.5f, body.transform.position.y);
+		Assert.InRange(body.transform.localScale.x, 1.3f, 1.7f);
+		Host.Run(0.35f);
+		Assert.False(body.activeSelf || floor.activeSelf);
 	}
 
 	static float Sq(float x) { return x * x; }
