@@ -1,7 +1,4 @@
-// using Extensions; を書くファイル (EntryLogic, ExitDoorLogic, GameConveyor ...) のための名前空間
+// 拡張メソッドの名前空間 (using Extensions; を置くファイルのため)
 namespace Extensions
 {
-	public static class Extensions
-	{
-	}
 }
