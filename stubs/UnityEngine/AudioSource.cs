@@ -5,7 +5,7 @@ namespace UnityEngine
 	{
 		AudioClip mClip;
 		float mVolume = 1f, mPitch = 1f, mTime;
-		bool mLoop, mPlayOnAwake = true, mPlaying;
+		bool mLoop, mPlaying;
 		AudioClip mLastOneShot;
 		int mOneShotCount;
 
@@ -13,7 +13,6 @@ namespace UnityEngine
 		public float volume { get { return mVolume; } set { mVolume = Mathf.Clamp01(value); } }
 		public float pitch { get { return mPitch; } set { mPitch = value; } }
 		public bool loop { get { return mLoop; } set { mLoop = value; } }
-		public bool playOnAwake { get { return mPlayOnAwake; } set { mPlayOnAwake = value; } }
 		public float time { get { return mTime; } set { mTime = value; } }
 		public bool isPlaying { get { return mPlaying; } }
 		// Read-back members (not Unity's): the clip of the last PlayOneShot and how many there were.
@@ -27,7 +26,6 @@ namespace UnityEngine
 			mTime = 0f;
 		}
 		public void Stop() { mPlaying = false; mTime = 0f; }
-		public void Pause() { mPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{

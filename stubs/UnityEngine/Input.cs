@@ -20,12 +20,9 @@ namespace UnityEngine
 		public static bool GetButtonDown(string name) { return Frame(downFrame, name) == Time.frameCount; }
 		public static bool GetButtonUp(string name) { return Frame(upFrame, name) == Time.frameCount; }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
-		public static bool GetKey(KeyCode key) { return GetButton(key.ToString()); }
-		public static bool GetKeyDown(KeyCode key) { return GetButtonDown(key.ToString()); }
 		public static bool GetKeyUp(KeyCode key) { return GetButtonUp(key.ToString()); }
 		public static bool GetMouseButton(int button) { return GetButton("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return GetButtonDown("mouse " + button); }
-		public static bool GetMouseButtonUp(int button) { return GetButtonUp("mouse " + button); }
 		public static void ResetInputAxes() { axes.Clear(); held.Clear(); }
 	}
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public Vector2[] uv { get { return (Vector2[])mUv.Clone(); } set { mUv = Copy(value); } }
 		public Color[] colors { get { return (Color[])mColors.Clone(); } set { mColors = Copy(value); } }
 		public int vertexCount { get { return mVertices.Length; } }
-		public int subMeshCount { get { return mSubMeshes.Length; } }
 		public Bounds bounds { get { return mBounds; } set { mBounds = value; } }
 
 		public int[] triangles
@@ -34,7 +33,6 @@ namespace UnityEngine
 			set { mSubMeshes = new int[][] { Copy(value) }; RecalculateBounds(); }
 		}
 
-		public int[] GetTriangles(int submesh) { return (int[])mSubMeshes[submesh].Clone(); }
 
 		public void Clear()
 		{
@@ -53,21 +51,6 @@ namespace UnityEngine
 			foreach (Vector3 v in mVertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
 			mBounds = new Bounds();
 			mBounds.SetMinMax(min, max);
-		}
-
-		public void RecalculateNormals()
-		{
-			var sum = new Vector3[mVertices.Length];
-			foreach (int[] tris in mSubMeshes)
-				for (int i = 0; i + 2 < tris.Length; i += 3)
-				{
-					int a = tris[i], b = tris[i + 1], c = tris[i + 2];
-					Vector3 face = Vector3.Cross(mVertices[b] - mVertices[a], mVertices[c] - mVertices[a]);
-					if (face.sqrMagnitude > 0f) face = face.normalized;
-					sum[a] += face; sum[b] += face; sum[c] += face;
-				}
-			for (int i = 0; i < sum.Length; i++) if (sum[i].sqrMagnitude > 0f) sum[i] = sum[i].normalized;
-			mNormals = sum;
 		}
 
 		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }

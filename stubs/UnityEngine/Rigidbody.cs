@@ -5,12 +5,10 @@ namespace UnityEngine
 	{
 		float m_Mass = 1f;
 		float m_Drag;
-		float m_AngularDrag = 0.05f;
 		bool m_UseGravity = true;
 		bool m_IsKinematic;
 		RigidbodyConstraints m_Constraints;
 		Vector3 m_Velocity;
-		Vector3 m_AngularVelocity;
 		Vector3 m_Acceleration;
 		Vector3 m_VelocityChange;
 		bool m_HasMoveTarget;
@@ -18,12 +16,10 @@ namespace UnityEngine
 
 		public float mass { get { return m_Mass; } set { m_Mass = value; } }
 		public float drag { get { return m_Drag; } set { m_Drag = value; } }
-		public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; } }
 		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 		public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-		public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
