@@ -27,31 +27,6 @@ public class ActorTests : GameTest
 		return (GameObject)Object.Instantiate(prefab, at, Quaternion.identity);
 	}
 
-	// The player as the enemies meet it: its AllyEmitter on the root, its DamageListener on the "IoDamage" child.
-	static GameObject Player(Vector3 at)
-	{
-		var player = new GameObject("Io");
-		player.transform.position = at;
-		var damage = new GameObject("IoDamage");
-		damage.transform.parent = player.transform;
-		damage.transform.localPosition = Vector3.zero;
-		damage.AddComponent<BoxCollider>().isTrigger = true;
-		DamageListener.Attach(damage);
-		AllyEmitter.Attach(player);
-		return player;
-	}
-
-	// The player's attack barrier, shown for a frame where it overlaps the enemy.
-	static void Strike(Vector3 at)
-	{
-		var barrier = new GameObject("IoBarrierView");
-		barrier.transform.position = at;
-		barrier.AddComponent<BoxCollider>().isTrigger = true;
-		AttackEmitter.Attach(barrier);
-		Host.Step(2);
-		Object.Destroy(barrier);
-	}
-
 	// The names of the actions the actor runs, in order, for the given time.
 	static List<string> Actions(BasicActor actor, float seconds)
 	{

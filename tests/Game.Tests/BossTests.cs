@@ -100,32 +100,6 @@ public class BossTests : GameTest
 		return (GameObject)Object.Instantiate(prefab, new Vector3(0, 0.5f, 8), Quaternion.identity);
 	}
 
-	// The player as the bosses meet it: its AllyEmitter on the root, its DamageListener on the "IoDamage" child.
-	static GameObject Player(Vector3 at)
-	{
-		var player = new GameObject("Io");
-		player.transform.position = at;
-		var damage = Child(player, "IoDamage");
-		damage.transform.localPosition = Vector3.zero;
-		damage.AddComponent<BoxCollider>().isTrigger = true;
-		DamageListener.Attach(damage);
-		AllyEmitter.Attach(player);
-		WorldSingleton.playerObject = player;
-		WorldSingleton.playerPosition = at;
-		return player;
-	}
-
-	// The player's attack barrier, shown for a frame where it overlaps the boss.
-	static void Strike(Vector3 at)
-	{
-		var barrier = new GameObject("IoBarrierView");
-		barrier.transform.position = at;
-		barrier.AddComponent<BoxCollider>().isTrigger = true;
-		AttackEmitter.Attach(barrier);
-		Host.Step(2);
-		Object.Destroy(barrier);
-	}
-
 	static void StepUntil(System.Func<bool> done, float seconds)
 	{
 		for (float t = 0; t < seconds && !done(); t += Host.frameTime) Host.Step();

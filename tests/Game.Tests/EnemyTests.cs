@@ -39,37 +39,11 @@ public class EnemyTests : GameTest
 		return prefab;
 	}
 
-	// The player as the enemies meet it: its AllyEmitter on the root, its DamageListener on the "IoDamage" child.
-	static GameObject Player(Vector3 at)
-	{
-		var player = new GameObject("Io");
-		var damage = new GameObject("IoDamage");
-		damage.transform.parent = player.transform;
-		damage.transform.localPosition = Vector3.zero;
-		damage.AddComponent<BoxCollider>().isTrigger = true;
-		DamageListener.Attach(damage);
-		AllyEmitter.Attach(player);
-		WorldSingleton.playerObject = player;
-		MoveTo(player, at);
-		return player;
-	}
-
 	// Where the player's logic would put it and tell the world.
 	static void MoveTo(GameObject player, Vector3 at)
 	{
 		player.transform.position = at;
 		WorldSingleton.playerPosition = at;
-	}
-
-	// The player's attack barrier, shown for two frames where it overlaps the enemy.
-	static void Strike(Vector3 at)
-	{
-		var barrier = new GameObject("IoBarrierView");
-		barrier.transform.position = at;
-		barrier.AddComponent<BoxCollider>().isTrigger = true;
-		AttackEmitter.Attach(barrier);
-		Host.Step(2);
-		Object.Destroy(barrier);
 	}
 
 	// Steps until done (or the time is up).

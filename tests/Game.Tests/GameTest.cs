@@ -47,4 +47,32 @@ public abstract class GameTest : IDisposable
 			if (source.lastOneShotClip != null && source.lastOneShotClip.name == clip) return true;
 		return false;
 	}
+
+	// A player as its logic leaves it for the others: the root with AllyEmitter, a child "IoDamage" with a trigger
+	// and the DamageListener; the world knows where it is.
+	protected static GameObject Player(Vector3 at)
+	{
+		var player = new GameObject("Io");
+		player.transform.position = at;
+		var damage = new GameObject("IoDamage");
+		damage.transform.parent = player.transform;
+		damage.transform.localPosition = Vector3.zero;
+		damage.AddComponent<BoxCollider>().isTrigger = true;
+		DamageListener.Attach(damage);
+		AllyEmitter.Attach(player);
+		WorldSingleton.playerObject = player;
+		WorldSingleton.playerPosition = at;
+		return player;
+	}
+
+	// The player's attack barrier, shown for two frames where it overlaps what is there.
+	protected static void Strike(Vector3 at)
+	{
+		var barrier = new GameObject("IoBarrierView");
+		barrier.transform.position = at;
+		barrier.AddComponent<BoxCollider>().isTrigger = true;
+		AttackEmitter.Attach(barrier);
+		Host.Step(2);
+		UnityEngine.Object.Destroy(barrier);
+	}
 }
