@@ -75,5 +75,11 @@ public class ScreenFlowTests : GameTest
 		Host.Step();
 		Assert.True(InputSingleton.getActionBegin(InputSingleton.PLAYER_LAYER));
 		Assert.False(InputSingleton.getActionBegin(InputSingleton.MENU_LAYER));
+
+		Host.Press("Keyboard X");
+		Host.SetAxis("Keyboard X", 1);
+		Host.Step();
+		Assert.Equal(new Vector3(1, 0, 0), InputSingleton.getDirection(InputSingleton.PLAYER_LAYER));
+		Assert.Equal(Vector3.zero, InputSingleton.getDirection(InputSingleton.MENU_LAYER));
 	}
 }

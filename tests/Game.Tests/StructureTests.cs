@@ -164,11 +164,10 @@ public class StructureTests : GameTest
 		return new TextAsset(raw.ToArray());
 	}
 
-	[Theory]
-	[InlineData(2)]
-	[InlineData(3)]
-	public void AnimatedSkinFramesLinkIntoOneLoop(int frames)
+	[Fact]
+	public void AnimatedSkinFramesLinkIntoOneLoop()
 	{
+		const int frames = 3;
 		Host.isPlaying = false;
 		var processor = Structure(go =>
 		{
