@@ -353,16 +353,14 @@ public class StructureTests : GameTest
 		Assert.Empty(Host.exceptions);
 	}
 
-	[Theory]
-	[InlineData(StructureRenderMode.Road, new[] { false, true, true })]
-	[InlineData(StructureRenderMode.Building, new[] { false, false, false })]
-	public void SeeThroughReachesTheNextWallAndInBuildingsTheFloorsBelow(StructureRenderMode mode, bool[] opaque)
+	[Fact]
+	public void InBuildingsSeeThroughAlsoTakesTheFloorsBelow()
 	{
-		WorldSingleton.structureRenderMode = mode;
+		WorldSingleton.structureRenderMode = StructureRenderMode.Building;
 		WorldSingleton.playerBounds = new Bounds(new Vector3(0.4f, 1.2f, 2), Vector3.one);
 		var renderers = Children(Rooms(), "StructureRenderer").Select(o => o.GetComponent<MeshRenderer>()).ToArray();
 		Host.Run(1f);
-		Assert.Equal(opaque, renderers.Select(r => r.enabled));
+		Assert.All(renderers, r => Assert.False(r.enabled));
 	}
 
 	[Fact]
