@@ -35,6 +35,7 @@ public static class WorldSingleton
 	public static void Reset(IntBounds[] blocks)
 	{
 		WorldSingleton.blocks = blocks;
+		locked.Clear();
 	}
 
 	//	from から side の向きに最初のブロックまでのセル数（なければ NaN）
@@ -69,22 +70,8 @@ public static class WorldSingleton
 		return distance;
 	}
 
-	//	ブロックが押さえているセル（シーンごと: temporaryObject が作り直されたら空にする）
-	private static System.Collections.Generic.HashSet<IntVector3> locks = new System.Collections.Generic.HashSet<IntVector3>();
-	private static GameObject lockScene = null;
-
-	private static System.Collections.Generic.HashSet<IntVector3> locked
-	{
-		get
-		{
-			if (lockScene == null)
-			{
-				lockScene = SystemSingleton.temporaryObject;
-				locks.Clear();
-			}
-			return locks;
-		}
-	}
+	//	ブロックが押さえているセル（Reset で新しい地形になると空にする）
+	private static System.Collections.Generic.HashSet<IntVector3> locked = new System.Collections.Generic.HashSet<IntVector3>();
 
 	//	地形にも他のブロックにもふさがれていないか
 	public static bool Lockable(IntVector3 cell)
