@@ -37,7 +37,7 @@ public class TimerGauge : MonoBehaviour
 	void LateUpdate()
 	{
 		float rate = maxTime > 0 ? Mathf.Clamp01(time / maxTime) : 0;
-		if (Camera.main != null) gauge.position = GraphicsSingleton.WorldToScreen(transform.position + Vector3.up * 0.8f);
+		gauge.position = GraphicsSingleton.WorldToScreen(transform.position + Vector3.up * 0.8f);
 		gauge.Clear();
 		gauge.AddRectangle(new Rect(-WIDTH / 2, 0, WIDTH * rate, HEIGHT), new Rect(0, 0, rate, 1));
 	}

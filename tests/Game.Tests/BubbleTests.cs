@@ -17,29 +17,24 @@ public class BubbleTests : GameTest
 		World(new Vector3(0, 1, 0));
 	}
 
-	// The floor (cells at y = 0, top at 0.5) and the player as the stage objects meet it: its Rigidbody, body and AllyEmitter
-	// on the root, the DamageListener on "IoDamage", the attack on "IoBarrierView" (its AttackEmitter on only while attacking).
+	// The floor (cells at y = 0, top at 0.5), the main camera, and the player as the stage objects meet it: GameTest's
+	// Player with its Rigidbody and body, and its attack on the "IoBarrierView" child (its AttackEmitter on only while attacking).
 	void World(Vector3 at)
 	{
 		var floor = new GameObject("Floor");
 		floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
-		player = new GameObject("Io");
-		player.transform.position = at;
-		foreach (string name in new[] { "IoDamage", "IoBarrierView" })
-		{
-			var child = new GameObject(name);
-			child.transform.parent = player.transform;
-			child.transform.localPosition = Vector3.zero;
-			var area = child.AddComponent<BoxCollider>();
-			area.isTrigger = true;
-			area.size = Vector3.one * (name == "IoDamage" ? 1 : 2.4f);
-		}
-		DamageListener.Attach(player.transform.FindChild("IoDamage").gameObject);
-		attack = AttackEmitter.Attach(player.transform.FindChild("IoBarrierView").gameObject);
+		new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
+		player = Player(at);
+		var barrier = new GameObject("IoBarrierView");
+		barrier.transform.parent = player.transform;
+		barrier.transform.localPosition = Vector3.zero;
+		var area = barrier.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.size = Vector3.one * 2.4f;
+		attack = AttackEmitter.Attach(barrier);
 		attack.enabled = false;
 		player.AddComponent<Rigidbody>();
 		player.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1, 0.6f);
-		AllyEmitter.Attach(player);
 		Stand(at);
 	}
 
