@@ -6,8 +6,12 @@ using UnityEngine;
 using Xunit;
 
 // What the doors, entries and the hub read of the player: issue 6's player logic tells the world where it is each frame.
+// count: the players alive.
 public class PlayerBody : MonoBehaviour
 {
+	public static int count;
+	void Awake() { count++; Update(); }
+	void OnDestroy() { count--; }
 	void Update()
 	{
 		WorldSingleton.playerObject = gameObject;
@@ -21,6 +25,8 @@ public class DoorTests : GameTest
 	const string Io = "General/Charactors/Players/Io/Io", Nao = "General/Charactors/Players/Nao/Nao";
 	const string IoStart = "General/Charactors/Players/IoStart/IoStart";
 
+	CentralLogic hub;
+
 	public DoorTests()
 	{
 		ProgressSingleton.exitInfo = null;
@@ -31,7 +37,7 @@ public class DoorTests : GameTest
 			prefab.AddComponent<Rigidbody>().useGravity = false;
 			prefab.AddComponent<PlayerBody>();
 		}
-		Host.RegisterScene("CentralScene", () => Hub());
+		Host.RegisterScene("CentralScene", () => hub = Hub());
 		Host.RegisterScene("Stage1Scene", () =>
 		{
 			Put<Commenter>("StageEntry", Vector3.zero, c => { c.text = new[] { "1 HELLO" }; c.gameObject.AddComponent<StageEntryLogic>(); });
@@ -65,9 +71,9 @@ public class DoorTests : GameTest
 	}
 
 	// The hub as CentralScene holds it: entry i (0..7) at (4i,0,0); stage i's door, cleared door and gauge at (4i,0,2).
-	static void Hub()
+	static CentralLogic Hub()
 	{
-		Put<CentralLogic>("Central", Vector3.zero, central =>
+		return Put<CentralLogic>("Central", Vector3.zero, central =>
 		{
 			central.gameObject.AddComponent<GameBackground>();
 			central.startEntries = Enumerable.Range(0, 8).Select(i => Put<StartEntryLogic>("StartEntry", new Vector3(4 * i, 0, 0), null, false).gameObject).ToArray();
@@ -77,14 +83,13 @@ public class DoorTests : GameTest
 			central.startDoorsCleared = Enumerable.Range(1, 6).Select(i => Off("ClearedDoor")).ToArray();
 		});
 	}
-	static CentralLogic TheHub() { return Live("Central").Single().GetComponent<CentralLogic>(); }
 
 	static StartGaugeLogic Gauge(int stage, Vector3 at, bool active = true)
 	{
 		return Put<StartGaugeLogic>("StartGauge", at, g => g.stage = stage, active);
 	}
 
-	// Live objects of the stand-in by name (the test's view of the scene's hierarchy).
+	// Live objects of the stand-in by name: the stage title, which no object of the game holds.
 	static List<GameObject> Live(string name)
 	{
 		var all = (List<GameObject>)typeof(GameObject).Assembly.GetType("UnityEngine.Engine").GetField("objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -101,9 +106,8 @@ public class DoorTests : GameTest
 
 	static GameObject ThePlayer()
 	{
-		var players = Live("Io(Clone)").Concat(Live("Nao(Clone)")).Concat(Live("IoStart(Clone)")).ToList();
-		Assert.Single(players);
-		return players[0];
+		Assert.Equal(1, PlayerBody.count);
+		return WorldSingleton.playerObject;
 	}
 	static int Sounds()
 	{
@@ -148,7 +152,7 @@ public class DoorTests : GameTest
 
 		WalkTo(new Vector3(30.3f, 0, 0));
 		Host.Step(5);
-		Assert.Empty(Live("Io(Clone)"));
+		Assert.Equal(0, PlayerBody.count);
 		Assert.True(Played("DoorSound"));
 		Assert.Equal(1, Sounds());
 		Assert.Equal("Stage1bScene", ProgressSingleton.GameData.Scene);
@@ -228,7 +232,7 @@ public class DoorTests : GameTest
 		Host.Run(2.2f);
 		Assert.Equal("CentralScene", loaded.Last());
 		Assert.Equal(new Vector3(12, 0, 0), ThePlayer().transform.position);   // given up: back at stage 3, nothing pops
-		Assert.Empty(Live("Particle3"));
+		Assert.False(hub.particles[3].activeSelf);
 		Assert.Null(ProgressSingleton.exitInfo);
 
 		Host.LoadScene("RestartScene");
@@ -250,19 +254,18 @@ public class DoorTests : GameTest
 		ProgressSingleton.StageData.Time += 80;
 		ProgressSingleton.ExitStage();
 		Host.LoadScene("CentralScene");
-		CentralLogic central = TheHub();
 
-		bool[] gauges = central.startGauges.Select(g => g.activeSelf).ToArray();
+		bool[] gauges = hub.startGauges.Select(g => g.activeSelf).ToArray();
 		Assert.Equal(new[] { true, true, true, false, false, false }, gauges);
-		Assert.Equal(new[] { false, false, true, false, false, false, false }, central.startDoors.Select(g => g.activeSelf).ToArray());
-		Assert.Equal(new[] { true, true, false, false, false, false }, central.startDoorsCleared.Select(g => g.activeSelf).ToArray());
+		Assert.Equal(new[] { false, false, true, false, false, false, false }, hub.startDoors.Select(g => g.activeSelf).ToArray());
+		Assert.Equal(new[] { true, true, false, false, false, false }, hub.startDoorsCleared.Select(g => g.activeSelf).ToArray());
 		Assert.Equal(new Vector3(8, 0, 0), ThePlayer().transform.position);
-		Assert.True(central.particles[2].activeSelf);
+		Assert.True(hub.particles[2].activeSelf);
 		Assert.True(Played("NextStageSound"));
 		Assert.Null(ProgressSingleton.exitInfo);
 
 		// the gauge at stage 2's door, next to the player: the new time and star 2 swell for the scene's first second
-		StartGaugeLogic gauge = central.startGauges[1].GetComponent<StartGaugeLogic>();
+		StartGaugeLogic gauge = hub.startGauges[1].GetComponent<StartGaugeLogic>();
 		GUIVertices stars = gauge.GetComponents<GUIVertices>()[1];
 		Host.Run(0.5f);
 		Assert.Equal(0.08f, Width(stars, 0), 3);
@@ -275,10 +278,9 @@ public class DoorTests : GameTest
 		ProgressSingleton.GameOverGame();
 		Host.LoadScene("CentralScene");
 		Host.Step();
-		central = TheHub();
 		Assert.Equal(Vector3.zero, ThePlayer().transform.position);
-		Assert.Equal("StartBackMaterial2", central.GetComponent<GameBackground>().material.name);
-		Assert.False(central.particles[2].activeSelf);
+		Assert.Equal("StartBackMaterial2", hub.GetComponent<GameBackground>().material.name);
+		Assert.False(hub.particles[2].activeSelf);
 	}
 
 	[Fact]
