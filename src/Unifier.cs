@@ -1,10 +1,8 @@
 using UnityEngine;
-using System.Collections.Generic;
 
-//	DestroyForever で消したものは、シーンを読み直しても出てこない
+//	DestroyForever で消したものは、そのステージの間（シーンを読み直しても）出てこない
 public class Unifier : MonoBehaviour
 {
-	private static HashSet<string> gone = new HashSet<string>();
 	private string key;
 
 	public static Unifier Attach(GameObject obj)
@@ -15,13 +13,13 @@ public class Unifier : MonoBehaviour
 
 	void Awake()
 	{
-		key = Application.loadedLevelName + "/" + name + "/" + transform.position;
-		if (gone.Contains(key)) Destroy(gameObject);
+		key = "Unifier/" + Application.loadedLevelName + "/" + name + "/" + transform.position;
+		if (ProgressSingleton.StageUserData.ReadBool(key, false)) Destroy(gameObject);
 	}
 
 	public void DestroyForever()
 	{
-		gone.Add(key);
+		ProgressSingleton.StageUserData.WriteBool(key, true);
 		Destroy(gameObject);
 	}
 }

@@ -119,7 +119,6 @@ public class ActorTests : GameTest
 	{
 		GameObject pom = Pom(new Vector3(0, 0.5f, 0));
 		GameObject player = Player(new Vector3(0.8f, 0.5f, 0));
-		WorldSingleton.playerObject = player;
 		ProgressSingleton.StageData.Life = 0.5f;
 		var hurt = player.GetComponentInChildren<DamageListener>();
 		Host.Step(2);
@@ -181,6 +180,29 @@ public class ActorTests : GameTest
 
 		listener.enabled = false;
 		for (int i = 0; i < 5; i++, Host.Step()) Assert.Equal(0f, listener.damage);
+	}
+
+	[Fact]
+	public void WhatIsDestroyedForeverStaysGoneWhenTheSceneLoadsAgainUntilTheStageIsLeft()
+	{
+		GameObject prefab = Host.CreatePrefab("General/Bubbles/LifeBubble/LifeBubble");
+		prefab.AddComponent<Rigidbody>().useGravity = false;
+		prefab.AddComponent<BoxCollider>();
+		prefab.AddComponent<LifeBubbleLogic>();
+		Vector3 at = new Vector3(0, 1.2f, 0);
+		LifeBubbleLogic bubble = null;
+		Host.RegisterScene("Stage", () => bubble = ((GameObject)Object.Instantiate(prefab, at, Quaternion.identity)).GetComponent<LifeBubbleLogic>());
+		Host.LoadScene("Stage");
+		Strike(at);
+		Assert.True(bubble == null);
+
+		Host.LoadScene("Stage");
+		Host.Step();
+		Assert.True(bubble == null);
+		ProgressSingleton.ExitStage();
+		Host.LoadScene("Stage");
+		Host.Step();
+		Assert.True(bubble != null);
 	}
 
 	[Fact]
