@@ -1,18 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using Spawned = EnemyTests.Spawned;
 
 // The boss entry, IoShadow and Nao with their attacks, the boss bullets and copies, through prefabs built as the game loads them.
 public class BossTests : GameTest
 {
 	const string NAO = "General/Charactors/Bosses/Nao/";
-
-	// Sits on a prefab so that a test can find the clones the game made of it.
-	class Spawned : MonoBehaviour
-	{
-		public static readonly List<GameObject> all = new List<GameObject>();
-		void Awake() { all.Add(gameObject); }
-	}
 
 	static List<GameObject> Clones(string name)
 	{

@@ -143,8 +143,8 @@ public class EnemyTests : GameTest
 		Assert.Empty(Host.exceptions);
 	}
 
-	// Records each object made from a prefab that carries it.
-	class Spawned : MonoBehaviour
+	// Records each object made from a prefab that carries it (the boss tests use it too).
+	internal class Spawned : MonoBehaviour
 	{
 		public static readonly List<GameObject> all = new List<GameObject>();
 		void Awake() { all.Add(gameObject); }

@@ -398,11 +398,11 @@ public class PlayerTests : GameTest
 		Assert.Equal(Vector3.zero, input.direction);
 		Assert.True(input.actioning && !input.moving);
 
-		// The walk view drops dust under it at each tick while it shows; a water probe where the dust lands finds it.
+		// The walk view drops dust under it at each tick while it shows.
 		var root = new GameObject("Dezo");
 		GameObject dust = Host.CreatePrefab("Dust");
-		dust.AddComponent<BoxCollider>().isTrigger = true;
-		dust.AddComponent<WaterEmitter>();
+		EnemyTests.Spawned.all.Clear();
+		dust.AddComponent<EnemyTests.Spawned>();
 		GameObject stop = Child(root, "Stop"), walk = Child(root, "Walk");
 		foreach (GameObject view in new[] { stop, walk })
 		{
@@ -412,18 +412,17 @@ public class PlayerTests : GameTest
 		}
 		stop.AddComponent<PlayerStopView>();
 		walk.AddComponent<PlayerWalkView>().DustPrefab = dust;
-		var probe = new GameObject("Probe").AddComponent<WaterListener>();
 		root.BroadcastMessage("FollowState", "Stop", SendMessageOptions.DontRequireReceiver);
 		root.BroadcastMessage("FollowDirection", 2, SendMessageOptions.DontRequireReceiver);
 		Host.Run(0.6f);
 		Assert.True(stop.renderer.enabled && !walk.renderer.enabled);
 		Assert.Equal(2, walk.GetComponent<TextureCell>().verticalIndex);
 		Assert.Equal(2, stop.GetComponent<TextureCell>().horizontalIndex);
-		Assert.False(probe.positive);
+		Assert.Empty(EnemyTests.Spawned.all);
 
 		root.BroadcastMessage("FollowState", "Walk", SendMessageOptions.DontRequireReceiver);
 		Host.Run(0.3f);
 		Assert.True(walk.renderer.enabled && !stop.renderer.enabled);
-		Assert.True(probe.positive);
+		Assert.Equal(Vector3.zero, EnemyTests.Spawned.all[0].transform.position);
 	}
 }
