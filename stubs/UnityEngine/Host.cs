@@ -70,7 +70,7 @@ namespace UnityEngine
 			SceneLoaded = null;
 			quitRequested = false;
 			Input.held.Clear(); Input.downFrame.Clear(); Input.upFrame.Clear(); Input.axes.Clear();
-			Input.touches = new Touch[0];
+			Input.touches = new Touch[0]; Input.mousePosition = Vector3.zero; Input.mouseUpFrame = -1;
 			Time.timeField = Time.deltaTimeField = 0f;
 			Time.fixedTime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
 			Application.isPlaying = true;
