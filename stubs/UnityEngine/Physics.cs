@@ -9,7 +9,7 @@ namespace UnityEngine
 		const float ContactOffset = 0.001f;
 
 		static Vector3 s_Gravity = new Vector3(0f, -9.81f, 0f);
-		static Dictionary<(int, int, bool), Contact> s_Contacts = new Dictionary<(int, int, bool), Contact>();
+		static HashSet<(int, int, bool)> s_Contacts = new HashSet<(int, int, bool)>();
 
 		public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
 
@@ -18,14 +18,13 @@ namespace UnityEngine
 			public Collider a, b;
 			public Rigidbody bodyA, bodyB;
 			public bool trigger;
-			public Vector3 velocityA, velocityB;
 		}
 
 		// Forgets gravity changes and the contacts of the last step (for a fresh start of the loop).
 		internal static void ResetState()
 		{
 			s_Gravity = new Vector3(0f, -9.81f, 0f);
-			s_Contacts = new Dictionary<(int, int, bool), Contact>();
+			s_Contacts = new HashSet<(int, int, bool)>();
 		}
 
 		internal static void Simulate(float dt)
@@ -42,7 +41,7 @@ namespace UnityEngine
 				bodies.Add(c.attachedRigidbody);
 			}
 
-			Dictionary<(int, int, bool), Contact> current = new Dictionary<(int, int, bool), Contact>();
+			HashSet<(int, int, bool)> current = new HashSet<(int, int, bool)>();
 			List<Contact> found = new List<Contact>();
 			List<(float volume, int index)> candidates = new List<(float, int)>();
 			for (int i = 0; i < colliders.Count; i++)
@@ -66,30 +65,21 @@ namespace UnityEngine
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && (bodyA.isKinematic && (bodyB == null || bodyB.isKinematic))) continue;
 					(int, int, bool) key = Key(a, b, trigger);
-					if (current.ContainsKey(key)) continue;
+					if (current.Contains(key)) continue;
 					Bounds ba = a.bounds, bb = b.bounds;
 					float unused;
 					if (!Touching(ba, bb, out unused)) continue;
-					Contact contact = new Contact { a = a, b = b, bodyA = bodyA, bodyB = bodyB, trigger = trigger,
-						velocityA = bodyA.velocity, velocityB = bodyB != null ? bodyB.velocity : Vector3.zero };
+					Contact contact = new Contact { a = a, b = b, bodyA = bodyA, bodyB = bodyB, trigger = trigger };
 					if (!trigger) Separate(bodyA, bodyB, ba, bb);
-					current[key] = contact;
+					current.Add(key);
 					found.Add(contact);
 				}
 			}
 
-			Dictionary<(int, int, bool), Contact> previous = s_Contacts;
+			HashSet<(int, int, bool)> previous = s_Contacts;
 			s_Contacts = current;
 			foreach (Contact contact in found)
-				Send(contact, previous.ContainsKey(Key(contact.a, contact.b, contact.trigger)) ? "Stay" : "Enter");
-			foreach (KeyValuePair<(int, int, bool), Contact> pair in previous)
-			{
-				Contact contact = pair.Value;
-				if (current.ContainsKey(pair.Key) || contact.a == null || contact.b == null) continue;
-				if (contact.bodyA != null) contact.velocityA = contact.bodyA.velocity;
-				if (contact.bodyB != null) contact.velocityB = contact.bodyB.velocity;
-				Send(contact, "Exit");
-			}
+				Send(contact, previous.Contains(Key(contact.a, contact.b, contact.trigger)) ? "Stay" : "Enter");
 		}
 
 		static (int, int, bool) Key(Collider a, Collider b, bool trigger)
@@ -164,8 +154,8 @@ namespace UnityEngine
 			}
 			else
 			{
-				SendTo(contact.a, contact.bodyA, "OnCollision" + phase, new Collision(contact.b, contact.bodyB, contact.velocityB - contact.velocityA));
-				SendTo(contact.b, contact.bodyB, "OnCollision" + phase, new Collision(contact.a, contact.bodyA, contact.velocityA - contact.velocityB));
+				SendTo(contact.a, contact.bodyA, "OnCollision" + phase, new Collision(contact.b, contact.bodyB));
+				SendTo(contact.b, contact.bodyB, "OnCollision" + phase, new Collision(contact.a, contact.bodyA));
 			}
 		}
 
