@@ -4,14 +4,13 @@ namespace UnityEngine
 	public sealed class AudioSource : Behaviour
 	{
 		AudioClip mClip;
-		float mVolume = 1f, mPitch = 1f, mTime;
+		float mVolume = 1f, mTime;
 		bool mLoop, mPlaying;
 		AudioClip mLastOneShot;
 		int mOneShotCount;
 
 		public AudioClip clip { get { return mClip; } set { mClip = value; } }
 		public float volume { get { return mVolume; } set { mVolume = Mathf.Clamp01(value); } }
-		public float pitch { get { return mPitch; } set { mPitch = value; } }
 		public bool loop { get { return mLoop; } set { mLoop = value; } }
 		public float time { get { return mTime; } set { mTime = value; } }
 		public bool isPlaying { get { return mPlaying; } }

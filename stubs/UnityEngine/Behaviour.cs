@@ -16,6 +16,6 @@ namespace UnityEngine
 				if (value) Engine.Activate(this); else Engine.Deactivate(this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return mEnabled && Engine.IsLive(gameObject); } }
+		internal bool isActiveAndEnabled { get { return mEnabled && Engine.IsLive(gameObject); } }
 	}
 }

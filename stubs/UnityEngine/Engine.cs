@@ -54,7 +54,6 @@ namespace UnityEngine
 			}
 			return found;
 		}
-		internal static bool Has(Component c, string name) { return Methods(c.GetType(), name).Length > 0; }
 
 		internal static bool Call(Component c, string name, object arg = null, bool withArg = false)
 		{

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public static Event current { get; internal set; }
 		public EventType rawType { get; private set; }
-		public EventType type { get { return rawType; } }
 		internal Event(EventType type) { rawType = type; }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.EventType); not Unity's code.
 namespace UnityEngine
 {
-	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8 }
+	public enum EventType { MouseUp = 1, Repaint = 7 }
 }

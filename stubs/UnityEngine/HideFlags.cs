@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.HideFlags); not Unity's code.
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { None = 0, HideInHierarchy = 1, NotEditable = 8 }
 }

@@ -20,18 +20,5 @@ namespace UnityEngine
 		{
 			if (index >= 0 && index < mPositions.Length) mPositions[index] = position;
 		}
-
-		public override Bounds bounds
-		{
-			get
-			{
-				if (mPositions.Length == 0) return new Bounds(transform.position, Vector3.zero);
-				var b = new Bounds(World(mPositions[0]), Vector3.zero);
-				foreach (Vector3 p in mPositions) b.Encapsulate(World(p));
-				return b;
-			}
-		}
-
-		Vector3 World(Vector3 p) { return mUseWorldSpace ? p : transform.TransformPoint(p); }
 	}
 }

@@ -33,12 +33,5 @@ namespace UnityEngine
 		public Texture GetTexture(string propertyName) { Texture t; return mTextures.TryGetValue(propertyName, out t) ? t : null; }
 		public void SetColor(string propertyName, Color color) { mColors[propertyName] = color; }
 		public Color GetColor(string propertyName) { Color c; return mColors.TryGetValue(propertyName, out c) ? c : new Color(0f, 0f, 0f, 0f); }
-
-		protected internal override void OnCloned()
-		{
-			mTextures = new Dictionary<string, Texture>(mTextures);
-			mColors = new Dictionary<string, Color>(mColors);
-			owner = null;
-		}
 	}
 }

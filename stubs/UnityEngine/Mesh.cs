@@ -54,7 +54,6 @@ namespace UnityEngine
 		}
 
 		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
 		{
 			var parts = new List<CombineInstance>();
@@ -113,7 +112,7 @@ namespace UnityEngine
 			return copy;
 		}
 
-		protected internal override void OnCloned()
+		void OnCloned()
 		{
 			mVertices = Copy(mVertices); mNormals = Copy(mNormals); mUv = Copy(mUv); mColors = Copy(mColors);
 			var subs = new int[mSubMeshes.Length][];

@@ -37,29 +37,11 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
 		}
 
-		protected internal virtual void OnCloned() { }
-
-		public static Object Instantiate(Object original)
-		{
-			if (original is GameObject) return Clone((GameObject)original, null);
-			if (original is Component)
-			{
-				Component c = (Component)original;
-				GameObject go = Clone(c.gameObject, null);
-				return go.components[c.gameObject.components.IndexOf(c)];
-			}
-			Object copy = (Object)original.MemberwiseClone();
-			copy.id = ++nextId;
-			copy.name = original.name + "(Clone)";
-			copy.OnCloned();
-			return copy;
-		}
+		// The game clones GameObjects only (prefabs and scene objects).
+		public static Object Instantiate(Object original) { return Clone((GameObject)original, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			if (original is GameObject) return Clone((GameObject)original, t => { t.position = position; t.rotation = rotation; });
-			Object copy = Instantiate(original);
-			if (copy is Component) { ((Component)copy).transform.position = position; ((Component)copy).transform.rotation = rotation; }
-			return copy;
+			return Clone((GameObject)original, t => { t.position = position; t.rotation = rotation; });
 		}
 
 		static GameObject Clone(GameObject original, Action<Transform> place)

@@ -32,38 +32,6 @@ namespace UnityEngine
 
 		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-		// The Euler angles (degrees, each in [0, 360)) that Euler() turns back into this rotation.
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				double n = Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
-				if (n == 0.0) return Vector3.zero;
-				double qx = x / n, qy = y / n, qz = z / n, qw = w / n;
-				double m12 = 2.0 * (qy * qz - qw * qx);
-				double m02 = 2.0 * (qx * qz + qw * qy), m22 = 1.0 - 2.0 * (qx * qx + qy * qy);
-				double cos = Math.Sqrt(m02 * m02 + m22 * m22);
-				double ex = Math.Atan2(-m12, cos);
-				double ey = cos > 1e-9 ? Math.Atan2(m02, m22) : Math.Atan2(-2.0 * (qx * qz - qw * qy), 1.0 - 2.0 * (qy * qy + qz * qz));
-				// z is what is left once the y and x turns are undone; this stays exact near straight up or down.
-				double sx = Math.Sin(ex / 2), cx = Math.Cos(ex / 2), sy = Math.Sin(ey / 2), cy = Math.Cos(ey / 2);
-				double X = cy * sx, Y = sy * cx, Z = -sy * sx, W = cy * cx;
-				double rw = W * qw + X * qx + Y * qy + Z * qz;
-				double rz = W * qz - X * qy + Y * qx - Z * qw;
-				double ez = 2.0 * Math.Atan2(rz, rw);
-				return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
-			}
-			set { this = Euler(value); }
-		}
-
-		static float WrapDegrees(double radians)
-		{
-			double d = radians * 180.0 / Math.PI % 360.0 + 0.0;
-			if (d < 0) d += 360.0;
-			float f = (float)d;
-			return f >= 360f ? 0f : f;
-		}
-
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -120,8 +88,6 @@ namespace UnityEngine
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(
@@ -142,9 +108,6 @@ namespace UnityEngine
 				v.y + q.w * ty + (q.z * tx - q.x * tz),
 				v.z + q.w * tz + (q.x * ty - q.y * tx));
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public override bool Equals(object other)
 		{

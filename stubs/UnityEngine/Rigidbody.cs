@@ -21,7 +21,6 @@ namespace UnityEngine
 		public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void MovePosition(Vector3 position)
 		{

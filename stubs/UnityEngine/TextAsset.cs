@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.TextAsset): the bytes of a file the project ships; not Unity's code.
-using System.Text;
-
 namespace UnityEngine
 {
 	public class TextAsset : Object
@@ -12,6 +10,5 @@ namespace UnityEngine
 		public TextAsset(byte[] bytes) { mBytes = (byte[])bytes.Clone(); }
 
 		public byte[] bytes { get { return (byte[])mBytes.Clone(); } }
-		public string text { get { return Encoding.UTF8.GetString(mBytes).TrimStart('\uFEFF'); } }
 	}
 }

@@ -28,7 +28,5 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
-
-		protected internal override void OnCloned() { mPixels = (Color[])mPixels.Clone(); }
 	}
 }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public struct Touch
 	{
-		public Vector2 position;
 		public Vector2 deltaPosition;
 	}
 }
