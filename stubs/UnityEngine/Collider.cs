@@ -28,20 +28,6 @@ namespace UnityEngine
 		// The collider's box in its own space; a plain Collider has none.
 		internal virtual Bounds LocalBounds() { return new Bounds(Vector3.zero, Vector3.zero); }
 
-		public Bounds bounds
-		{
-			get
-			{
-				Bounds local = LocalBounds();
-				Vector3 min = local.min, max = local.max;
-				Bounds world = new Bounds(transform.TransformPoint(min), Vector3.zero);
-				for (int i = 1; i < 8; i++)
-				{
-					Vector3 corner = new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z);
-					world.Encapsulate(transform.TransformPoint(corner));
-				}
-				return world;
-			}
-		}
+		public Bounds bounds { get { return transform.TransformBounds(LocalBounds()); } }
 	}
 }

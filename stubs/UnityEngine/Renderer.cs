@@ -31,19 +31,12 @@ namespace UnityEngine
 			set { mSharedMaterial = value; }
 		}
 
-		public virtual Bounds bounds
+		public Bounds bounds
 		{
 			get
 			{
 				MeshFilter filter = GetComponent<MeshFilter>();
-				Mesh mesh = filter == null ? null : filter.sharedMesh;
-				if (mesh == null) return new Bounds(transform.position, Vector3.zero);
-				Bounds local = mesh.bounds;
-				Vector3 min = local.min, max = local.max;
-				var world = new Bounds(transform.TransformPoint(min), Vector3.zero);
-				for (int i = 1; i < 8; i++)
-					world.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
-				return world;
+				return transform.TransformBounds(filter == null || filter.sharedMesh == null ? new Bounds() : filter.sharedMesh.bounds);
 			}
 		}
 	}

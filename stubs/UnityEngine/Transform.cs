@@ -71,6 +71,15 @@ namespace UnityEngine
 			Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return mParent == null ? v : mParent.TransformPoint(v);
 		}
+		// The world box around a box given in this transform's space (the bounds of colliders and renderers).
+		internal Bounds TransformBounds(Bounds local)
+		{
+			Vector3 min = local.min, max = local.max;
+			var world = new Bounds(TransformPoint(min), Vector3.zero);
+			for (int i = 1; i < 8; i++)
+				world.Encapsulate(TransformPoint(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
+			return world;
+		}
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 v = mParent == null ? p : mParent.InverseTransformPoint(p);
