@@ -62,16 +62,23 @@ namespace UnityEngine
 			get { return mParent == null ? localRotation : mParent.rotation * localRotation; }
 			set { localRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return mParent == null ? v : mParent.TransformPoint(v);
+		}
+		// The world box around a box given in this transform's space (the bounds of colliders and renderers).
+		internal Bounds TransformBounds(Bounds local)
+		{
+			Vector3 min = local.min, max = local.max;
+			var world = new Bounds(TransformPoint(min), Vector3.zero);
+			for (int i = 1; i < 8; i++)
+				world.Encapsulate(TransformPoint(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
+			return world;
 		}
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
@@ -80,12 +87,10 @@ namespace UnityEngine
 			return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
 		}
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
-		public void LookAt(Vector3 target, Vector3 up)
+		public void LookAt(Vector3 target)
 		{
 			Vector3 d = target - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, up);
+			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
 		}
-		public void LookAt(Transform target) { LookAt(target.position); }
 	}
 }
