@@ -146,7 +146,7 @@ namespace UnityEngine
 		{
 			foreach (Behaviour b in LiveBehaviours())
 			{
-				if (b.destroyed || !b.enabled || !IsLive(b.gameObject) || b.started == starting || !Runs(b)) continue;
+				if (b.destroyed || !b.enabled || !IsLive(b.gameObject) || b.started == starting || !b.awoken || !Runs(b)) continue;
 				if (starting) b.started = true;
 				Call(b, message);
 			}

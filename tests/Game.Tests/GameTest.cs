@@ -19,10 +19,13 @@ public abstract class GameTest : IDisposable
 		Host.SceneLoaded = loaded.Add;
 	}
 
+	// A test fails too where the game's own code threw inside a message.
 	public void Dispose()
 	{
+		Exception thrown = Host.exceptions.Count > 0 ? Host.exceptions[0] : null;
 		Host.Reset();
 		if (Directory.Exists(saveFolder)) Directory.Delete(saveFolder, true);
+		if (thrown != null) throw new Exception("the game threw", thrown);
 	}
 
 	protected static T Scene<T>(string scene) where T : Component
