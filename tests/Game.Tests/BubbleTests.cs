@@ -199,7 +199,7 @@ public class BubbleTests : GameTest
 	[Fact]
 	public void SaveBubbleSavesTheSceneAndEntryWhereThePlayerStartsNextTime()
 	{
-		Host.CreatePrefab("General/Charactors/Players/Io/Io").AddComponent<AllyEmitter>();
+		Prefab("Io", typeof(IoLogic), typeof(IoView), typeof(IoLifeRingLogic));
 		GameObject prefab = Prefab<SaveBubbleLogic>(b => b.entryId = 3, false);
 		bool first = true;
 		Host.RegisterScene("SaveStage", () =>

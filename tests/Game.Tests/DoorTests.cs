@@ -4,39 +4,21 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-
-// What the doors, entries and the hub read of the player: issue 6's player logic tells the world where it is each frame.
-// count: the players alive.
-public class PlayerBody : MonoBehaviour
-{
-	public static int count;
-	void Awake() { count++; Update(); }
-	void OnDestroy() { count--; }
-	void Update()
-	{
-		WorldSingleton.playerObject = gameObject;
-		WorldSingleton.playerPosition = transform.position;
-	}
-}
+using Object = UnityEngine.Object;
 
 // Entries, doors, the hub of six stages with its gauges, and the conveyors.
 public class DoorTests : GameTest
 {
-	const string Io = "General/Charactors/Players/Io/Io", Nao = "General/Charactors/Players/Nao/Nao";
-	const string IoStart = "General/Charactors/Players/IoStart/IoStart";
-
 	CentralLogic hub;
 
 	public DoorTests()
 	{
 		ProgressSingleton.exitInfo = null;
 		SystemSingleton.waiting = false;
-		foreach (string path in new[] { Io, Nao, IoStart })
-		{
-			GameObject prefab = Host.CreatePrefab(path);
-			prefab.AddComponent<Rigidbody>().useGravity = false;
-			prefab.AddComponent<PlayerBody>();
-		}
+		// the players the entries spawn, whose logic tells the world where they are (no gravity: the spots the doors and entries set stay exact)
+		Prefab("Io", typeof(IoLogic), typeof(IoView), typeof(IoLifeRingLogic)).rigidbody.useGravity = false;
+		Prefab("Nao", typeof(NaoPlayerLogic), typeof(NaoPlayerView), typeof(NaoLifeRingLogic)).rigidbody.useGravity = false;
+		Prefab("IoStart", typeof(IoStartLogic), typeof(IoView), null).rigidbody.useGravity = false;
 		Host.RegisterScene("CentralScene", () => hub = Hub());
 		Host.RegisterScene("Stage1Scene", () =>
 		{
@@ -104,11 +86,9 @@ public class DoorTests : GameTest
 	static float Width(GUIVertices v, int i) { return MeshOf(v).vertices[i * 4].x - MeshOf(v).vertices[i * 4 + 2].x; }
 	static float U(GUIVertices v, int i) { return MeshOf(v).uv[i * 4 + 2].x; }
 
-	static GameObject ThePlayer()
-	{
-		Assert.Equal(1, PlayerBody.count);
-		return WorldSingleton.playerObject;
-	}
+	// The one player alive, as an entry spawned it.
+	static GameObject ThePlayer() { return Live("Io(Clone)").Concat(Live("Nao(Clone)")).Concat(Live("IoStart(Clone)")).Single(); }
+	static GameObject Io(Vector3 at) { return (GameObject)Object.Instantiate(Resources.Load("General/Charactors/Players/Io/Io"), at, Quaternion.identity); }
 	static int Sounds()
 	{
 		AudioSource source = SystemSingleton.systemObject.GetComponent<AudioSource>();
@@ -152,7 +132,7 @@ public class DoorTests : GameTest
 
 		WalkTo(new Vector3(30.3f, 0, 0));
 		Host.Step(5);
-		Assert.Equal(0, PlayerBody.count);
+		Assert.True(WorldSingleton.playerObject == null);    // the door took the player away
 		Assert.True(Played("DoorSound"));
 		Assert.Equal(1, Sounds());
 		Assert.Equal("Stage1bScene", ProgressSingleton.GameData.Scene);
@@ -184,12 +164,13 @@ public class DoorTests : GameTest
 		ProgressSingleton.StageData.SetLevel(2);           // a star bubble (issue 9) and the time gauge (issue 6)
 		ProgressSingleton.StageData.Time += 42;
 		Host.Step();
+		float time = ProgressSingleton.StageData.Time + Time.deltaTime;   // Io's logic counts the door's frame too
 		int sounds = Sounds();
 		WalkTo(new Vector3(20, 0, 0.5f));
 		Host.Step(5);
 		Assert.Equal(sounds + 1, Sounds());
 		Assert.True(ProgressSingleton.GameData.Cleared(1));
-		Assert.Equal(42f, ProgressSingleton.GameData.TimeRecord(1));
+		Assert.Equal(time, ProgressSingleton.GameData.TimeRecord(1));
 		Assert.True(ProgressSingleton.GameData.HasLevel(1, 2));
 		Assert.Equal(1, ProgressSingleton.exitInfo.Stage);
 		Assert.Equal(PlayState.Finished, ProgressSingleton.GameData.PlayState);
@@ -292,9 +273,7 @@ public class DoorTests : GameTest
 		ProgressSingleton.ExitStage();
 		StartGaugeLogic gauge = Gauge(3, Vector3.zero);
 		StartGaugeLogic timeOnly = Put<StartGaugeLogic>("StartGauge", new Vector3(0, 0, 1), g => { g.stage = 4; g.hasStar = false; });
-		var player = new GameObject("Io");
-		player.AddComponent<PlayerBody>();
-		player.transform.position = new Vector3(10, 0, 0);
+		GameObject player = Io(new Vector3(10, 0, 0));
 		Host.Step(2);
 		GUIVertices gaugeBase = gauge.GetComponents<GUIVertices>()[0], stars = gauge.GetComponents<GUIVertices>()[1];
 		GUINumber time = gauge.GetComponent<GUINumber>();
@@ -362,9 +341,7 @@ public class DoorTests : GameTest
 			c.data = Conveyors(0, 0, 0, Right, 1, 0, 0, RightJump, 3, 0, 0, Back, 3, 0, 1, Stop);
 			c.conveyorTexture1 = floors[0]; c.conveyorTexture2 = floors[1]; c.conveyorTexture3 = floors[2]; c.conveyorTexture4 = floors[3];
 		});
-		var player = new GameObject("Io");
-		player.AddComponent<Rigidbody>().useGravity = false;
-		player.AddComponent<PlayerBody>();
+		GameObject player = Io(Vector3.zero);
 
 		SystemSingleton.waiting = true;                      // a fade or another event: the conveyor waits
 		Host.Run(0.5f);

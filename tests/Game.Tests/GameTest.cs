@@ -78,4 +78,36 @@ public abstract class GameTest : IDisposable
 		Host.Step(2);
 		UnityEngine.Object.Destroy(barrier);
 	}
+
+	protected static GameObject Child(GameObject parent, string name)
+	{
+		var child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	// A player's prefab at General/Charactors/Players/<Name>/<Name>: root with Rigidbody and the logic; children
+	// <Name>Body (collider), <Name>Damage, <Name>BarrierView, "Particle System", the view, and the life ring.
+	protected static GameObject Prefab(string name, Type logic, Type view, Type ring)
+	{
+		GameObject prefab = Host.CreatePrefab("General/Charactors/Players/" + name + "/" + name);
+		Child(prefab, name + "Body").AddComponent<BoxCollider>().size = new Vector3(0.6f, 1, 0.6f);
+		Child(prefab, name + "Damage").AddComponent<BoxCollider>().isTrigger = true;
+		GameObject barrier = Child(prefab, name + "BarrierView");
+		barrier.AddComponent<BoxCollider>().isTrigger = true;
+		barrier.AddComponent<MeshRenderer>();
+		Child(prefab, "Particle System").AddComponent<ParticleSystem>();
+		GameObject viewChild = Child(prefab, name + "View");
+		viewChild.AddComponent<MeshRenderer>();
+		viewChild.AddComponent(view);
+		if (ring != null)
+		{
+			GameObject ringChild = Child(prefab, name + "LifeRing");
+			ringChild.AddComponent<MeshRenderer>();
+			ringChild.AddComponent(ring);
+		}
+		prefab.AddComponent<Rigidbody>();
+		prefab.AddComponent(logic);
+		return prefab;
+	}
 }

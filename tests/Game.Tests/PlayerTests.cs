@@ -19,38 +19,6 @@ public class PlayerTests : GameTest
 		floor.transform.position = new Vector3(0, -0.5f, 0);
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
-	// Root with Rigidbody and the logic; children <Name>Body (collider), <Name>Damage, <Name>BarrierView, "Particle System",
-	// the view, and the life ring.
-	static GameObject Prefab(string name, Type logic, Type view, Type ring)
-	{
-		GameObject prefab = Host.CreatePrefab("General/Charactors/Players/" + name + "/" + name);
-		Child(prefab, name + "Body").AddComponent<BoxCollider>().size = new Vector3(0.6f, 1, 0.6f);
-		Child(prefab, name + "Damage").AddComponent<BoxCollider>().isTrigger = true;
-		GameObject barrier = Child(prefab, name + "BarrierView");
-		barrier.AddComponent<BoxCollider>().isTrigger = true;
-		barrier.AddComponent<MeshRenderer>();
-		Child(prefab, "Particle System").AddComponent<ParticleSystem>();
-		GameObject viewChild = Child(prefab, name + "View");
-		viewChild.AddComponent<MeshRenderer>();
-		viewChild.AddComponent(view);
-		if (ring != null)
-		{
-			GameObject ringChild = Child(prefab, name + "LifeRing");
-			ringChild.AddComponent<MeshRenderer>();
-			ringChild.AddComponent(ring);
-		}
-		prefab.AddComponent<Rigidbody>();
-		prefab.AddComponent(logic);
-		return prefab;
-	}
-
 	static GameObject Spawn(GameObject prefab, Vector3 at) { return (GameObject)Object.Instantiate(prefab, at, Quaternion.identity); }
 	static GameObject Io(Vector3 at) { return Spawn(Prefab("Io", typeof(IoLogic), typeof(IoView), typeof(IoLifeRingLogic)), at); }
 	static GameObject Nao(Vector3 at) { return Spawn(Prefab("Nao", typeof(NaoPlayerLogic), typeof(NaoPlayerView), typeof(NaoLifeRingLogic)), at); }
