@@ -14,7 +14,7 @@ public class StartEntryLogic : MonoBehaviour
                 Instantiate(Resources.Load("General/Charactors/Players/IoStart/IoStart"), transform.position, Quaternion.identity);
                 break;
             case PlayerType.Nao:
-                Instantiate(Resources.Load("General/Charactors/Players/Nao/Nao"), transform.position, Quaternion.identity);
+                Instantiate(Resources.Load("General/Charactors/Players/NaoStart/NaoStart"), transform.position, Quaternion.identity);
                 break;
         } 
      }
