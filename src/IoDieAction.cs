@@ -19,6 +19,7 @@ public class IoDieAction : MonoBehaviour
     void OnActivate()
     {
         viewParameter.view = "Die";
+        ProgressSingleton.GameOverGame();
         GameOverEffect.Raise(1, 3);
     }
 }

@@ -19,6 +19,7 @@ public class NaoPlayerDieAction : MonoBehaviour
     void OnActivate()
     {
         viewParameter.view = "Die";
+        ProgressSingleton.GameOverGame();
         GameOverEffect.Raise(1, 3);
     }
 }

@@ -19,6 +19,7 @@ public class DoorTests : GameTest
 		Prefab("Io", typeof(IoLogic), typeof(IoView), typeof(IoLifeRingLogic)).rigidbody.useGravity = false;
 		Prefab("Nao", typeof(NaoPlayerLogic), typeof(NaoPlayerView), typeof(NaoLifeRingLogic)).rigidbody.useGravity = false;
 		Prefab("IoStart", typeof(IoStartLogic), typeof(IoView), null).rigidbody.useGravity = false;
+		Prefab("NaoStart", typeof(NaoStartLogic), typeof(NaoPlayerView), null).rigidbody.useGravity = false;
 		Host.RegisterScene("CentralScene", () => hub = Hub());
 		Host.RegisterScene("Stage1Scene", () =>
 		{
@@ -31,6 +32,14 @@ public class DoorTests : GameTest
 		{
 			Put<EntryLogic>("Entry", Vector3.zero);
 			Put<EntryLogic>("Entry", new Vector3(7, 0, 7), e => e.entryId = 3);
+		});
+		Host.RegisterScene("GameOverScene", () => new GameObject("GameOverGUI").AddComponent<GameOverGUI>());
+		Host.RegisterScene("RestartScene", () =>
+		{
+			Put<EntryLogic>("Entry", Vector3.zero);
+			Put<RestartDoorLogic>("RestartDoor", new Vector3(3, 0, 0));
+			Put<ReturnDoorLogic>("ReturnDoor", new Vector3(6, 0, 0));
+			Put<QuitDoorLogic>("QuitDoor", new Vector3(9, 0, 0));
 		});
 	}
 
@@ -87,7 +96,7 @@ public class DoorTests : GameTest
 	static float U(GUIVertices v, int i) { return MeshOf(v).uv[i * 4 + 2].x; }
 
 	// The one player alive, as an entry spawned it.
-	static GameObject ThePlayer() { return Live("Io(Clone)").Concat(Live("Nao(Clone)")).Concat(Live("IoStart(Clone)")).Single(); }
+	static GameObject ThePlayer() { return Live("Io(Clone)").Concat(Live("Nao(Clone)")).Concat(Live("IoStart(Clone)")).Concat(Live("NaoStart(Clone)")).Single(); }
 	static GameObject Io(Vector3 at) { return (GameObject)Object.Instantiate(Resources.Load("General/Charactors/Players/Io/Io"), at, Quaternion.identity); }
 	static int Sounds()
 	{
@@ -182,15 +191,63 @@ public class DoorTests : GameTest
 	}
 
 	[Fact]
+	public void HubSpawnsTheWalkingNaoStartWhoseTimeDoesNotCountAndItsStageSpawnsTheStageNao()
+	{
+		ProgressSingleton.GameData.PlayerType = PlayerType.Nao;
+		Host.LoadScene("CentralScene");
+		GameObject nao = ThePlayer();
+		Assert.NotNull(nao.GetComponent<NaoStartLogic>());
+		float time = ProgressSingleton.StageData.Time;
+		Host.Press("Keyboard Y");
+		Host.SetAxis("Keyboard Y", 1);
+		Host.Run(0.5f);
+		Assert.Equal("Walk", nao.GetComponent<ViewParameter>().view);
+		Assert.True(nao.rigidbody.velocity.z > 1);
+		Host.Release("Keyboard Y");
+		Host.SetAxis("Keyboard Y", 0);
+		Host.Step(2);
+		Assert.Equal("Stop", nao.GetComponent<ViewParameter>().view);
+		Assert.Equal(time, ProgressSingleton.StageData.Time);
+
+		WalkTo(new Vector3(4, 0, 2));                         // stage 1's door
+		Host.Run(2.2f);
+		Assert.Equal("Stage1Scene", loaded.Last());
+		Assert.Equal("Nao(Clone)", ThePlayer().name);
+	}
+
+	[Theory]
+	[InlineData(PlayerType.Io)]
+	[InlineData(PlayerType.Nao)]
+	public void PlayerDyingAtLevelZeroCountsTheGameOverAndTheRestartedStageHasALivePlayerAtLevel25(PlayerType type)
+	{
+		ProgressSingleton.GameData.PlayerType = type;
+		ProgressSingleton.EnterStage(1, "Stage1Scene");
+		ProgressSingleton.StageData.Level = 1;
+		Host.LoadScene("Stage1Scene");
+		ProgressSingleton.StageData.Life = 0;                // its last life lost
+		Host.Step(3);
+		Assert.Equal("Die", ThePlayer().GetComponent<BasicActor>().current);
+		Assert.Equal("Die", ThePlayer().GetComponent<ViewParameter>().view);
+		Host.Run(4.1f);
+		Assert.Equal("GameOverScene", loaded.Last());
+		Host.Step();
+		Assert.Equal("01", Live("GameOverGUI").Single().GetComponent<GUINumber>().text);
+		Tap("Action");
+		Host.Run(2.2f);
+		Assert.Equal("RestartScene", loaded.Last());
+
+		Host.Step();
+		WalkTo(new Vector3(3, 0, 0));
+		Host.Run(2.2f);
+		Assert.Equal("Stage1Scene", loaded.Last());
+		Host.Step(3);
+		Assert.Equal(25, ProgressSingleton.StageData.Level);
+		Assert.NotEqual("Die", ThePlayer().GetComponent<BasicActor>().current);
+	}
+
+	[Fact]
 	public void RestartDoorReloadsTheSavedSceneReturnDoorGivesUpQuitDoorLeaves()
 	{
-		Host.RegisterScene("RestartScene", () =>
-		{
-			Put<EntryLogic>("Entry", Vector3.zero);
-			Put<RestartDoorLogic>("RestartDoor", new Vector3(3, 0, 0));
-			Put<ReturnDoorLogic>("ReturnDoor", new Vector3(6, 0, 0));
-			Put<QuitDoorLogic>("QuitDoor", new Vector3(9, 0, 0));
-		});
 		ProgressSingleton.EnterStage(3, "Stage1Scene");
 		ProgressSingleton.GameData.PlayState = PlayState.Playing;
 		Host.LoadScene("RestartScene");

@@ -191,23 +191,6 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void AtLevelZeroIoDiesAndTheGameIsOver()
-	{
-		Floor();
-		ProgressSingleton.StageData.Level = 1;
-		GameObject io = Io(new Vector3(0, 0.5f, 0));
-		Host.Step(2);
-		Thing<DamageEmitter>(new Vector3(0.8f, 0.5f, 0)).damage = 1;
-		Host.Step(3);
-		Assert.Equal(0, ProgressSingleton.StageData.Level);
-		Assert.Equal("Die", Current(io));
-		Assert.Equal("Die", View(io));
-
-		Host.Run(4.1f);
-		Assert.Equal("GameOverScene", loaded[loaded.Count - 1]);
-	}
-
-	[Fact]
 	public void FallingOutOfTheWorldIsAMissAndTheStageStartsAgainALevelDown()
 	{
 		GameObject prefab = Prefab("Io", typeof(IoLogic), typeof(IoView), typeof(IoLifeRingLogic));
