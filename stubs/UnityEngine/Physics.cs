@@ -10,6 +10,10 @@ namespace UnityEngine
 
 		static Vector3 s_Gravity = new Vector3(0f, -9.81f, 0f);
 		static HashSet<(int, int, bool)> s_Contacts = new HashSet<(int, int, bool)>();
+		// Friction of Unity's default material, and the bodies it slowed in this step (once each).
+		const float Friction = 0.6f;
+		static HashSet<Rigidbody> s_Rubbed = new HashSet<Rigidbody>();
+		static float s_Step;
 
 		public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
 
@@ -29,6 +33,8 @@ namespace UnityEngine
 
 		internal static void Simulate(float dt)
 		{
+			s_Step = dt;
+			s_Rubbed.Clear();
 			foreach (Rigidbody body in Engine.LiveComponents<Rigidbody>())
 				body.Step(dt);
 
@@ -106,7 +112,7 @@ namespace UnityEngine
 		}
 
 		// Pushes the non-kinematic side(s) apart along the axis of least overlap (by mass when both can move),
-		// and stops the velocity of each pushed body that was moving into the other.
+		// and stops the velocity of each pushed body that was moving into the other; one pushed up rubs on the ground.
 		static void Separate(Rigidbody bodyA, Rigidbody bodyB, Bounds a, Bounds b)
 		{
 			int axis = 0;
@@ -139,10 +145,15 @@ namespace UnityEngine
 			if (distance > 0f) body.position += direction * distance;
 			Vector3 velocity = body.velocity;
 			if (velocity[axis] * direction[axis] < 0f)
-			{
 				velocity[axis] = 0f;
-				body.velocity = velocity;
+			// Resting on a solid collider, the body's velocity along the ground slows, never reversing.
+			if (direction.y > 0f && s_Rubbed.Add(body))
+			{
+				Vector3 along = new Vector3(velocity.x, 0f, velocity.z);
+				float speed = along.magnitude;
+				if (speed > 0f) velocity -= along * (Mathf.Min(speed, Friction * s_Gravity.magnitude * s_Step) / speed);
 			}
+			body.velocity = velocity;
 		}
 
 		static void Send(Contact contact, string phase)

@@ -52,15 +52,16 @@ public class ActorTests : GameTest
 		Assert.Equal("Attack", pom.GetComponent<ViewParameter>().view);
 		Assert.Equal(0f, pom.rigidbody.velocity.magnitude, 3);
 
-		float nearest = float.MaxValue;
+		float nearest = float.MaxValue, fastest = 0;
 		for (int i = 0; i < 60 && actor.current != "Attack"; i++) Host.Step();
 		Assert.Equal("Attack", actor.current);
 		for (int i = 0; i < 30; i++)
 		{
 			Host.Step();
 			nearest = Mathf.Min(nearest, Vector3.Distance(pom.transform.position, player.transform.position));
+			fastest = Mathf.Max(fastest, pom.rigidbody.velocity.x);
 		}
-		Assert.True(pom.rigidbody.velocity.x > 4);
+		Assert.True(fastest > 4);
 		Assert.True(nearest < 0.5f);
 		Assert.Empty(Host.exceptions);
 	}
@@ -105,7 +106,7 @@ public class ActorTests : GameTest
 		Assert.Equal("Damage", pom.GetComponent<ViewParameter>().view);
 		Assert.Equal(1f, pom.GetComponent<LifeParameter>().life);
 		List<string> after = Actions(actor, 1.5f);
-		Assert.True(pom.rigidbody.velocity.x < -3);
+		Assert.True(pom.transform.position.x < -1.5f);
 		Assert.NotEqual("Attack", after[1]);
 
 		// A disabled listener takes no hit.

@@ -106,7 +106,7 @@ public class BubbleTests : GameTest
 		Assert.Equal(6f, player.rigidbody.velocity.z);
 		Assert.True(Played("AccelSound"));
 		Host.Run(0.5f);
-		Assert.True(player.transform.position.z > 2.5f);
+		Assert.True(player.transform.position.z > 2f);
 	}
 
 	[Fact]
@@ -114,8 +114,9 @@ public class BubbleTests : GameTest
 	{
 		Put<BoundBubbleLogic>(new Vector3(1.5f, 1, 0));
 		player.rigidbody.velocity = new Vector3(3, 0, 0);
-		Host.Run(0.5f);
+		for (int i = 0; i < 30 && player.rigidbody.velocity.x > 0; i++) Host.Step();
 		Assert.Equal(-8f, player.rigidbody.velocity.x, 3);
+		Host.Run(0.5f);
 		Assert.True(player.transform.position.x < 0.5f);
 	}
 

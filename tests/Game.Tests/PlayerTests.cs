@@ -57,12 +57,15 @@ public class PlayerTests : GameTest
 		Assert.Equal("Move", Current(io));
 		Assert.Equal("Walk", View(io));
 		Assert.Equal("IoWalkMaterial", Material(io, "IoView"));
-		Assert.True(io.rigidbody.velocity.x > 1);
+		Assert.True(io.rigidbody.velocity.x >= 1.3f);
 		Assert.Equal(1, Cell(io, "IoView").verticalIndex);
 
 		Push("Keyboard X", 0);
 		Host.Step(2);
 		Assert.Equal("Stop", Current(io));
+		Assert.Equal("Stop", View(io));
+		Host.Run(1);                                          // the ground's friction brings it to rest
+		Assert.Equal(Vector3.zero, io.rigidbody.velocity);
 		Assert.Equal("Stop", View(io));
 
 		// Move again after its deactivation: the view parameter is still there.
@@ -148,7 +151,7 @@ public class PlayerTests : GameTest
 		Push("Keyboard Y", 1);
 		Host.Run(0.5f);
 		Assert.Equal("Damage", Current(io));
-		Assert.True(io.rigidbody.velocity.x < -1);
+		Assert.True(io.transform.position.x < -0.3f);
 		Assert.Equal(0f, io.rigidbody.velocity.z);
 
 		Host.Run(0.7f);
