@@ -35,6 +35,7 @@ public class GoalDoorLogic : MonoBehaviour
 			ProgressSingleton.ExitStage();
 			SoundSingleton.Play(doorClip);
 			tex.enabled = true;
+			tex.position = GraphicsSingleton.Transpose(new Vector2(0.15f, 0.05f), Side2D.BottomRight);
 			FadeEndEffect.Raise("CentralScene", 1.0f, 1.0f);
 		}
 	}

@@ -12,6 +12,7 @@ public class SaveBubbleLogic : MonoBehaviour {
 		if(entryId<0){
 			Destroy(gameObject);
 			Debug.LogError("Bud ID!");
+			return;
 		}
 		if(ProgressSingleton.EnterScene(entryId)){
 			collider.enabled = false;

@@ -27,6 +27,7 @@ public class DoorTests : GameTest
 			Put<EntryLogic>("Entry", new Vector3(10, 0, 0), e => e.entryId = 2);
 			Put<GoalDoorLogic>("GoalDoor", new Vector3(20, 0, 0), d => d.stage = 1);
 			Put<ExitDoorLogic>("ExitDoor", new Vector3(30, 0, 0), d => { d.destination = "Stage1bScene"; d.entryId = 3; });
+			Put<SaveBubbleLogic>("SaveBubble", new Vector3(0, 0, 5), b => b.gameObject.AddComponent<BoxCollider>());   // left at entryId -1
 		});
 		Host.RegisterScene("Stage1bScene", () =>
 		{
@@ -169,6 +170,7 @@ public class DoorTests : GameTest
 		Host.Run(2.2f);
 		Assert.Equal("Stage1Scene", loaded.Last());
 		Assert.Single(Live("StageStartEffect"));
+		Assert.Empty(Live("SaveBubble"));                     // gone, and no second player (ThePlayer is single)
 
 		ProgressSingleton.StageData.SetLevel(2);           // a star bubble (issue 9) and the time gauge (issue 6)
 		ProgressSingleton.StageData.Time += 42;
@@ -178,6 +180,9 @@ public class DoorTests : GameTest
 		WalkTo(new Vector3(20, 0, 0.5f));
 		Host.Step(5);
 		Assert.Equal(sounds + 1, Sounds());
+		GUITextureEx sign = Live("GoalDoor").Single().GetComponent<GUITextureEx>();
+		Assert.True(sign.enabled);
+		Assert.Equal(GraphicsSingleton.Transpose(new Vector2(0.15f, 0.05f), Side2D.BottomRight), sign.position);   // the other doors' spot
 		Assert.True(ProgressSingleton.GameData.Cleared(1));
 		Assert.Equal(time, ProgressSingleton.GameData.TimeRecord(1));
 		Assert.True(ProgressSingleton.GameData.HasLevel(1, 2));
