@@ -203,13 +203,11 @@ public class DoorTests : GameTest
 		GameObject nao = ThePlayer();
 		Assert.NotNull(nao.GetComponent<NaoStartLogic>());
 		float time = ProgressSingleton.StageData.Time;
-		Host.Press("Keyboard Y");
-		Host.SetAxis("Keyboard Y", 1);
+		Push("Keyboard Y", 1);
 		Host.Run(0.5f);
 		Assert.Equal("Walk", nao.GetComponent<ViewParameter>().view);
 		Assert.True(nao.rigidbody.velocity.z > 1);
-		Host.Release("Keyboard Y");
-		Host.SetAxis("Keyboard Y", 0);
+		Push("Keyboard Y", 0);
 		Host.Step(2);
 		Assert.Equal("Stop", nao.GetComponent<ViewParameter>().view);
 		Assert.Equal(time, ProgressSingleton.StageData.Time);

@@ -44,6 +44,13 @@ public abstract class GameTest : IDisposable
 		Host.Step();
 	}
 
+	// Holds a direction axis at a value, or lets it go at 0.
+	protected static void Push(string axis, float value)
+	{
+		if (value == 0) Host.Release(axis); else Host.Press(axis);
+		Host.SetAxis(axis, value);
+	}
+
 	protected static bool Played(string clip)
 	{
 		foreach (AudioSource source in SystemSingleton.systemObject.GetComponents<AudioSource>())

@@ -32,12 +32,6 @@ public class PlayerTests : GameTest
 		return thing.AddComponent<T>();
 	}
 
-	static void Push(string axis, float value)
-	{
-		if (value == 0) Host.Release(axis); else Host.Press(axis);
-		Host.SetAxis(axis, value);
-	}
-
 	static string View(GameObject player) { return player.GetComponent<ViewParameter>().view; }
 	static string Current(GameObject player) { return player.GetComponent<BasicActor>().current; }
 	static TextureCell Cell(GameObject player, string child) { return player.transform.Find(child).GetComponent<TextureCell>(); }
