@@ -50,7 +50,7 @@ public class BossEntryLogic : MonoBehaviour
             if (timer < text.Length * INTERVAL_PER_CHAR)
             {
                 int count = Mathf.FloorToInt(timer / INTERVAL_PER_CHAR);
-                float alpha = timer - INTERVAL_PER_CHAR * count;
+                float alpha = (timer - INTERVAL_PER_CHAR * count) / INTERVAL_PER_CHAR;
                 string text1 = text.Substring(0, count);
                 string text2 = text.Substring(count, 1);
                 Vector2 extent1 = guiTextEx1.GetTextExtent(text1);

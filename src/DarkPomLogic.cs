@@ -50,7 +50,7 @@ public class DarkPomLogic : MonoBehaviour
 		actor.AddProAction<DarkPomAttackAction> ("Attack");
 		enemyWaitAction = actor.AddAction<EnemyWaitAction> ("Charge2");
 		enemyWaitAction.period = 0.5f;
-		enemyWaitAction.viewName = "Charge2";
+		enemyWaitAction.viewName = "Charge";
 		actor.AddProAction<EnemyJumpAction> ("Jump2");
 		actor.AddAction<EnemyFallAction> ("Fall");
 	}

@@ -37,6 +37,7 @@ public class EnemyJumpAction : MonoBehaviour
 
 		SoundSingleton.Play(jumpClip, transform.position);
 
+		Vector3 target = this.target;
 		float ty = target.y;
 		target.y = 0;
 
@@ -46,7 +47,7 @@ public class EnemyJumpAction : MonoBehaviour
 		{
 			Vector3 d = Vector3.Normalize(target);
 
-			float unit = 1 / (Mathf.Sqrt(Physics.gravity.magnitude / 2) / (Mathf.Sqrt(height) + Mathf.Sqrt(height - ty)));
+			float unit = 1 / (Mathf.Sqrt(Physics.gravity.magnitude / 2) / (Mathf.Sqrt(height) + Mathf.Sqrt(Mathf.Max(0, height - ty))));
 			d = d * (dis / unit);
 
 			d.y = Mathf.Sqrt(2 * Physics.gravity.magnitude * height);

@@ -93,7 +93,7 @@ public class GUINumber :
 	void ReflectCenter()
 	{
 		KeyValuePair<int, int> n = GetCharCount(text);
-		Vector2 delta = GetTextExtent(text) / 2.0f;
+		Vector2 delta = new Vector2(n.Key / 4f, n.Value / 3f) / 2.0f;
 		delta.x = -delta.x;
 		Mesh mesh = new Mesh();
 

@@ -30,6 +30,9 @@ public class GUISpeechBubble :
 	public Vector3 position;
 	public string[] text { get { return mText; } set {
 			mText = value;
+			currentLine = 0;
+			currentChar = 0;
+			timer = 0;
 			textSize = Vector2.zero;
 			for (var i = 0; i < mText.Length; i++) {
 				Vector2 v = guiText1.GetTextExtent(mText[i]);

@@ -150,6 +150,7 @@ public class GUIStretchTexture : MonoBehaviour {
 	}
 	//完全に破棄する（生成した独自オブジェクトを絶対に破棄する）
 	private void	OnDestroy() {
+		if (meshFilter != null) Destroy(meshFilter.mesh);
 		GameObject.Destroy(obj);
 	}
 }

@@ -246,6 +246,7 @@ public class GUITextEx : MonoBehaviour {
 	}
 	//完全に死ぬから（管理してた奴を全部消す）
 	private void	OnDestroy() {
+		if (meshFilter != null) Destroy(meshFilter.mesh);
 		Destroy(obj);
 	}
 }

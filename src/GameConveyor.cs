@@ -284,7 +284,7 @@ public class GameConveyor : MonoBehaviour
             };
             mesh.triangles = new int[] { 0, 1, 2, 3, 2, 1 };
             Vector3[] normals = new Vector3[4];
-            for (int j = 0; j < 4; j++) normals[j] = Vector3.forward;
+            for (int j = 0; j < 4; j++) normals[j] = Vector3.up;
             mesh.normals = normals;
             CombineInstance instance = new CombineInstance
             {

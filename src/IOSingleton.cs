@@ -49,7 +49,7 @@ public class IOSingleton : MonoBehaviour
 
 	public static void Save()
 	{
-		var all = Values;
+		var all = Values.Where(pair => pair.Value != null).ToList();
 		using (var writer = new BinaryWriter(File.Create(path)))
 		{
 			writer.Write(all.Count);

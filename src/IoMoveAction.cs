@@ -45,7 +45,7 @@ public class IoMoveAction : MonoBehaviour
         {
             if(Vector3.Dot(rigidbody.velocity, velocity) <= speed)
                 rigidbody.AddForce(velocity * maxForce);
-            speed = Mathf.Lerp(minSpeed, Mathf.Max(maxSpeed, speed + 0.004f), Vector3.Dot(velocity, rigidbody.velocity));
+            speed = Mathf.Lerp(minSpeed, Mathf.Min(maxSpeed, speed + 0.004f), Vector3.Dot(velocity, rigidbody.velocity));
         }
     }
     void OnDeactivate()

@@ -32,7 +32,7 @@ public class JetRiccoleAimAction : MonoBehaviour {
 		
 		force = new Vector3(0f, -2f * direction.y / period / period, 0f);
 		timer = 0f;
-		viewParameter.view = "Throw";
+		viewParameter.view = "Attack";
 	}
 
 	void Update(){

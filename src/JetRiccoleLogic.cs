@@ -37,7 +37,7 @@ public class JetRiccoleLogic : MonoBehaviour {
 		actor = BasicActor.Attach(gameObject);
 		actor.AddAction<EnemyDieAction>("Die");
 		actor.AddAction<EnemyDamageAction>("Damage");
-		actor.AddAction<EnemyDrownAction>("Die");
+		actor.AddAction<EnemyDrownAction>("Drown");
 		actor.AddAction<JetRiccoleAimAction>("Aim");
 		actor.AddProAction<JetRiccoleLaunchAction>("Launch");
 		actor.AddAction<EnemyFlyAction>("Fly");

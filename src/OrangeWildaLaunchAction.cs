@@ -52,7 +52,7 @@ public class OrangeWildaLaunchAction : MonoBehaviour {
 		Vector3 dir=Utils.NormalizeOrZero(direction);
 		obj.SetActive(true);
 		obj.transform.position=transform.position;
-		obj.rigidbody.velocity=direction;
+		obj.rigidbody.velocity=dir;
 		yield return new WaitForSeconds(1f-delay);
 		obj.rigidbody.velocity=Vector3.zero;
 		yield return new WaitForSeconds(0.3f);

@@ -216,7 +216,7 @@ public class ProgressSingleton : MonoBehaviour
 	{
 		int recordRank = (int) ClearRank.RankD;
 
-		if (GameData.Penalty)
+		if (!GameData.Penalty)
 		{
 			recordRank++;
 		}

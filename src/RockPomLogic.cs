@@ -50,7 +50,7 @@ public class RockPomLogic : MonoBehaviour
         // ダメ
         actor.AddAction<EnemyDamageAction>("Damage");
         // 溺れ
-        actor.AddAction<EnemyDrownAction>("Die");
+        actor.AddAction<EnemyDrownAction>("Drown");
         // チャージ
         EnemyWaitAction waitAction = actor.AddAction<EnemyWaitAction>("Menace");
         waitAction.period = 1;

@@ -10,7 +10,7 @@ public class RockPomView : MonoBehaviour
 
     static Dictionary<string, int> dic = new Dictionary<string, int>()
     {
-        { null, 0 },
+        { "", 0 },
         { "Die", 2 },
         { "Damage", 2 },
         { "Attack", 3 },

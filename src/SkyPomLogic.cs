@@ -47,7 +47,7 @@ public class SkyPomLogic : MonoBehaviour
         // ダメ
         actor.AddAction<EnemyDamageAction>("Damage");
         // 溺れ
-        actor.AddAction<EnemyDrownAction>("Die");
+        actor.AddAction<EnemyDrownAction>("Drown");
         // チャージ
         actor.AddAction<SkyPomMenaceAction>("Menace");
         // アタック

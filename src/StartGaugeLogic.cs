@@ -124,13 +124,13 @@ public class StartGaugeLogic : MonoBehaviour {
 
 		if (timer > 0) {
 			if (listener.Positive) {
-				gaugeBase.color = new Color (1, 1, 1, 1f - Mathf.Clamp01 (timer));
-				gaugeStars.color = new Color (1, 1, 1, 1f - Mathf.Clamp01 (timer));
-				gaugeTime.color = new Color (1, 1, 1, 1f - Mathf.Clamp01 (timer));
+				gaugeBase.color = new Color (1, 1, 1, 1f - Mathf.Clamp01 (timer / APPEAR_PERIOD));
+				gaugeStars.color = new Color (1, 1, 1, 1f - Mathf.Clamp01 (timer / APPEAR_PERIOD));
+				gaugeTime.color = new Color (1, 1, 1, 1f - Mathf.Clamp01 (timer / APPEAR_PERIOD));
 			} else {
-				gaugeBase.color = new Color (1, 1, 1, Mathf.Clamp01 (timer));
-				gaugeStars.color = new Color (1, 1, 1, Mathf.Clamp01 (timer));
-				gaugeTime.color = new Color (1, 1, 1, Mathf.Clamp01 (timer));
+				gaugeBase.color = new Color (1, 1, 1, Mathf.Clamp01 (timer / APPEAR_PERIOD));
+				gaugeStars.color = new Color (1, 1, 1, Mathf.Clamp01 (timer / APPEAR_PERIOD));
+				gaugeTime.color = new Color (1, 1, 1, Mathf.Clamp01 (timer / APPEAR_PERIOD));
 			}
 			timer -= Time.deltaTime;
 		}

@@ -71,6 +71,8 @@ public class StructureSkinFrame
     {
         return new StructureSkinFrame()
         {
+            period = period,
+
             top = top,
             topBorderC = topBorderC,
             topBorderV = topBorderV,

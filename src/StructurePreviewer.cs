@@ -43,7 +43,7 @@ public class StructurePreviewer : MonoBehaviour
                 for (int i = 0; i < meshes.Count; i++)
                 {
                     vertices += meshes[i].vertices.Length;
-                    triangles += meshes[i].triangles.Length;
+                    triangles += meshes[i].triangles.Length / 3;
                     if (i < 3)
                     {
                         Graphics.DrawMesh(meshes[i], Matrix4x4.identity, material, LayerMask.NameToLayer("Default"));

@@ -60,6 +60,7 @@ public class StructureProcessor : MonoBehaviour
         {
             if (Application.isPlaying) {
                 UnityEngine.Debug.LogError("No Buffer!");
+                return new StructureBuffer() { phisicsInfos = new StructurePhysicsInfo[0], rendererInfos = new StructureRendererInfo[0] };
             }
             else
             {

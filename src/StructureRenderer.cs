@@ -150,6 +150,7 @@ public class StructureRenderer : MonoBehaviour
 
                 if (state.current.timer > state.current.period)
                 {
+                    foreach (var obj in state.current.objects) obj.renderer.enabled = false;
                     state.current = state.current.next;
                     state.current.timer = 0f;
                 }
@@ -190,11 +191,14 @@ public class StructureRenderer : MonoBehaviour
 
                         if (state.timer > 0)
                         {
-                            obj.renderer.material = this.transparentMaterial;
+                            if (obj.renderer.sharedMaterial == this.opaqueMaterial)
+                                obj.renderer.material = this.transparentMaterial;
                             obj.renderer.material.color = new Color(1f, 1f, 1f, 1f - state.timer);
                         }
                         else
                         {
+                            if (obj.renderer.sharedMaterial != this.opaqueMaterial)
+                                Destroy(obj.renderer.sharedMaterial);
                             obj.renderer.sharedMaterial = this.opaqueMaterial;
                         }
 
@@ -202,21 +206,22 @@ public class StructureRenderer : MonoBehaviour
                     }
                     else
                     {
-                        obj.renderer.material = this.transparentMaterial;
+                        if (obj.renderer.sharedMaterial == this.opaqueMaterial)
+                            obj.renderer.material = this.transparentMaterial;
                         obj.renderer.enabled = state.timer > 0;
                         obj.renderer.material.color = new Color(1f, 1f, 1f, state.timer);
 
                         if (state.timer > 0)
                             activeCount++;
                     }
-
-                    state.timer = Mathf.Clamp01(state.timer - Time.deltaTime);
                 }
                 else
                 {
                     obj.renderer.enabled = false;
                 }
             }
+
+            state.timer = Mathf.Clamp01(state.timer - Time.deltaTime);
         }
 
         DebugSingleton.WriteInt("Renderers(Active)", activeCount, true, true);

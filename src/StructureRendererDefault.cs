@@ -144,6 +144,7 @@ public class StructureRendererDefault : MonoBehaviour
                 state.current.timer += Time.deltaTime;
                 if (state.current.timer > state.current.period)
                 {
+                    foreach (var obj in state.current.objects) obj.renderer.enabled = false;
                     state.current = state.current.next;
                     state.current.timer = 0f;
                 }
@@ -182,11 +183,14 @@ public class StructureRendererDefault : MonoBehaviour
                         obj.renderer.enabled = true;
                         if (state.timer > 0f)
                         {
-                            obj.renderer.material = transparentMaterial;
+                            if (obj.renderer.sharedMaterial == opaqueMaterial)
+                                obj.renderer.material = transparentMaterial;
                             obj.renderer.material.color = new Color(1f, 1f, 1f, 1f - state.timer);
                         }
                         else
                         {
+                            if (obj.renderer.sharedMaterial != opaqueMaterial)
+                                Destroy(obj.renderer.sharedMaterial);
                             obj.renderer.sharedMaterial = opaqueMaterial;
                         }
                         
@@ -194,7 +198,8 @@ public class StructureRendererDefault : MonoBehaviour
                     }
                     else
                     {
-                        obj.renderer.material = transparentMaterial;
+                        if (obj.renderer.sharedMaterial == opaqueMaterial)
+                            obj.renderer.material = transparentMaterial;
                         obj.renderer.enabled = state.timer > 0f;
                         obj.renderer.material.color = new Color(1f, 1f, 1f, state.timer);
                         if (state.timer > 0f)
@@ -202,14 +207,14 @@ public class StructureRendererDefault : MonoBehaviour
                             count++;
                         }
                     }
-
-                    state.timer = Mathf.Clamp01(state.timer - Time.deltaTime);
                 }
                 else
                 {
                     obj.renderer.enabled = false;
                 }
             }
+
+            state.timer = Mathf.Clamp01(state.timer - Time.deltaTime);
         }
 
         // デバッグ用

@@ -342,7 +342,7 @@ public class DoorTests : GameTest
 		player.transform.position = new Vector3(3, 0, 0);
 		Host.Step(2);
 		Assert.True(gaugeBase.enabled && stars.enabled && time.enabled);
-		Assert.InRange(gaugeBase.color.a, 0.5f, 0.6f);
+		Assert.InRange(gaugeBase.color.a, 0f, 0.05f);          // fading in over half a second
 		Host.Run(0.6f);
 		Assert.InRange(time.color.a, 0.95f, 1f);
 		Assert.Equal("02:05", time.text);
@@ -356,7 +356,7 @@ public class DoorTests : GameTest
 		player.transform.position = new Vector3(10, 0, 0);
 		Host.Step(2);
 		Assert.True(gaugeBase.enabled);
-		Assert.InRange(gaugeBase.color.a, 0.4f, 0.5f);
+		Assert.InRange(gaugeBase.color.a, 0.95f, 0.99f);
 		Host.Run(0.6f);
 		Assert.False(gaugeBase.enabled || stars.enabled || time.enabled);
 	}

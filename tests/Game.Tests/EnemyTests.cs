@@ -143,6 +143,19 @@ public class EnemyTests : GameTest
 		Assert.Empty(Host.exceptions);
 	}
 
+	// The Dark Pom hops back from a player steeply below it too, though the way back rises higher than its hop.
+	[Fact]
+	public void DarkPomHopsBackFromAPlayerSteeplyBelowIt()
+	{
+		GameObject pom = Enemy("DarkPom", new Vector3(0, 0.5f, 0));
+		var actor = pom.GetComponent<BasicActor>();
+		Host.Step(2);
+		Player(new Vector3(0.5f, -1.5f, 0));
+		Assert.True(RunUntil(() => actor.current == "Jump1", 5));
+		Host.Step(3);
+		Assert.True(pom.rigidbody.velocity.x < 0 && pom.rigidbody.velocity.y > 0, "hop " + pom.rigidbody.velocity);
+	}
+
 	// Records each object made from a prefab that carries it (the boss tests use it too).
 	internal class Spawned : MonoBehaviour
 	{

@@ -32,6 +32,15 @@ public class PlayerTests : GameTest
 		return thing.AddComponent<T>();
 	}
 
+	// How far the player goes in the last second of walking on for the given seconds.
+	static float Walked(GameObject player, float seconds)
+	{
+		Host.Run(seconds - 1);
+		float from = player.transform.position.x;
+		Host.Run(1);
+		return player.transform.position.x - from;
+	}
+
 	static string View(GameObject player) { return player.GetComponent<ViewParameter>().view; }
 	static string Current(GameObject player) { return player.GetComponent<BasicActor>().current; }
 	static TextureCell Cell(GameObject player, string child) { return player.transform.Find(child).GetComponent<TextureCell>(); }
@@ -53,6 +62,7 @@ public class PlayerTests : GameTest
 		Assert.Equal("IoWalkMaterial", Material(io, "IoView"));
 		Assert.True(io.rigidbody.velocity.x >= 1.3f);
 		Assert.Equal(1, Cell(io, "IoView").verticalIndex);
+		Assert.InRange(Walked(io, 3), 1.3f, 1.9f);              // its speed is capped: it does not keep growing
 
 		Push("Keyboard X", 0);
 		Host.Step(2);
@@ -271,6 +281,7 @@ public class PlayerTests : GameTest
 		Host.Run(0.5f);
 		Assert.Equal("Walk", View(nao));
 		Assert.Equal("NaoWalkMaterial", Material(nao, "NaoView"));
+		Assert.InRange(Walked(nao, 3), 1.3f, 1.9f);
 		Push("Keyboard X", 0);
 		Host.Step(2);
 		Assert.Equal("Stop", View(nao));

@@ -38,6 +38,7 @@ public class ProgressTests : GameTest
 	[Fact]
 	public void WhatIsSavedIsReadBackByANewRunAndWhatIsNotIsLost()
 	{
+		ProgressSingleton.GameUserData.WriteString("Name", null);     // a cleared string is saved as no value
 		ProgressSingleton.ExitScene("Stage1Scene", 2);
 		ProgressSingleton.EnterStage(3, "Stage3Scene");
 		ProgressSingleton.StageData.Time += 12.5f;
@@ -49,6 +50,7 @@ public class ProgressTests : GameTest
 		Assert.Equal(3, ProgressSingleton.StageData.Stage);
 		Assert.Equal(PlayState.Restart, ProgressSingleton.GameData.PlayState);
 		Assert.Equal(0f, ProgressSingleton.StageData.Time);
+		Assert.Equal("none", ProgressSingleton.GameUserData.ReadString("Name", "none"));
 	}
 
 	[Fact]
@@ -181,11 +183,11 @@ public class ProgressTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(false, false, false, ClearRank.Bronze)]
-	[InlineData(true, false, false, ClearRank.Silver)]
-	[InlineData(false, true, false, ClearRank.Silver)]
-	[InlineData(true, true, false, ClearRank.Gold)]
-	[InlineData(true, true, true, ClearRank.Crystal)]
+	[InlineData(true, false, false, ClearRank.Bronze)]
+	[InlineData(false, false, false, ClearRank.Silver)]
+	[InlineData(true, true, false, ClearRank.Silver)]
+	[InlineData(false, true, false, ClearRank.Gold)]
+	[InlineData(false, true, true, ClearRank.Crystal)]
 	public void FinishGameRanksByPenaltyStarsAndTimes(bool penalty, bool allStars, bool fast, ClearRank rank)
 	{
 		for (int stage = 1; stage <= 6; stage++)
@@ -201,6 +203,7 @@ public class ProgressTests : GameTest
 
 		// A later, lower result keeps the best rank.
 		ProgressSingleton.Delete();
+		ProgressSingleton.GameOverGame();
 		ProgressSingleton.FinishGame();
 		Assert.Equal(rank, ProgressSingleton.GameData.Rank);
 	}
@@ -211,7 +214,7 @@ public class ProgressTests : GameTest
 		for (int stage = 1; stage <= 5; stage++) PlayStage(stage, 100f, 1, 2, 3);
 		EndingGUI ending = SceneWithText<EndingGUI>("EndingScene", endingText);
 		Host.Step();
-		Assert.Equal(ClearRank.Silver, ProgressSingleton.GameData.Rank);
+		Assert.Equal(ClearRank.Gold, ProgressSingleton.GameData.Rank);
 		Assert.Equal(3f, Time.timeScale);
 		Assert.Equal("EndingMusic", MusicSingleton.clip.name);
 		Assert.True(Music().isPlaying);
@@ -233,9 +236,9 @@ public class ProgressTests : GameTest
 		Assert.False(Played("PushSound"));
 
 		Host.Run(6f);
-		Assert.Equal("line10", caption.text);
+		Assert.Equal("line11", caption.text);
 		Assert.True(pictures[1].enabled);
-		Assert.Equal(new Rect(2 / 16f, 1 - 3 / 16f, 1 / 16f, 1 / 16f), pictures[1].texCoords);
+		Assert.Equal(new Rect(3 / 16f, 1 - 3 / 16f, 1 / 16f, 1 / 16f), pictures[1].texCoords);
 		Tap("Action");
 		Assert.True(Played("PushSound"));
 		Host.Run(15f);

@@ -78,7 +78,7 @@ public class StructureTests : GameTest
 		return go;
 	}
 
-	static GameObject PlayLevel(TextAsset buffer, bool renderer = true)
+	static GameObject PlayLevel(TextAsset buffer, bool renderer = true, Type rendererType = null)
 	{
 		return Structure(go =>
 		{
@@ -87,7 +87,7 @@ public class StructureTests : GameTest
 			physics.floorMaterial = new PhysicMaterial();
 			physics.wallMaterial = new PhysicMaterial();
 			if (!renderer) return;
-			var structure = go.AddComponent<StructureRenderer>();
+			dynamic structure = go.AddComponent(rendererType ?? typeof(StructureRenderer));
 			structure.texture = new Texture2D(8, 8);
 			structure.waterTexture1 = new Texture2D(8, 8);
 			structure.waterTexture2 = new Texture2D(8, 8);
@@ -310,28 +310,33 @@ public class StructureTests : GameTest
 	}
 
 	// An upper floor over the player's head, a floor under it, a wall to the right on the player's row and a group past it.
-	static GameObject Rooms()
+	static GameObject Rooms(Type rendererType = null)
 	{
 		var upper = Area(0, 2, 0, 1, 2, 0);
 		var lower = Area(0, 0, 0, 1, 0, 0);
 		var beyond = Area(6, 2, 0, 6, 2, 0);
 		return PlayLevel(Buffer(new[] { Physics(BOX, upper), Physics(BOX, lower), Physics(BOX, beyond), Physics(BOX, Area(4, 2, 2, 4, 2, 2)) },
 			new[] { Group(upper, Faces(BOX, 0, 2, 0).Concat(Faces(BOX, 1, 2, 0))), Group(lower, Faces(BOX, 0, 0, 0).Concat(Faces(BOX, 1, 0, 0))),
-				Group(beyond, Faces(BOX, 6, 2, 0)) }, false));
+				Group(beyond, Faces(BOX, 6, 2, 0)) }, false), true, rendererType);
 	}
 
-	[Fact]
-	public void RendererFadesOutTheGroupsBetweenTheCameraAndThePlayer()
+	[Theory]
+	[InlineData(typeof(StructureRenderer))]
+	[InlineData(typeof(StructureRendererDefault))]
+	public void RendererFadesOutTheGroupsBetweenTheCameraAndThePlayer(Type rendererType)
 	{
 		WorldSingleton.structureRenderMode = StructureRenderMode.Road;
 		WorldSingleton.playerBounds = new Bounds(new Vector3(0.4f, 1.2f, 2), Vector3.one);
-		var renderers = Children(Rooms(), "StructureRenderer").Select(o => o.GetComponent<MeshRenderer>()).ToArray();
+		var renderers = Children(Rooms(rendererType), "StructureRenderer").Select(o => o.GetComponent<MeshRenderer>()).ToArray();
 		MeshRenderer upper = renderers[0], lower = renderers[1], beyond = renderers[2];
 
 		Host.Step(6);
 		Assert.Equal("Commons/TransparentFloorShader", upper.sharedMaterial.shader.name);
 		Assert.InRange(upper.sharedMaterial.color.a, 0.3f, 0.45f);
 		Assert.True(upper.enabled);
+		Material fading = upper.sharedMaterial;
+		Host.Step();
+		Assert.Same(fading, upper.sharedMaterial);					// its own copy, made once
 		Host.Run(0.5f);
 		Assert.False(upper.enabled);
 		Assert.Equal("Commons/OpaqueFloorShader", lower.sharedMaterial.shader.name);
@@ -343,14 +348,33 @@ public class StructureTests : GameTest
 		Host.Step(6);
 		Assert.True(upper.enabled);
 		Assert.InRange(upper.sharedMaterial.color.a, 0.55f, 0.7f);
+		Assert.Same(fading, upper.sharedMaterial);
 		Host.Run(0.5f);
 		Assert.Equal("Commons/OpaqueFloorShader", upper.sharedMaterial.shader.name);
+		Assert.True(fading == null);									// and destroyed once the group is opaque again
 
 		// the camera behind the level sees none of it
 		Camera.main.transform.position = new Vector3(0, 1, 10);
 		Host.Step();
 		Assert.All(renderers, r => Assert.False(r.enabled));
 		Assert.Empty(Host.exceptions);
+	}
+
+	// An animated block: two frames, each shown for a quarter second in turn.
+	[Theory]
+	[InlineData(typeof(StructureRenderer))]
+	[InlineData(typeof(StructureRendererDefault))]
+	public void AnimatedGroupShowsOneFrameAtATime(Type rendererType)
+	{
+		WorldSingleton.playerBounds = new Bounds(new Vector3(0, 1.2f, -3), Vector3.one);
+		var area = Area(0, 0, 0, 0, 0, 0);
+		var level = Buffer(new[] { Physics(BOX, area) }, new[] { Group(area, Faces(BOX, 0, 0, 0), 1), Group(area, Faces(BOX, 0, 0, 0), 0) }, false);
+		var frames = Children(PlayLevel(level, true, rendererType), "StructureRenderer").Select(o => o.GetComponent<MeshRenderer>()).ToArray();
+		Host.Step();
+		Assert.True(frames[0].enabled);
+		Host.Run(0.3f);
+		Assert.False(frames[0].enabled);
+		Assert.True(frames[1].enabled);
 	}
 
 	[Fact]
@@ -392,7 +416,7 @@ public class StructureTests : GameTest
 		}).GetComponent<StructurePreviewer>();
 		Host.Step(2);
 		Assert.Equal(160, previewer.vertices);
-		Assert.Equal(240, previewer.triangles);
+		Assert.Equal(80, previewer.triangles);
 		var meshes = previewer.CreateEditorMeshes();
 		Assert.Equal(new Vector3(0.5f, 0, 0), meshes[0].bounds.center, new Vector3Near());
 

@@ -104,8 +104,8 @@ public class WidgetTests : GameTest
 
 		number.centered = true;
 		Host.Step();
-		Vector2 extent = number.GetTextExtent("1:5");
-		Near(new Vector3(-extent.x / 2, extent.y / 2, 0), MeshOf(number).vertices[0]);
+		Near(new Vector3(0.2f - 0.09f, -0.4f + 0.04f, 0.45f), World(number, 0));	// the block's centre is on the position
+		Near(new Vector3(0.2f + 0.09f, -0.4f - 0.04f, 0.45f), World(number, 11));
 		Assert.Equal(new Vector2(0.5f, 1), MeshOf(number).uv[0]);
 	}
 
@@ -211,6 +211,12 @@ public class WidgetTests : GameTest
 		bubble.position = new Vector3(0, 0, 0);
 		Host.Step();
 		Near(new Vector3(0, (0.04f + size.y / 2) * 2, 0.2f), Helper(balloon).transform.position);
+
+		// a new, shorter text is typed from its start
+		bubble.text = new[] { "ij" };
+		Host.Run(0.15f);
+		Assert.Equal("i", lines[0].text);
+		Assert.Empty(Host.exceptions);
 	}
 
 	[Fact]
