@@ -55,7 +55,7 @@ public class ActorTests : GameTest
 		float nearest = float.MaxValue, fastest = 0;
 		for (int i = 0; i < 60 && actor.current != "Attack"; i++) Host.Step();
 		Assert.Equal("Attack", actor.current);
-		for (int i = 0; i < 30; i++)
+		for (int i = 0; i < 60; i++)                          // the whole dash: a second
 		{
 			Host.Step();
 			nearest = Mathf.Min(nearest, Vector3.Distance(pom.transform.position, player.transform.position));
