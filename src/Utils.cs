@@ -58,29 +58,29 @@ public static class Utils
 	public static Vector3[] RegularPolyhedronVertices(RegularPolyhedron polyhedron)
 	{
 		float p = (1 + Mathf.Sqrt(5)) / 2;
-		var vs = new System.Collections.Generic.List<Vector3>();
+		var vertices = new System.Collections.Generic.List<Vector3>();
 		switch (polyhedron)
 		{
 			case RegularPolyhedron.Tetrahedron:
-				vs.AddRange(new Vector3[] { new Vector3(1, 1, 1), new Vector3(1, -1, -1), new Vector3(-1, 1, -1), new Vector3(-1, -1, 1) });
+				vertices.AddRange(new Vector3[] { new Vector3(1, 1, 1), new Vector3(1, -1, -1), new Vector3(-1, 1, -1), new Vector3(-1, -1, 1) });
 				break;
-			case RegularPolyhedron.Hexahedron: AddSigned(vs, new Vector3(1, 1, 1), false); break;
-			case RegularPolyhedron.Octahedron: AddSigned(vs, new Vector3(1, 0, 0), true); break;
-			case RegularPolyhedron.Dodecahedron: AddSigned(vs, new Vector3(1, 1, 1), false); AddSigned(vs, new Vector3(0, 1 / p, p), true); break;
-			case RegularPolyhedron.Icosahedron: AddSigned(vs, new Vector3(0, 1, p), true); break;
+			case RegularPolyhedron.Hexahedron: AddSigned(vertices, new Vector3(1, 1, 1), false); break;
+			case RegularPolyhedron.Octahedron: AddSigned(vertices, new Vector3(1, 0, 0), true); break;
+			case RegularPolyhedron.Dodecahedron: AddSigned(vertices, new Vector3(1, 1, 1), false); AddSigned(vertices, new Vector3(0, 1 / p, p), true); break;
+			case RegularPolyhedron.Icosahedron: AddSigned(vertices, new Vector3(0, 1, p), true); break;
 		}
-		for (int i = 0; i < vs.Count; i++) vs[i] = vs[i].normalized;
-		return vs.ToArray();
+		for (int i = 0; i < vertices.Count; i++) vertices[i] = vertices[i].normalized;
+		return vertices.ToArray();
 	}
 
 	//	v の成分の符号を変えたもの全部（cyclic なら成分を巡らせたものも）を重ならないように加える
-	private static void AddSigned(System.Collections.Generic.List<Vector3> vs, Vector3 v, bool cyclic)
+	private static void AddSigned(System.Collections.Generic.List<Vector3> vertices, Vector3 v, bool cyclic)
 	{
 		for (int k = 0; k < (cyclic ? 3 : 1); k++, v = new Vector3(v.y, v.z, v.x))
 			for (int s = 0; s < 8; s++)
 			{
 				var w = new Vector3((s & 1) != 0 ? -v.x : v.x, (s & 2) != 0 ? -v.y : v.y, (s & 4) != 0 ? -v.z : v.z);
-				if (!vs.Contains(w)) vs.Add(w);
+				if (!vertices.Contains(w)) vertices.Add(w);
 			}
 	}
 
