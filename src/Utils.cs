@@ -57,7 +57,7 @@ public static class Utils
 	//	正多面体の頂点（中心から長さ 1）
 	public static Vector3[] RegularPolyhedronVertices(RegularPolyhedron polyhedron)
 	{
-		float p = (1 + Mathf.Sqrt(5)) / 2;
+		float phi = (1 + Mathf.Sqrt(5)) / 2;
 		var vertices = new System.Collections.Generic.List<Vector3>();
 		switch (polyhedron)
 		{
@@ -66,8 +66,8 @@ public static class Utils
 				break;
 			case RegularPolyhedron.Hexahedron: AddSigned(vertices, new Vector3(1, 1, 1), false); break;
 			case RegularPolyhedron.Octahedron: AddSigned(vertices, new Vector3(1, 0, 0), true); break;
-			case RegularPolyhedron.Dodecahedron: AddSigned(vertices, new Vector3(1, 1, 1), false); AddSigned(vertices, new Vector3(0, 1 / p, p), true); break;
-			case RegularPolyhedron.Icosahedron: AddSigned(vertices, new Vector3(0, 1, p), true); break;
+			case RegularPolyhedron.Dodecahedron: AddSigned(vertices, new Vector3(1, 1, 1), false); AddSigned(vertices, new Vector3(0, 1 / phi, phi), true); break;
+			case RegularPolyhedron.Icosahedron: AddSigned(vertices, new Vector3(0, 1, phi), true); break;
 		}
 		for (int i = 0; i < vertices.Count; i++) vertices[i] = vertices[i].normalized;
 		return vertices.ToArray();
