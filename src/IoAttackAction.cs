@@ -21,7 +21,7 @@ public class IoAttackAction : MonoBehaviour
 	private ScaleParameter scaleParameter;
 	private TextureCell cell;
 	private float timer;
-	private bool b;
+	private bool attackStarted;
 	private GameObject particle;
 
 
@@ -93,7 +93,7 @@ public class IoAttackAction : MonoBehaviour
 
 		if (timer > MENACE_TIME)
 		{
-			if (!b)
+			if (!attackStarted)
 			{
 				// 見た目変更
 				viewParameter.view = "Attack";
@@ -122,7 +122,7 @@ public class IoAttackAction : MonoBehaviour
 				// 見た目通常化
 				scaleParameter.timeScale = 1;
 
-				b = true;
+				attackStarted = true;
 			}
 
 			// 水は体力減る
@@ -139,7 +139,7 @@ public class IoAttackAction : MonoBehaviour
 		}
 		else
 		{
-			b = false;
+			attackStarted = false;
 		}
 
 		if (timer - MENACE_TIME > .5)
