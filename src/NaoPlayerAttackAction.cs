@@ -22,7 +22,7 @@ public class NaoPlayerAttackAction : MonoBehaviour
     Decision Condition = Decision.RequestOnce;
 
     TextureCell cell;
-    bool b;
+    bool attackStarted;
 
     GameObject child;
     GameObject particle;
@@ -74,7 +74,7 @@ public class NaoPlayerAttackAction : MonoBehaviour
     {
         if (timer > MENACE_TIME)
         {
-            if(!b)
+            if(!attackStarted)
             {
                 viewParameter.view = "Attack";
                 particle.SetActiveRecursively(false);
@@ -89,7 +89,7 @@ public class NaoPlayerAttackAction : MonoBehaviour
                     SoundSingleton.Play(attackClip1);
 
                 scaleParameter.timeScale = 1;
-                b = true;
+                attackStarted = true;
             }
 
             if (waterListener.positive)
@@ -103,7 +103,7 @@ public class NaoPlayerAttackAction : MonoBehaviour
         }
         else
         {
-            b = false;
+            attackStarted = false;
         }
 
         if(timer - MENACE_TIME > 0.5f)
