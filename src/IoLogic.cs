@@ -99,15 +99,15 @@ public class IoLogic : MonoBehaviour
         guiColor.color = Color.Lerp(color, waterListener.waterColor, p);
         guiColor.enabled = waterListener.positive && bottom.y < waterListener.waterLevel;
 
-        directionParameter.direction = Vector3.Lerp(directionParameter.direction, InputSingleton.getDirection(2), 0.1f);
+        directionParameter.direction = Vector3.Lerp(directionParameter.direction, InputSingleton.getDirection(InputSingleton.PLAYER_LAYER), 0.1f);
 
-        if(InputSingleton.getDirected(2))
+        if(InputSingleton.getDirected(InputSingleton.PLAYER_LAYER))
         {
-            actor.GetAction<IoMoveAction>().velocity = InputSingleton.getDirection(2);
+            actor.GetAction<IoMoveAction>().velocity = InputSingleton.getDirection(InputSingleton.PLAYER_LAYER);
             actor.Request("Move");
         }
 
-        if(InputSingleton.getActing(2) && damageTimer <  1)
+        if(InputSingleton.getActing(InputSingleton.PLAYER_LAYER) && damageTimer <  1)
             actor.Request("Attack");
 
     }

@@ -23,15 +23,15 @@ public class IoStartLogic : MonoBehaviour
     {
         WorldSingleton.playerPosition = transform.position;
         WorldSingleton.playerObject = gameObject;
-        directionParameter.direction = InputSingleton.getDirection(2);
+        directionParameter.direction = InputSingleton.getDirection(InputSingleton.PLAYER_LAYER);
 
-        if (InputSingleton.getDirected(2))
+        if (InputSingleton.getDirected(InputSingleton.PLAYER_LAYER))
         {
-            actor.GetAction<IoMoveAction>().velocity = InputSingleton.getDirection(2);
+            actor.GetAction<IoMoveAction>().velocity = InputSingleton.getDirection(InputSingleton.PLAYER_LAYER);
             actor.Request("Move");
         }
 
-        if (InputSingleton.getActing(2))
+        if (InputSingleton.getActing(InputSingleton.PLAYER_LAYER))
             actor.Request("Attack");
 
     }

@@ -72,12 +72,12 @@ public class NaoPlayerLogic : MonoBehaviour {
         color.a = 0f;
         guiColor.color = Color.Lerp(color, waterListener.waterColor, ratio);
         guiColor.enabled = waterListener.positive && downPosition.y < waterListener.waterLevel;
-        directionParameter.direction = Vector3.Lerp(directionParameter.direction, InputSingleton.getDirection(2), 0.1f);
-        if(InputSingleton.getDirected(2)) {
-            actor.GetAction<NaoPlayerMoveAction>().velocity = InputSingleton.getDirection(2);
+        directionParameter.direction = Vector3.Lerp(directionParameter.direction, InputSingleton.getDirection(InputSingleton.PLAYER_LAYER), 0.1f);
+        if(InputSingleton.getDirected(InputSingleton.PLAYER_LAYER)) {
+            actor.GetAction<NaoPlayerMoveAction>().velocity = InputSingleton.getDirection(InputSingleton.PLAYER_LAYER);
             actor.Request("Move");
         }
-        if(InputSingleton.getActing(2) && damageTimer < 1.0f) {
+        if(InputSingleton.getActing(InputSingleton.PLAYER_LAYER) && damageTimer < 1.0f) {
             actor.Request("Attack");
         }
 	}

@@ -18,12 +18,12 @@ public class NaoStartLogic : MonoBehaviour {
 	void Update () {
         WorldSingleton.playerPosition = transform.position;
         WorldSingleton.playerObject = gameObject;
-        directionParameter.direction = InputSingleton.getDirection(2);
-        if(InputSingleton.getDirected(2)) {
-			actor.GetAction<NaoPlayerMoveAction>().velocity = InputSingleton.getDirection(2);
+        directionParameter.direction = InputSingleton.getDirection(InputSingleton.PLAYER_LAYER);
+        if(InputSingleton.getDirected(InputSingleton.PLAYER_LAYER)) {
+			actor.GetAction<NaoPlayerMoveAction>().velocity = InputSingleton.getDirection(InputSingleton.PLAYER_LAYER);
 			actor.Request("Move");
 		}
-        if(InputSingleton.getActing(2)) {
+        if(InputSingleton.getActing(InputSingleton.PLAYER_LAYER)) {
             actor.Request("Attack");
 		}
 	}
