@@ -61,27 +61,27 @@ public class DarkPomLogic : MonoBehaviour
 			if (listener.Positive) {
 				if (listener.Direction.magnitude > 0 && Random.value < 0.5f) {
 					directionParameter.direction = listener.Direction;
-					EnemyJumpAction a = actor.GetAction<EnemyJumpAction> ("Jump1");
-					a.height = 0.5f;
-					a.target = -Vector3.Normalize (listener.Direction) * 1;
+					EnemyJumpAction jumpAction = actor.GetAction<EnemyJumpAction> ("Jump1");
+					jumpAction.height = 0.5f;
+					jumpAction.target = -Vector3.Normalize (listener.Direction) * 1;
 					actor.Request ("Jump1");
 				}
 				else {
 					directionParameter.direction = listener.Direction;
-					Vector3 temp = listener.Direction;
-					temp.y = 0;
+					Vector3 direction = listener.Direction;
+					direction.y = 0;
 					SoundSingleton.Play (menaceClip, transform.position);
 					actor.GetAction<EnemyWaitAction> ("Menace").period = Random.Range (0.1f, 0.3f);
-					actor.GetAction<DarkPomAttackAction> ().direction = temp;
+					actor.GetAction<DarkPomAttackAction> ().direction = direction;
 					actor.Request ("Menace");
 				}
 			}
 			else if(timer>0.8f) {
-				Vector3 d = director.GetDirection ();
-				directionParameter.direction = d;
-				EnemyJumpAction a = actor.GetAction<EnemyJumpAction> ("Jump2");
-				a.height = 0.4f;
-				a.target = d * 1;
+				Vector3 direction = director.GetDirection ();
+				directionParameter.direction = direction;
+				EnemyJumpAction jumpAction = actor.GetAction<EnemyJumpAction> ("Jump2");
+				jumpAction.height = 0.4f;
+				jumpAction.target = direction * 1;
 				actor.Request ("Charge2");
 			}
 			

@@ -10,7 +10,7 @@ public class DarkPomView : MonoBehaviour
 
 	float timer = 0;
 
-	static Dictionary<string, int> dj;
+	static Dictionary<string, int> viewIndices;
 
 	// Use this for initialization
 	void Start ()

@@ -14,7 +14,7 @@ public class GhostPomLogic : MonoBehaviour
     Directer director;
     BasicActor actor;
     float timer;
-    float timer2;
+    float cooldown;
 
 	void Awake()
 	{
@@ -73,7 +73,7 @@ public class GhostPomLogic : MonoBehaviour
         if (actor.current == null)
         {
             caster.enabled = true;
-            if (listener.Positive && timer2 < 0)
+            if (listener.Positive && cooldown < 0)
             {
                 directionParameter.direction = listener.Direction;
                 Vector3 direction = listener.Direction;
@@ -83,7 +83,7 @@ public class GhostPomLogic : MonoBehaviour
                 actor.GetAction<GhostPomAttackAction>().direction = direction;
                 actor.Request("Menace");
                 caster.enabled = false;
-                timer2 = 2;
+                cooldown = 2;
             }
             else if (timer > 0.8f)
             {
@@ -95,7 +95,7 @@ public class GhostPomLogic : MonoBehaviour
                 actor.Request("Charge");
             }
             timer += Time.deltaTime;
-            timer2 -= Time.deltaTime;
+            cooldown -= Time.deltaTime;
         }
         else
         {

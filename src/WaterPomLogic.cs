@@ -92,9 +92,9 @@ public class WaterPomLogic : MonoBehaviour
                 {
                     Vector3 direction = director.GetDirection();
                     directionParameter.direction = direction;
-                    EnemyFlowAction flyAction = actor.GetAction<EnemyFlowAction>();
+                    EnemyFlowAction flowAction = actor.GetAction<EnemyFlowAction>();
                     direction.y = 3;
-                    flyAction.direction = direction;
+                    flowAction.direction = direction;
                     actor.Request("Flow");
                 }
             }
