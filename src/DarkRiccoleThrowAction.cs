@@ -17,16 +17,16 @@ public class DarkRiccoleThrowAction : MonoBehaviour {
 		viewParameter.view = "Throw";
 
 		var period = target.magnitude * 0.05f;
-		var dir = target / period;
-		dir.y += Mathf.Abs(Physics.gravity.y) * period / 2f;
-		dir = Vector3.ClampMagnitude(dir, 0.03f);
+		var force = target / period;
+		force.y += Mathf.Abs(Physics.gravity.y) * period / 2f;
+		force = Vector3.ClampMagnitude(force, 0.03f);
 		
 		GameObject clone = (GameObject)Instantiate(Resources.Load("General/Charactors/Enemies/Riccoles/DarkRiccole/DarkRiccoleBomb"));
 
 		clone.transform.position = transform.position;
-		clone.rigidbody.AddForce(dir, ForceMode.VelocityChange);
+		clone.rigidbody.AddForce(force, ForceMode.VelocityChange);
 
-		rigidbody.AddForce(-dir * 20f, ForceMode.VelocityChange);
+		rigidbody.AddForce(-force * 20f, ForceMode.VelocityChange);
 	}
 	
 	void OnDeactivate(){

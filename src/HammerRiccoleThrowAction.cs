@@ -20,19 +20,19 @@ public class HammerRiccoleThrowAction : MonoBehaviour {
 		
 		var randomDir = Random.insideUnitCircle;
 		
-		var dstn = target + new Vector3(randomDir.x, 0f, randomDir.y);
+		var destination = target + new Vector3(randomDir.x, 0f, randomDir.y);
 		
-		var period = dstn.magnitude * 0.15f;
-		var dir = dstn / period;
-		dir.y += Mathf.Abs(Physics.gravity.y) * period / 2f;
-		dir = Vector3.ClampMagnitude(dir, 0.03f);
+		var period = destination.magnitude * 0.15f;
+		var force = destination / period;
+		force.y += Mathf.Abs(Physics.gravity.y) * period / 2f;
+		force = Vector3.ClampMagnitude(force, 0.03f);
 		
 		GameObject clone = (GameObject)Instantiate(Resources.Load("General/Charactors/Enemies/Riccoles/HammerRiccole/RiccoleHammer"));
 		
 		clone.transform.position = transform.position;
-		clone.rigidbody.AddForce(dir, ForceMode.VelocityChange);
+		clone.rigidbody.AddForce(force, ForceMode.VelocityChange);
 		
-		rigidbody.AddForce(-dir * 20f, ForceMode.VelocityChange);
+		rigidbody.AddForce(-force * 20f, ForceMode.VelocityChange);
 	}
 	
 	void OnDeactivate(){

@@ -26,9 +26,9 @@ public class JetRiccoleAimAction : MonoBehaviour {
 		origin = transform.position + direction;
 		var offset = direction;
 		offset.y = 0f;
-		var upward = -Vector3.ClampMagnitude(offset, 1f) / period; 
-		upward.y = 2f * direction.y / period;
-		rigidbody.velocity = upward;
+		var velocity = -Vector3.ClampMagnitude(offset, 1f) / period; 
+		velocity.y = 2f * direction.y / period;
+		rigidbody.velocity = velocity;
 		
 		force = new Vector3(0f, -2f * direction.y / period / period, 0f);
 		timer = 0f;

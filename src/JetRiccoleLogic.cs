@@ -55,8 +55,8 @@ public class JetRiccoleLogic : MonoBehaviour {
 		if(actor.current == null){
 			if(listener.Positive && listener.Direction.y < -0.5f){
 				directionParameter.direction = listener.Direction;
-				var jump = actor.GetAction<JetRiccoleAimAction>();
-				jump.direction = listener.Direction;
+				var aim = actor.GetAction<JetRiccoleAimAction>();
+				aim.direction = listener.Direction;
 				actor.Request("Aim");
 			}
 			else if(Vector3.Distance(origin, transform.position) > 1f){

@@ -42,10 +42,10 @@ public class RiccoleBoomerangLogic : MonoBehaviour {
 	void FixedUpdate(){
 		var mag = allyListener.Direction.magnitude;
 		
-		var dir = Vector3.ClampMagnitude(allyListener.Direction, 1f) / mag / mag * 100f;
-		dir = Vector3.ClampMagnitude(dir, 10f);
+		var force = Vector3.ClampMagnitude(allyListener.Direction, 1f) / mag / mag * 100f;
+		force = Vector3.ClampMagnitude(force, 10f);
 		
 		if(mag != 0)
-			rigidbody.AddForce(dir);
+			rigidbody.AddForce(force);
 	}
 }
