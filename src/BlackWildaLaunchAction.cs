@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class BlackWildaLaunchAction : MonoBehaviour {
 	const int BULLET_COUNT=20;
 	ViewParameter viewParameter;
-	AllyListener allylistener;
+	AllyListener allyListener;
 	
 	List<GameObject> bullets;
 	AudioClip clip;
@@ -16,7 +16,7 @@ public class BlackWildaLaunchAction : MonoBehaviour {
 	
 	void Awake() {
 		viewParameter=ViewParameter.Attach(this.gameObject);
-		allylistener=AllyListener.Attach(gameObject);
+		allyListener=AllyListener.Attach(gameObject);
 		bullets=new List<GameObject>(BULLET_COUNT);
 		for(int i=0; i<BULLET_COUNT; i++) {
 			GameObject bullet=(GameObject)Instantiate(Resources.Load("General/Charactors/Enemies/Wildas/BlackWilda/BlackWildaBullet"));
@@ -48,8 +48,8 @@ public class BlackWildaLaunchAction : MonoBehaviour {
 		Vector3 force=Utils.RandomRotation2D(Vector3.up)*Utils.NormalizeOrZero(direction);
 		obj.rigidbody.velocity=force*5;
 		yield return new WaitForSeconds(1f);
-		if(allylistener.Positive) {
-			Vector3 dir=Utils.NormalizeOrZero(transform.position+allylistener.Direction-obj.transform.position);
+		if(allyListener.Positive) {
+			Vector3 dir=Utils.NormalizeOrZero(transform.position+allyListener.Direction-obj.transform.position);
 			obj.rigidbody.velocity=dir*5;
 		}
 	}

@@ -64,7 +64,7 @@ public class WildaLaunchAction : MonoBehaviour
 			bullet.SetActive(true);
 			bullet.transform.position = transform.position;
 			bullet.rigidbody.velocity = (
-				Quaternion.AngleAxis((720.0f / 40) * i, Vector3.up) *
+				Quaternion.AngleAxis((720.0f / BULLET_COUNT) * i, Vector3.up) *
 				Vector3.ClampMagnitude(direction, 1) * 2
 			);
 

@@ -48,9 +48,9 @@ public class WildaLogic : MonoBehaviour
 		actor.AddAction<EnemyDieAction>("Die");
 		actor.AddAction<EnemyDrownAction>("Drown");
 		actor.AddAction<EnemyDamageAction>("Damage");
-		EnemyWaitAction w = actor.AddAction<EnemyWaitAction>("Charge");
-		w.period = .2f;
-		w.viewName = "Charge";
+		EnemyWaitAction waitAction = actor.AddAction<EnemyWaitAction>("Charge");
+		waitAction.period = .2f;
+		waitAction.viewName = "Charge";
 		actor.AddProAction<WildaLaunchAction>("Launch");
 		actor.AddAction<EnemyFallAction>("Fall");
 	}

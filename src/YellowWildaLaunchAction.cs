@@ -61,13 +61,13 @@ public class YellowWildaLaunchAction : MonoBehaviour
 	/// </summary>
 	private IEnumerator DoUpdate()
 	{
-		Vector3[] vs = Utils.RegularPolyhedronVertices(RegularPolyhedron.Dodecahedron);
-		Utils.Shuffle(vs);
+		Vector3[] vertices = Utils.RegularPolyhedronVertices(RegularPolyhedron.Dodecahedron);
+		Utils.Shuffle(vertices);
 		Quaternion q = Utils.RandomRotation3D();
 
 		for (int i = 0; i < BULLET_COUNT; i++)
 		{
-			StartCoroutine(BulletUpdate(bullets[i], q * vs[i], .03f * i));
+			StartCoroutine(BulletUpdate(bullets[i], q * vertices[i], .03f * i));
 		}
 
 		yield return new WaitForSeconds(3);

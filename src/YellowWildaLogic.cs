@@ -47,9 +47,9 @@ public class YellowWildaLogic : MonoBehaviour
 		actor = BasicActor.Attach(gameObject);
 		actor.AddAction<EnemyDieAction>("Die");
 		actor.AddAction<EnemyDamageAction>("Damage");
-		EnemyWaitAction w = actor.AddAction<EnemyWaitAction>("Charge");
-		w.period = .2f;
-		w.viewName = "Charge";
+		EnemyWaitAction waitAction = actor.AddAction<EnemyWaitAction>("Charge");
+		waitAction.period = .2f;
+		waitAction.viewName = "Charge";
 		actor.AddAction<YellowWildaLaunchAction>("Launch");
 		actor.AddAction<EnemyFallAction>("Fall");
 	}
