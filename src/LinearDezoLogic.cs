@@ -11,7 +11,7 @@ public class LinearDezoLogic : MonoBehaviour
 	DirectionParameter directionParameter;
 	TextureCell cell;
 	float timer = 0;
-	float timer2 = 0;
+	float fadeTimer = 0;
 
 	string mState = "Move";
 
@@ -49,23 +49,23 @@ public class LinearDezoLogic : MonoBehaviour
 		if (mState == "Move") {
 			if (Vector3.Distance (origin + direction, transform.position) < 0.01f) {
 				mState = "Disappear";
-				timer2 = 0;
+				fadeTimer = 0;
 			}
 		} else if (mState == "Disappear") {
-			timer2 += Time.deltaTime;
-			cell.color = new Color (1, 1, 1, 1 - Mathf.Clamp01 (timer2 / 2.24f));
-			if (timer2 > 2.24f) {
+			fadeTimer += Time.deltaTime;
+			cell.color = new Color (1, 1, 1, 1 - Mathf.Clamp01 (fadeTimer / 2.24f));
+			if (fadeTimer > 2.24f) {
 				mState = "Appear";
-				timer2 = 0;
+				fadeTimer = 0;
 				rigidbody.position = origin;
 				rigidbody.velocity = Vector3.zero;
 			}
 		} else if (mState == "Appear") {
-			timer2 += Time.deltaTime;
-			cell.color = new Color (1, 1, 1, Mathf.Clamp01 (timer2 / 2.24f));
-			if (timer2 > 2.24f) {
+			fadeTimer += Time.deltaTime;
+			cell.color = new Color (1, 1, 1, Mathf.Clamp01 (fadeTimer / 2.24f));
+			if (fadeTimer > 2.24f) {
 				mState = "Move";
-				timer2 = 0;
+				fadeTimer = 0;
 			}
 		}
 	}
