@@ -7,14 +7,14 @@ public class EnemyGeneratorLogic : MonoBehaviour
     public float radius = 5;
     private PlayerListener listener;
     private GeneratorState state;
-    private GameObject ins;
-    private LifeParameter param;
+    private GameObject enemy;
+    private LifeParameter lifeParameter;
 
     private void Awake()
     {
-        ins = (GameObject)Instantiate(prefab, transform.position, Quaternion.identity);
-        ins.SetActive(false);
-        param = ins.GetComponent<LifeParameter>();
+        enemy = (GameObject)Instantiate(prefab, transform.position, Quaternion.identity);
+        enemy.SetActive(false);
+        lifeParameter = enemy.GetComponent<LifeParameter>();
         listener = PlayerListener.Attach(gameObject);
         listener.radius = radius;
     }
@@ -26,23 +26,23 @@ public class EnemyGeneratorLogic : MonoBehaviour
             case GeneratorState.Prenatal:
                 if (!listener.Positive) break;
                 EnemyAppearEffect.Raise(transform.position);
-                ins.SetActive(true);
+                enemy.SetActive(true);
                 state = GeneratorState.Appeared;
                 break;
             case GeneratorState.Appeared:
-                if (ins == null || param.life <= 0) state = GeneratorState.Destroyed;
-                else if (!WorldSingleton.InLimit(ins.collider.bounds))
+                if (enemy == null || lifeParameter.life <= 0) state = GeneratorState.Destroyed;
+                else if (!WorldSingleton.InLimit(enemy.collider.bounds))
                 {
-                    ins.SetActive(false);
-                    ins.rigidbody.position = transform.position;
-                    ins.rigidbody.velocity = Vector3.zero;
+                    enemy.SetActive(false);
+                    enemy.rigidbody.position = transform.position;
+                    enemy.rigidbody.velocity = Vector3.zero;
                     state = GeneratorState.Disappeared;
                 }
                 break;
             case GeneratorState.Disappeared:
                 if (WorldSingleton.InLimit(transform.position))
                 {
-                    ins.SetActive(true);
+                    enemy.SetActive(true);
                     state = GeneratorState.Appeared;
                 }
                 break;

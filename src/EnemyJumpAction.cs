@@ -41,14 +41,14 @@ public class EnemyJumpAction : MonoBehaviour
 		float ty = target.y;
 		target.y = 0;
 
-		float dis = target.magnitude;
+		float distance = target.magnitude;
 
-		if (dis > 0)
+		if (distance > 0)
 		{
 			Vector3 d = Vector3.Normalize(target);
 
 			float unit = 1 / (Mathf.Sqrt(Physics.gravity.magnitude / 2) / (Mathf.Sqrt(height) + Mathf.Sqrt(Mathf.Max(0, height - ty))));
-			d = d * (dis / unit);
+			d = d * (distance / unit);
 
 			d.y = Mathf.Sqrt(2 * Physics.gravity.magnitude * height);
 
