@@ -29,8 +29,8 @@ public class NaoAttackAction4 : MonoBehaviour {
 		barrier4 = Instantiate (Resources.Load ("General/Charactors/Bosses/Nao/BossBarrier")) as GameObject;
 		barrier4.SetActive (false);
 		
-		shakeClip = (AudioClip)Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/ShakeSound");
-		emitClip = (AudioClip)Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/NaoEmitSound2");
+		shakeClip = Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/ShakeSound");
+		emitClip = Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/NaoEmitSound2");
 	}
 	
 	void OnActivate () {

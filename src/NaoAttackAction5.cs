@@ -23,7 +23,7 @@ public class NaoAttackAction5 : MonoBehaviour {
 			obj.SetActive (false);
 			bullets.Add (obj);
 		}
-		clip = (AudioClip) Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/NaoEmitSound");
+		clip = Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/NaoEmitSound");
 	}
 	
 	void OnActivate () {

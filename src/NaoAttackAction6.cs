@@ -39,7 +39,7 @@ public class NaoAttackAction6 : MonoBehaviour {
 		barrier3.SetActive (false);
 		barrier4 = Instantiate (Resources.Load ("General/Charactors/Bosses/Nao/BossBarrier")) as GameObject;
 		barrier4.SetActive (false);
-		emitClip = (AudioClip)Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/NaoEmitSound2");
+		emitClip = Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/NaoEmitSound2");
 		SoundEffect.Raise (emitClip, 60.0f * 40.0f / 1000.0f);
 	}
 	

@@ -22,7 +22,7 @@ public class NaoAttackAction7 : MonoBehaviour {
 			obj.SetActive (false);
 			this.objs.Add (obj);
 		}
-		clip = (AudioClip) Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/ShakeSound");
+		clip = Resources.Load<AudioClip>("General/Charactors/Bosses/Nao/res/Sounds/ShakeSound");
 	}
 	
 	void OnActivate () {

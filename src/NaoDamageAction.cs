@@ -17,7 +17,7 @@ public class NaoDamageAction : MonoBehaviour {
 	}
 	
 	void Awake () {
-		damageClip = (AudioClip)Resources.Load<AudioClip>("General/Charactors/res/DamageSound");
+		damageClip = Resources.Load<AudioClip>("General/Charactors/res/DamageSound");
 		lifeParameter = LifeParameter.Attach (gameObject);
 		viewParameter = ViewParameter.Attach (gameObject);
 		attackListener = AttackListener.Attach (gameObject);
