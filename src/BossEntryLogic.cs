@@ -21,12 +21,12 @@ public class BossEntryLogic : MonoBehaviour
         if (ProgressSingleton.EnterScene(entryId))
         {
             InputSingleton.layer = 2;
-            GameObject ins1 = (GameObject)Instantiate(Resources.Load("General/Charactors/Players/Io/Io"), transform.position, Quaternion.identity);
+            Instantiate(Resources.Load("General/Charactors/Players/Io/Io"), transform.position, Quaternion.identity);
         }
         else if (ProgressSingleton.GameData.Entry == -1)
         {
             InputSingleton.layer = 2;
-            GameObject ins1 = (GameObject)Instantiate(Resources.Load("General/Charactors/Players/Io/Io"), transform.position, Quaternion.identity);
+            Instantiate(Resources.Load("General/Charactors/Players/Io/Io"), transform.position, Quaternion.identity);
             ProgressSingleton.GameData.Entry = entryId;
             ProgressSingleton.Save();
             first = true;
