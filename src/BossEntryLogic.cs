@@ -51,14 +51,13 @@ public class BossEntryLogic : MonoBehaviour
             {
                 int count = Mathf.FloorToInt(timer / INTERVAL_PER_CHAR);
                 float alpha = (timer - INTERVAL_PER_CHAR * count) / INTERVAL_PER_CHAR;
-                string text1 = text.Substring(0, count);
-                string text2 = text.Substring(count, 1);
-                Vector2 extent1 = guiTextEx1.GetTextExtent(text1);
-                Vector2 extent2 = guiTextEx1.GetTextExtent(text2);
+                string shownText = text.Substring(0, count);
+                string nextChar = text.Substring(count, 1);
+                Vector2 shownExtent = guiTextEx1.GetTextExtent(shownText);
                 guiTextEx1.position = GraphicsSingleton.Transpose(new Vector2(-extent.x / 2f, -0.35f), Side2D.Center);
-                guiTextEx1.text = text1;
-                guiTextEx2.position = GraphicsSingleton.Transpose(new Vector2(-extent.x / 2f + extent1.x, -0.35f), Side2D.Center);
-                guiTextEx2.text = text2;
+                guiTextEx1.text = shownText;
+                guiTextEx2.position = GraphicsSingleton.Transpose(new Vector2(-extent.x / 2f + shownExtent.x, -0.35f), Side2D.Center);
+                guiTextEx2.text = nextChar;
                 guiTextEx2.color = new Color(1, 1, 1, alpha);
                 guiVertices.color = Color.white;
             }
