@@ -3,12 +3,12 @@ using UnityEngine;
 public class BossCopyLogic : MonoBehaviour
 {
 
-	float f1;
-	float f2;
-	float f3;
-	float f4;
-	float f5;
-	float f6;
+	float speedX;
+	float speedY;
+	float speedZ;
+	float phaseX;
+	float phaseY;
+	float phaseZ;
 
 	float timer = 0;
 
@@ -32,18 +32,18 @@ public class BossCopyLogic : MonoBehaviour
 		child = transform.FindChild ("BossCopyBarrierView").gameObject;
 		child.SetActiveRecursively (false);
 
-		f1 = Random.Range (0.4f, 0.5f);
-		f2 = Random.Range (0.4f, 0.5f);
-		f3 = Random.Range (0.4f, 0.5f);
+		speedX = Random.Range (0.4f, 0.5f);
+		speedY = Random.Range (0.4f, 0.5f);
+		speedZ = Random.Range (0.4f, 0.5f);
 	
-		f4 = Random.Range (0, Mathf.PI * 2);
-		f5 = Random.Range (0, Mathf.PI * 2);
-		f6 = Random.Range (0, Mathf.PI * 2);
+		phaseX = Random.Range (0, Mathf.PI * 2);
+		phaseY = Random.Range (0, Mathf.PI * 2);
+		phaseZ = Random.Range (0, Mathf.PI * 2);
 
 		transform.position = new Vector3 (
-			Mathf.Sin (f4) * 8, 
-			Mathf.Sin (f5) + 2, 
-			Mathf.Sin (f6) * 8);
+			Mathf.Sin (phaseX) * 8, 
+			Mathf.Sin (phaseY) + 2, 
+			Mathf.Sin (phaseZ) * 8);
 	}
 
 	// Update is called once per frame
@@ -65,9 +65,9 @@ public class BossCopyLogic : MonoBehaviour
 	void FixedUpdate ()
 	{
 		Vector3 targetPosition = new Vector3 (
-			Mathf.Sin (timer * f1 + f4) * 8, 
-			Mathf.Sin (timer * f2 + f5) + 2, 
-			Mathf.Sin (timer * f3 + f6) * 8);
+			Mathf.Sin (timer * speedX + phaseX) * 8, 
+			Mathf.Sin (timer * speedY + phaseY) + 2, 
+			Mathf.Sin (timer * speedZ + phaseZ) * 8);
 		rigidbody.AddForce ((targetPosition - transform.position - rigidbody.velocity * Time.deltaTime) * 
 			(1.2f / Time.deltaTime / Time.deltaTime),
 			ForceMode.Acceleration);
