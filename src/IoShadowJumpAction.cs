@@ -20,14 +20,14 @@ public class IoShadowJumpAction : MonoBehaviour
 	void OnActivate()
 	{
 		this.viewParameter.view = "Jump";
-		var a = target.y;
+		var rise = target.y;
 		target.y = 0;
-		var b = target.magnitude;
-		var c = Vector3.Normalize(target);
-		this.period = 1 / (Mathf.Sqrt(Physics.gravity.magnitude / 2) / (Mathf.Sqrt(height) + Mathf.Sqrt(height - a)));
-		c *= b / this.period;
-		c.y = Mathf.Sqrt(2 * Physics.gravity.magnitude * height);
-		this.rigidbody.AddForce(c, ForceMode.VelocityChange);
+		var distance = target.magnitude;
+		var velocity = Vector3.Normalize(target);
+		this.period = 1 / (Mathf.Sqrt(Physics.gravity.magnitude / 2) / (Mathf.Sqrt(height) + Mathf.Sqrt(height - rise)));
+		velocity *= distance / this.period;
+		velocity.y = Mathf.Sqrt(2 * Physics.gravity.magnitude * height);
+		this.rigidbody.AddForce(velocity, ForceMode.VelocityChange);
 		this.timer = 0;
 	}
 
