@@ -36,8 +36,8 @@ public class IoShadowLogic : MonoBehaviour
 
 	void Update()
 	{
-		var t = transform.position;
-		if ((t.y < 0) || (t.x * t.x + t.z * t.z > 256) || (t.y > 16))
+		var position = transform.position;
+		if ((position.y < 0) || (position.x * position.x + position.z * position.z > 256) || (position.y > 16))
 		{
 			transform.position = new Vector3(0, 1, 0);
 		}
@@ -109,9 +109,9 @@ public class IoShadowLogic : MonoBehaviour
 				{
 					if (rand < 0.2f)
 					{
-						var u = transform.position + listener.Direction + director.GetDirection() * 4;
-						u.y = 1;
-						this.actor.GetAction<IoShadowWarpAction>().target = u;
+						var warpTarget = transform.position + listener.Direction + director.GetDirection() * 4;
+						warpTarget.y = 1;
+						this.actor.GetAction<IoShadowWarpAction>().target = warpTarget;
 						this.actor.Request("Warp");
 					}
 				}
