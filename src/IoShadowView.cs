@@ -35,44 +35,44 @@ public class IoShadowView : MonoBehaviour
 	void Update()
 	{
 		cell.verticalIndex = directionParameter.quarter;
-		var t = lifeParameter.life <= lifeParameter.maxLife * 1 / 4;
+		var lowLife = lifeParameter.life <= lifeParameter.maxLife * 1 / 4;
 		switch (viewParameter.view)
 		{
 			case "Die":
 				cell.horizontalIndex = 0;
-				renderer.sharedMaterial = t ? IoActionMaterial2 : IoActionMaterial;
+				renderer.sharedMaterial = lowLife ? IoActionMaterial2 : IoActionMaterial;
 				break;
 			case "Damage":
 				cell.horizontalIndex = 0;
-				renderer.sharedMaterial = t ? IoActionMaterial2 : IoActionMaterial;
+				renderer.sharedMaterial = lowLife ? IoActionMaterial2 : IoActionMaterial;
 				break;
 			case "Menace":
 				cell.horizontalIndex = 2;
-				renderer.sharedMaterial = t ? IoActionMaterial2 : IoActionMaterial;
+				renderer.sharedMaterial = lowLife ? IoActionMaterial2 : IoActionMaterial;
 				break;
 			case "Attack":
 				cell.horizontalIndex = 3;
-				renderer.sharedMaterial = t ? IoActionMaterial2 : IoActionMaterial;
+				renderer.sharedMaterial = lowLife ? IoActionMaterial2 : IoActionMaterial;
 				break;
 			case "Swim":
 				cell.horizontalIndex = (int)(timer / 0.2f) % 4 + 4;
-				renderer.sharedMaterial = t ? IoActionMaterial2 : IoActionMaterial;
+				renderer.sharedMaterial = lowLife ? IoActionMaterial2 : IoActionMaterial;
 				break;
 			case "Jump":
 				cell.horizontalIndex = (int)(timer / 0.2f) % 2 + 6;
-				renderer.sharedMaterial = t ? IoStopMaterial2 : IoStopMaterial;
+				renderer.sharedMaterial = lowLife ? IoStopMaterial2 : IoStopMaterial;
 				break;
 			case "Fall":
 				cell.horizontalIndex = (int)(timer / 0.2f) % 2 + 4;
-				renderer.sharedMaterial = t ? IoStopMaterial2 : IoStopMaterial;
+				renderer.sharedMaterial = lowLife ? IoStopMaterial2 : IoStopMaterial;
 				break;
 			case "Walk":
 				cell.horizontalIndex = (int)(timer / 0.15f) % 8;
-				renderer.sharedMaterial = t ? IoWalkMaterial2 : IoWalkMaterial;
+				renderer.sharedMaterial = lowLife ? IoWalkMaterial2 : IoWalkMaterial;
 				break;
 			default:
 				cell.horizontalIndex = (int)(timer / 0.2f) % 4;
-				renderer.sharedMaterial = t ? IoStopMaterial2 : IoStopMaterial;
+				renderer.sharedMaterial = lowLife ? IoStopMaterial2 : IoStopMaterial;
 				break;
 		}
 		this.timer += Time.deltaTime;
