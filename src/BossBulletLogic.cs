@@ -18,8 +18,7 @@ public class BossBulletLogic : MonoBehaviour {
 	}
 	
 	void Update () {
-		Vector3 t = listener.Direction;
-		transform.position += Vector3.ClampMagnitude (t, 1.0f) * Time.deltaTime * 2.0f;
+		transform.position += Vector3.ClampMagnitude (listener.Direction, 1.0f) * Time.deltaTime * 2.0f;
 		if (timer > 10.0f) {
 			Destroy (gameObject);
 		}
