@@ -91,9 +91,9 @@ public class NaoAttackAction1 : MonoBehaviour
 				attackListener.enabled = true;
 
 				// 瞬間移動
-				var direction1 = UnityEngine.Random.Range(0f, 2 * Mathf.PI);
-				var translate = new Vector3(Mathf.Cos(direction1), 0, Mathf.Sin(direction1)) * 1.8f;
-				rigidbody.MovePosition(transform.position + allyListener.Direction + translate);
+				var angle = UnityEngine.Random.Range(0f, 2 * Mathf.PI);
+				var offset = new Vector3(Mathf.Cos(angle), 0, Mathf.Sin(angle)) * 1.8f;
+				rigidbody.MovePosition(transform.position + allyListener.Direction + offset);
 
 				viewParameter.view = "Action";
 
@@ -148,8 +148,8 @@ public class NaoAttackAction1 : MonoBehaviour
 			case SwitcherEvent.Activate:
 
 				// 瞬間移動
-				var direction2 = UnityEngine.Random.Range(0f, 2 * Mathf.PI);
-				var offset = UnityEngine.Random.Range(2.5f, 3.5f) * new Vector3(Mathf.Cos(direction2), 0, Mathf.Sin(direction2));
+				var angle = UnityEngine.Random.Range(0f, 2 * Mathf.PI);
+				var offset = UnityEngine.Random.Range(2.5f, 3.5f) * new Vector3(Mathf.Cos(angle), 0, Mathf.Sin(angle));
 				rigidbody.MovePosition(transform.position + allyListener.Direction + offset);
 
 				viewParameter.view = "Warp";
