@@ -40,9 +40,9 @@ public class NaoAttackAction2 : MonoBehaviour
 
         for (var i = 0; i < 12; i++)
         {
-            var target = (GameObject)GameObject.Instantiate(Resources.Load("General/Charactors/Bosses/Nao/NaoEyeBall2"));
-            target.SetActive(false);
-            beams[i] = target;
+            var beam = (GameObject)GameObject.Instantiate(Resources.Load("General/Charactors/Bosses/Nao/NaoEyeBall2"));
+            beam.SetActive(false);
+            beams[i] = beam;
         }
 
         for (var i = 0; i < 12; i++)
