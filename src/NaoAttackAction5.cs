@@ -19,7 +19,6 @@ public class NaoAttackAction5 : MonoBehaviour {
 		origin = transform.position;
 		for (int i = 0; i < COUNT; i++) {
 			GameObject obj = Instantiate (Resources.Load ("General/Charactors/Bosses/Nao/NaoLightBall"), transform.position + new Vector3 (0.0f, 0.0f, 5.0f), Quaternion.identity) as GameObject;
-			NaoLightBallLogic logic = obj.GetComponent<NaoLightBallLogic>();
 			obj.SetActive (false);
 			bullets.Add (obj);
 		}
@@ -45,9 +44,9 @@ public class NaoAttackAction5 : MonoBehaviour {
 			}
 			GameObject obj = bullets[current];
 			obj.transform.position = transform.position + new Vector3 (0.0f, 0.0f, 9.0f);
-			float f = (float)current / COUNT;
-			float g = (Mathf.Abs (f - 0.5f) * 2.0f) * Mathf.PI / 1.5f + Mathf.PI / 6.0f;
-			obj.GetComponent<NaoLightBallLogic> ().direction = new Vector3 (Mathf.Cos (g), 0.0f, -Mathf.Abs (Mathf.Sin (g))); 
+			float fraction = (float)current / COUNT;
+			float angle = (Mathf.Abs (fraction - 0.5f) * 2.0f) * Mathf.PI / 1.5f + Mathf.PI / 6.0f;
+			obj.GetComponent<NaoLightBallLogic> ().direction = new Vector3 (Mathf.Cos (angle), 0.0f, -Mathf.Abs (Mathf.Sin (angle))); 
 			obj.SetActive (true);
 		}
 		timer += Time.deltaTime;
