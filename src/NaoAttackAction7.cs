@@ -9,7 +9,7 @@ public class NaoAttackAction7 : MonoBehaviour {
 	Vector3 origin;
 	float timer;
 	List<GameObject> objs;
-	int i;
+	int current;
 	AudioClip clip;
 	void Awake () {
 		allyListener = AllyListener.Attach (gameObject);
@@ -39,17 +39,17 @@ public class NaoAttackAction7 : MonoBehaviour {
 	void Update () {
 		viewParameter.view = "Action1";
 		if (timer > 0.15f) {
-			i++;
-			if (i >= GEOLECO_COUNT) {
-				i = 0;
+			current++;
+			if (current >= GEOLECO_COUNT) {
+				current = 0;
 			}
 			Vector2 v = Random.insideUnitCircle;
-			Vector3 v3 = transform.position + allyListener.Direction +
+			Vector3 position = transform.position + allyListener.Direction +
 					new Vector3 (v.x, 0.0f, v.y + 0.5f) * 8.0f;
-			v3.y = 1.0f;
-			objs [i].transform.position = v3;
-			objs [i].SetActive (true);
-			objs [i].GetComponent<GeolecoLogic>().Raise ();
+			position.y = 1.0f;
+			objs [current].transform.position = position;
+			objs [current].SetActive (true);
+			objs [current].GetComponent<GeolecoLogic>().Raise ();
 			timer = 0.0f;
 		}
 		timer += Time.deltaTime;
