@@ -18,7 +18,7 @@ public class NaoEyeBallLogic : MonoBehaviour
 		Beaming
 	}
 
-	GameObject obj;
+	GameObject beam;
 	public int index = 0;
 
 	bool moving = false;
@@ -32,8 +32,8 @@ public class NaoEyeBallLogic : MonoBehaviour
 		listener = AllyListener.Attach (gameObject);
 		listener.radius = 40;
 
-		obj = transform.Find ("NaoEyeBallBeam").gameObject;
-		obj.SetActive (false);
+		beam = transform.Find ("NaoEyeBallBeam").gameObject;
+		beam.SetActive (false);
 
 		cell = TextureCell.Attach (transform.Find ("NaoEyeBallSurface").gameObject);
 		lineRenderer = gameObject.GetComponent<LineRenderer> ();
@@ -85,14 +85,14 @@ public class NaoEyeBallLogic : MonoBehaviour
 				lineRenderer.enabled = true;
 				yield return new WaitForSeconds (0.7f);
 				SoundSingleton.Play (beamClip);
-				obj.SetActive (true);
+				beam.SetActive (true);
 				lineRenderer.enabled = false;
 				yield return new WaitForSeconds (0.5f);
 			} else {
 				yield return new WaitForSeconds (1.2f);
 			}
 			cell.color = Color.white;
-			obj.SetActive (false);
+			beam.SetActive (false);
 		}
 	}
 
