@@ -35,7 +35,7 @@ public class GUIFrame :
 	// オブジェクトへGUIMaterialを追加して取得
 	public static GUIFrame CreateGUIMaterial(GameObject obj, Material material, Vector2 position, float size, Rect texCoords, float depth = 0.5f)
 	{
-		GUIFrame comp = obj.AddComponent<GUIFrame>() as GUIFrame;
+		GUIFrame comp = obj.AddComponent<GUIFrame>();
 		comp.material 	= material;
 		comp.position 	= position;
 		comp.size		= size;
@@ -45,7 +45,7 @@ public class GUIFrame :
 	}
 	public static GUIFrame CreateGUITexture(GameObject obj, Texture tex, Vector2 position, float size, Rect texCoords, float depth = 0.5f)
 	{
-		GUIFrame comp = obj.AddComponent<GUIFrame>() as GUIFrame;
+		GUIFrame comp = obj.AddComponent<GUIFrame>();
 		comp.texture = tex;
 		comp.position 	= position;
 		comp.size		= size;

@@ -38,7 +38,7 @@ public class GUINumber :
 	// オブジェクトへGUIMaterialを追加して取得
 	public static GUINumber CreateGUINumber(GameObject obj, string text, Vector2 position, float size, float depth = 0.55f)
 	{
-		GUINumber num = obj.AddComponent<GUINumber>() as GUINumber;
+		GUINumber num = obj.AddComponent<GUINumber>();
 		num.material = Resources.Load<Material>("General/res/Materials/DefaultNumberMaterial");
 		num.text = text;
 		num.position = position;
