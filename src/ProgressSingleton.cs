@@ -240,9 +240,9 @@ public class ProgressSingleton : MonoBehaviour
 		if (recordRank == (int) ClearRank.RankB)
 		{
 			float totalTime = 0f;
-			for (int length = 1; length < 7; length++)
+			for (int stage = 1; stage < 7; stage++)
 			{
-				totalTime += GameData.TimeRecord(length);
+				totalTime += GameData.TimeRecord(stage);
 			}
 			if (totalTime < 30.0f * 60.0f)
 			{
