@@ -114,19 +114,19 @@ public class GUISpeechBubble :
 
 		// 左上
 		guiVertices.AddRectangle(
-			new Rect(-0.05f - textSize.x/2, -0.05f - textSize.y/2, FRAME_SIZE, FRAME_SIZE),
+			new Rect(-FRAME_SIZE - textSize.x/2, -FRAME_SIZE - textSize.y/2, FRAME_SIZE, FRAME_SIZE),
 			new Rect(0, 0, 0.25f, 0.25f));
 		// 上
 		guiVertices.AddRectangle(
-			new Rect(-textSize.x/2, -0.05f - textSize.y/2, textSize.x, FRAME_SIZE),
+			new Rect(-textSize.x/2, -FRAME_SIZE - textSize.y/2, textSize.x, FRAME_SIZE),
 			new Rect(0.25f, 0, 0.5f, 0.25f));
 		// 右上
 		guiVertices.AddRectangle(
-			new Rect(0.0f + textSize.x/2, -0.05f - textSize.y/2, FRAME_SIZE, FRAME_SIZE),
+			new Rect(0.0f + textSize.x/2, -FRAME_SIZE - textSize.y/2, FRAME_SIZE, FRAME_SIZE),
 			new Rect(0.75f, 0, 0.25f, 0.25f));
 		// 左
 		guiVertices.AddRectangle(
-			new Rect(-0.05f - textSize.x/2, -textSize.y/2, FRAME_SIZE, textSize.y),
+			new Rect(-FRAME_SIZE - textSize.x/2, -textSize.y/2, FRAME_SIZE, textSize.y),
 			new Rect(0, 0.25f, 0.25f, 0.5f));
 		// 中
 		guiVertices.AddRectangle(
@@ -138,7 +138,7 @@ public class GUISpeechBubble :
 			new Rect(0.75f, 0.25f, 0.25f, 0.5f));
 		// 左下
 		guiVertices.AddRectangle(
-			new Rect(-0.05f - textSize.x/2, 0.0f + textSize.y/2, FRAME_SIZE, FRAME_SIZE),
+			new Rect(-FRAME_SIZE - textSize.x/2, 0.0f + textSize.y/2, FRAME_SIZE, FRAME_SIZE),
 			new Rect(0, 0.75f, 0.25f, 0.25f));
 		// 下
 		guiVertices.AddRectangle(
