@@ -168,21 +168,21 @@ public class GUISpeechBubble :
 			return;
 		}
 		Vector2 pos = GraphicsSingleton.WorldToScreen(position);
-		Vector2 pos0 = pos - new Vector2(0, 0.04f + textSize.y/2);
-		Vector2 pos1= pos0 - new Vector2(0, textSize.y /2);
+		Vector2 center = pos - new Vector2(0, 0.04f + textSize.y/2);
+		Vector2 textTop= center - new Vector2(0, textSize.y /2);
 		guiVertices.enabled = true;
-		guiVertices.position = pos0;
+		guiVertices.position = center;
 		if (mText.Length == 1) {
 			// 一行の場合
 			guiText1.enabled = true;
 			Vector2 v = guiText1.GetTextExtent(mText[0]);
-			guiText1.position = pos1 + new Vector2(-v.x/2, 0);
+			guiText1.position = textTop + new Vector2(-v.x/2, 0);
 			guiText1.text = mText[0].Substring(0, currentChar);
 		}
 		else if (currentLine == 0) {
 			guiText1.enabled = true;
 			Vector2 v = guiText1.GetTextExtent(mText[0]);
-			guiText1.position = pos1 + new Vector2(-v.x/2, 0);
+			guiText1.position = textTop + new Vector2(-v.x/2, 0);
 			guiText1.text = mText[0].Substring(0, currentChar);
 			guiText2.enabled = false;
 			guiText3.enabled = false;
@@ -190,11 +190,11 @@ public class GUISpeechBubble :
 		else if (currentLine == 1) {
 			guiText1.enabled = true;
 			Vector2 v = guiText1.GetTextExtent(mText[0]);
-			guiText1.position = pos1 + new Vector2(-v.x/2, 0);
+			guiText1.position = textTop + new Vector2(-v.x/2, 0);
 			guiText1.text = mText[0];
 			guiText2.enabled = true;
 			v = guiText2.GetTextExtent(mText[1]);
-			guiText2.position = pos1 + new Vector2(-v.x/2, v.y + LINE_MARGIN);
+			guiText2.position = textTop + new Vector2(-v.x/2, v.y + LINE_MARGIN);
 			guiText2.text = mText[1].Substring(0, currentChar);
 			guiText3.enabled = false;
 		}
@@ -202,16 +202,16 @@ public class GUISpeechBubble :
 			float n = Mathf.Min(timer / LINE_FEED, 1f);
 			guiText1.enabled = true;
 			Vector2 v = guiText3.GetTextExtent(mText[currentLine - 1]);
-			guiText1.position = pos1 + new Vector2(-v.x/2, (v.y + LINE_MARGIN) * (1-n));
+			guiText1.position = textTop + new Vector2(-v.x/2, (v.y + LINE_MARGIN) * (1-n));
 			guiText1.text = mText[currentLine - 1];
 			guiText2.enabled = true;
 			v = guiText3.GetTextExtent(mText[currentLine]);
-			guiText2.position = pos1 + new Vector2(-v.x/2, (v.y + LINE_MARGIN) * (2-n));
+			guiText2.position = textTop + new Vector2(-v.x/2, (v.y + LINE_MARGIN) * (2-n));
 			guiText2.text = mText[currentLine].Substring(0, currentChar);
 			if (timer < LINE_FEED) {
 				guiText3.enabled = true;
 				v = guiText3.GetTextExtent(mText[currentLine - 2]);
-				guiText3.position = pos1 + new Vector2(-v.x/2, -(v.y + LINE_MARGIN) * n);
+				guiText3.position = textTop + new Vector2(-v.x/2, -(v.y + LINE_MARGIN) * n);
 				guiText3.color = new Color(1, 1, 1, 1 - timer / LINE_FEED);
 				guiText3.text = mText[currentLine - 2];
 			}
