@@ -4,7 +4,7 @@ public class GameOverGUI : MonoBehaviour {
 
 	Switcher switcher;
 
-	GUITextureEx ltTex;
+	GUITextureEx gameOverTex;
 	GUITextureEx overTex;
 	GUINumber overNum;
 	Fader fader;
@@ -25,7 +25,7 @@ public class GameOverGUI : MonoBehaviour {
 		fader = gameObject.AddComponent<Fader> ();
 		fader.color = Color.black;
 		fader.period = 1;
-		ltTex = GUITextureEx.CreateGUIMaterial (gameObject, Resources.Load<Material> ("Specific/Scenes/GameOverScene/res/GameOverMaterial"), new Vector2(0,0.1f), 1.58f, new Rect (0, 0, 1, 1), 0.5f);
+		gameOverTex = GUITextureEx.CreateGUIMaterial (gameObject, Resources.Load<Material> ("Specific/Scenes/GameOverScene/res/GameOverMaterial"), new Vector2(0,0.1f), 1.58f, new Rect (0, 0, 1, 1), 0.5f);
 		overTex = GUITextureEx.CreateGUIMaterial (gameObject, Resources.Load<Material> ("General/res/Materials/GUIGaugeMaterial"), new Vector2(-0.06f,0.3f), 0.15f, Utils.RectByDivision(8,8,2,1), 0.6f);
 		overNum = GUINumber.CreateGUINumber (gameObject, ProgressSingleton.GameData.PenaltyCount.ToString ("00"), new Vector2(0.06f,0.27f), 0.2f, 0.55f);
 		overNum.enabled = true;
