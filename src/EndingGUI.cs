@@ -7,7 +7,7 @@ public class EndingGUI : MonoBehaviour {
 
 	private GUIColor guiColor;
 	private GUITextureEx guiTexture;
-	private GUITextureEx guiTexture2;
+	private GUITextureEx rankTexture;
 	private GUITextEx guiText;
 	
 	private Commenter commenter;
@@ -26,8 +26,8 @@ public class EndingGUI : MonoBehaviour {
 		guiText.centered = true;
 		guiColor = GUIColor.CreateGUIColor (gameObject, GraphicsSingleton.Transpose (new Rect (0, 0, 1.58f, 0.75f), Side2D.Center), Color.white, 0.3f);
 		guiTexture = GUITextureEx.CreateGUITexture(gameObject, Resources.Load<Texture> ("Specific/Scenes/EndingScene/res/EndingTexture1"), GraphicsSingleton.Transpose(Vector2.zero,Side2D.Center), 0.7f, new Rect(0,0,1,1), 0.5f);
-		guiTexture2 = GUITextureEx.CreateGUITexture(gameObject, Resources.Load<Texture> ("General/res/Materials/Textures/GUIGaugeTexture"), GraphicsSingleton.Transpose(new Vector2(0,-0.3f),Side2D.Center), 0.2f, new Rect(0,0,1,1), 0.6f);
-		guiTexture2.enabled = false;
+		rankTexture = GUITextureEx.CreateGUITexture(gameObject, Resources.Load<Texture> ("General/res/Materials/Textures/GUIGaugeTexture"), GraphicsSingleton.Transpose(new Vector2(0,-0.3f),Side2D.Center), 0.2f, new Rect(0,0,1,1), 0.6f);
+		rankTexture.enabled = false;
 
 		StartCoroutine (DoUpdate ());
 	}
@@ -61,22 +61,22 @@ public class EndingGUI : MonoBehaviour {
 		guiText.text = texts [8];
 		yield return new WaitForSeconds (6f);
 		
-		guiTexture2.enabled = true;
+		rankTexture.enabled = true;
 		switch (ProgressSingleton.GameData.Rank) {
 		case ClearRank.Bronze:
-			guiTexture2.texCoords = Utils.RectByDivision (16, 16, 1, 2);
+			rankTexture.texCoords = Utils.RectByDivision (16, 16, 1, 2);
 			guiText.text = texts [9];
 			break;
 		case ClearRank.Silver:
-			guiTexture2.texCoords = Utils.RectByDivision (16, 16, 2, 2);
+			rankTexture.texCoords = Utils.RectByDivision (16, 16, 2, 2);
 			guiText.text = texts [10];
 			break;
 		case ClearRank.Gold:
-			guiTexture2.texCoords = Utils.RectByDivision (16, 16, 3, 2);
+			rankTexture.texCoords = Utils.RectByDivision (16, 16, 3, 2);
 			guiText.text = texts [11];
 			break;
 		case ClearRank.Crystal:
-			guiTexture2.texCoords = Utils.RectByDivision (16, 16, 0, 3);
+			rankTexture.texCoords = Utils.RectByDivision (16, 16, 0, 3);
 			guiText.text = texts [12];
 			break;
 		}
@@ -90,7 +90,7 @@ public class EndingGUI : MonoBehaviour {
 		} else {
 			float a = Mathf.Clamp01((timer - 54) / 6);
 			guiText.color = new Color (a,a,a);
-			guiTexture2.color = new Color (1, 1, 1, a);
+			rankTexture.color = new Color (1, 1, 1, a);
 
 			guiTexture.color = new Color (1 - 0.5f * a, 1 - 0.5f * a, 1 - 0.5f * a, 1);
 			guiColor.color = new Color (1 - 0.5f * a, 1 - 0.5f * a, 1 - 0.5f * a, 1);
