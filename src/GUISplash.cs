@@ -8,8 +8,8 @@ public class GUISplash :
 {
 	// メンバ変数
 	private float timer;
-	private GUITextureEx texture1;
-	private GUITextureEx texture2;
+	private GUITextureEx image;
+	private GUITextureEx shadow;
 
 	// プロパティ
 	public Texture texture;
@@ -30,9 +30,9 @@ public class GUISplash :
 	// スプラッシュの素材を生成する
 	void Awake()
 	{
-		texture1 = GUITextureEx.CreateGUITexture(gameObject, null, new Vector2(1f, 0.5f), 1f, new Rect(0, 0, 1f, 1f), 1f);
-		texture2 = GUITextureEx.CreateGUITexture(gameObject, null, new Vector2(1f, 0.45f), 1f, new Rect(0, 0, 1f, 1f), 0.8f);
-		texture2.color = new Color(0, 0, 0, 0.5f);
+		image = GUITextureEx.CreateGUITexture(gameObject, null, new Vector2(1f, 0.5f), 1f, new Rect(0, 0, 1f, 1f), 1f);
+		shadow = GUITextureEx.CreateGUITexture(gameObject, null, new Vector2(1f, 0.45f), 1f, new Rect(0, 0, 1f, 1f), 0.8f);
+		shadow.color = new Color(0, 0, 0, 0.5f);
 	}
 
 	// 毎フレーム更新処理
@@ -40,14 +40,14 @@ public class GUISplash :
 	{
 		// 更新
 		if (timer < period) {
-			texture1.texture = texture;
-			texture2.texture = texture;
-			texture1.size = size;
-			texture2.size = size;
-			texture1.color = new Color(1f, 1f, 1f, Mathf.Clamp01(2f - 2f * timer / period));
-			texture2.color = new Color(0f, 0f, 0f, 0.5f * Mathf.Clamp01(1f - timer / period));
-			texture1.position = new Vector2(1f - timer * timer / period / period, y);
-			texture2.position = new Vector2(1f - timer / period, y - 0.05f);
+			image.texture = texture;
+			shadow.texture = texture;
+			image.size = size;
+			shadow.size = size;
+			image.color = new Color(1f, 1f, 1f, Mathf.Clamp01(2f - 2f * timer / period));
+			shadow.color = new Color(0f, 0f, 0f, 0.5f * Mathf.Clamp01(1f - timer / period));
+			image.position = new Vector2(1f - timer * timer / period / period, y);
+			shadow.position = new Vector2(1f - timer / period, y - 0.05f);
 		}
 		else
 		{
@@ -60,19 +60,19 @@ public class GUISplash :
 	// アクティブ
 	void OnEnable()
 	{
-		texture1.enabled = true;
-		texture2.enabled = true;
+		image.enabled = true;
+		shadow.enabled = true;
 	}
 
 	// 非アクティブ
 	void OnDisable()
 	{
-		texture1.enabled = false;
-		texture2.enabled = false;
+		image.enabled = false;
+		shadow.enabled = false;
 	}
 	void OnDestroy()
 	{
-		Destroy(texture1);
-		Destroy(texture2);
+		Destroy(image);
+		Destroy(shadow);
 	}
 }
