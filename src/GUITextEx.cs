@@ -93,7 +93,7 @@ public class GUITextEx : MonoBehaviour {
 	//文字列に必要な文字数
 	private	KeyValuePair<int, int>	GetCharCount(string text) {
 		int w = 0;
-		int W = 0;
+		int maxW = 0;
 		int h = 1;
 		for (var i = 0; i < text.Length; i++) {
 			var c = text[i];
@@ -105,10 +105,10 @@ public class GUITextEx : MonoBehaviour {
 			}
 			else {
 				w++;
-				if (w > W) W = w;
+				if (w > maxW) maxW = w;
 			}
 		}
-		return new KeyValuePair<int, int>(W, h);
+		return new KeyValuePair<int, int>(maxW, h);
 	}
 	//文字列の実体サイズ取得
 	public Vector2 GetTextExtent(string text) {
@@ -127,12 +127,12 @@ public class GUITextEx : MonoBehaviour {
 		Vector3[] vertices = new Vector3[extent.Key * extent.Value * 4];
 		for (int i = 0; i < extent.Key; i++) {
 			for (int j = 0; j < extent.Value; j++) {
-				int it = (j * extent.Key + i) * 4;
+				int offset = (j * extent.Key + i) * 4;
 				Vector2 scale = new Vector2(0.03125f, 0.0625f);
-				vertices[it + 0] = Vector2.Scale(scale, new Vector2(i, -j));
-				vertices[it + 1] = Vector2.Scale(scale, new Vector2(i + 1, -j));
-				vertices[it + 2] = Vector2.Scale(scale, new Vector2(i, -j - 1));
-				vertices[it + 3] = Vector2.Scale(scale, new Vector2(i + 1, -j - 1));
+				vertices[offset + 0] = Vector2.Scale(scale, new Vector2(i, -j));
+				vertices[offset + 1] = Vector2.Scale(scale, new Vector2(i + 1, -j));
+				vertices[offset + 2] = Vector2.Scale(scale, new Vector2(i, -j - 1));
+				vertices[offset + 3] = Vector2.Scale(scale, new Vector2(i + 1, -j - 1));
 			}
 		}
 		mesh.vertices = vertices;
