@@ -16,7 +16,7 @@ public class EndingGUI : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		Time.timeScale = 3;
-		InputSingleton.layer = 1;
+		InputSingleton.layer = InputSingleton.MENU_LAYER;
 		ProgressSingleton.FinishGame ();
 		commenter = Commenter.Attach (gameObject);
 		texts = commenter.text;

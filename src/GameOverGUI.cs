@@ -11,7 +11,7 @@ public class GameOverGUI : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		InputSingleton.layer = 1;
+		InputSingleton.layer = InputSingleton.MENU_LAYER;
 		CameraSingleton.Look (Vector3.zero, new Vector3 (0, 0, 10));
 
 		Load ();

@@ -9,7 +9,7 @@ public class OpeningGUI : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		InputSingleton.layer = 1;
+		InputSingleton.layer = InputSingleton.MENU_LAYER;
 
 		Load ();
 		switcher = Switcher.Attach (gameObject);

@@ -11,7 +11,7 @@ public class TitleGUI : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		InputSingleton.layer = 1;
+		InputSingleton.layer = InputSingleton.MENU_LAYER;
 
 		StartCoroutine (DoUpdate ());
 	}
