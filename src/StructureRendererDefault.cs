@@ -433,14 +433,14 @@ public class StructureRendererDefault : MonoBehaviour
         float width = 0.0625f; // テクスチャ幅
         float height = 0.062f; // テクスチャ高
 
-        float tlx = (float)(tl % 8) / 8f;
-        float tly = (float)(8 - tl / 8) / 8f - UV_GAP;
-        float trx = (float)(tr % 8) / 8f + width;
-        float try_ = (float)(8 - tr / 8) / 8f - UV_GAP;
-        float blx = (float)(bl % 8) / 8f;
-        float bly = (float)(8 - bl / 8) / 8f - height;
-        float brx = (float)(br % 8) / 8f + width;
-        float bry = (float)(8 - br / 8) / 8f - height;
+        float tlx = (tl % 8) / 8f;
+        float tly = (8 - tl / 8) / 8f - UV_GAP;
+        float trx = (tr % 8) / 8f + width;
+        float try_ = (8 - tr / 8) / 8f - UV_GAP;
+        float blx = (bl % 8) / 8f;
+        float bly = (8 - bl / 8) / 8f - height;
+        float brx = (br % 8) / 8f + width;
+        float bry = (8 - br / 8) / 8f - height;
 
         mesh.uv = new Vector2[]
         {
@@ -518,14 +518,14 @@ public class StructureRendererDefault : MonoBehaviour
         float width = 0.0625f;        // テクスチャ幅
         float height = width - uv_gap; // テクスチャ高
         
-        float tlx = (float)(tl % 8) / 8f;
-        float tly = (float)(8 - tl / 8) / 8f - uv_gap;
-        float trx = (float)(tr % 8) / 8f + width;
-        float try_ = (float)(8 - tr / 8) / 8f - uv_gap;
-        float blx = (float)(bl % 8) / 8f;
-        float bly = (float)(8 - bl / 8) / 8f - height;
-        float brx = (float)(br % 8) / 8f + width;
-        float bry = (float)(8 - br / 8) / 8f - height;
+        float tlx = (tl % 8) / 8f;
+        float tly = (8 - tl / 8) / 8f - uv_gap;
+        float trx = (tr % 8) / 8f + width;
+        float try_ = (8 - tr / 8) / 8f - uv_gap;
+        float blx = (bl % 8) / 8f;
+        float bly = (8 - bl / 8) / 8f - height;
+        float brx = (br % 8) / 8f + width;
+        float bry = (8 - br / 8) / 8f - height;
         
         mesh.uv = new Vector2[]
         {
@@ -587,14 +587,14 @@ public class StructureRendererDefault : MonoBehaviour
         float width = 0.0625f;        // テクスチャ幅
         float height = 0.0625f; // テクスチャ高
         
-        float tlx = (float)(tl % 8) / 8f;
-        float tly = (float)(8 - tl / 8) / 8f;
-        float trx = (float)(tr % 8) / 8f + width;
-        float try_ = (float)(8 - tr / 8) / 8f;
-        float blx = (float)(bl % 8) / 8f;
-        float bly = (float)(8 - bl / 8) / 8f - height;
-        float brx = (float)(br % 8) / 8f + width;
-        float bry = (float)(8 - br / 8) / 8f - height;
+        float tlx = (tl % 8) / 8f;
+        float tly = (8 - tl / 8) / 8f;
+        float trx = (tr % 8) / 8f + width;
+        float try_ = (8 - tr / 8) / 8f;
+        float blx = (bl % 8) / 8f;
+        float bly = (8 - bl / 8) / 8f - height;
+        float brx = (br % 8) / 8f + width;
+        float bry = (8 - br / 8) / 8f - height;
         
         mesh.uv = new Vector2[]
         {
