@@ -277,7 +277,7 @@ public class StructurePreprocessor : MonoBehaviour
         StructureSkin[] layouts = ReadSkins();
 
         StructureBuffer target = new StructureBuffer();
-        target.phisicsInfos = StructurePrePhysics.CreatePhysicsInfo(structures, layouts);
+        target.physicsInfos = StructurePrePhysics.CreatePhysicsInfo(structures, layouts);
         target.rendererInfos = StructurePreRenderer.CreateRendererInfo(structures, layouts);
         target.flowWater = false;
 

@@ -7,7 +7,7 @@ using System.IO;
 /// </summary>
 public class StructureBuffer
 {
-    public StructurePhysicsInfo[] phisicsInfos;
+    public StructurePhysicsInfo[] physicsInfos;
     public StructureRendererInfo[] rendererInfos;
 
     public bool flowWater;
@@ -60,7 +60,7 @@ public class StructureProcessor : MonoBehaviour
         {
             if (Application.isPlaying) {
                 UnityEngine.Debug.LogError("No Buffer!");
-                return new StructureBuffer() { phisicsInfos = new StructurePhysicsInfo[0], rendererInfos = new StructureRendererInfo[0] };
+                return new StructureBuffer() { physicsInfos = new StructurePhysicsInfo[0], rendererInfos = new StructureRendererInfo[0] };
             }
             else
             {
@@ -84,7 +84,7 @@ public class StructureProcessor : MonoBehaviour
                 info.area = ReadBounds(reader);
                 infos[i] = info;
             }
-            result.phisicsInfos = infos;
+            result.physicsInfos = infos;
 
             count = reader.ReadInt32();
             var rendererInfos = new StructureRendererInfo[count];
@@ -152,11 +152,11 @@ public class StructureProcessor : MonoBehaviour
                 {
                     loaded = ReadBuffer();
                 }
-                return loaded.phisicsInfos;
+                return loaded.physicsInfos;
             }
             else
             {
-                return ReadBuffer().phisicsInfos;
+                return ReadBuffer().physicsInfos;
             }
         }
     }
@@ -193,7 +193,7 @@ public class StructureProcessor : MonoBehaviour
 
                 return new StructureBufferInfo()
                 {
-                    physicsCount = loaded.phisicsInfos.Length,
+                    physicsCount = loaded.physicsInfos.Length,
                     rendererCount = loaded.rendererInfos.Length,
                 };
             }
@@ -202,7 +202,7 @@ public class StructureProcessor : MonoBehaviour
                 StructureBuffer buffer = ReadBuffer();
                 return new StructureBufferInfo()
                 {
-                    physicsCount = buffer.phisicsInfos.Length,
+                    physicsCount = buffer.physicsInfos.Length,
                     rendererCount = buffer.rendererInfos.Length,
                 };
             }
