@@ -274,11 +274,11 @@ public class StructurePreprocessor : MonoBehaviour
     public StructureBuffer CreateBuffer()
     {
         Structure[] structures = ReadStructures();
-        StructureSkin[] layouts = ReadSkins();
+        StructureSkin[] skins = ReadSkins();
 
         StructureBuffer target = new StructureBuffer();
-        target.physicsInfos = StructurePrePhysics.CreatePhysicsInfo(structures, layouts);
-        target.rendererInfos = StructurePreRenderer.CreateRendererInfo(structures, layouts);
+        target.physicsInfos = StructurePrePhysics.CreatePhysicsInfo(structures, skins);
+        target.rendererInfos = StructurePreRenderer.CreateRendererInfo(structures, skins);
         target.flowWater = false;
 
         for(int i = 0; i < target.rendererInfos.Length; i++)
