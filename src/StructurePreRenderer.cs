@@ -332,23 +332,23 @@ public class StructurePreRenderer : MonoBehaviour {
 
 	private static void CreateRendererInfos(List<StructureRendererInfo> rinfos, InternalGroup group, StructureSkin[] skins, Side3Ds sides) {
 		List<StructureRendererCell> cells = new List<StructureRendererCell>(group.infos.Length * 24);
-		List<InternalInfo>[] aminations = new List<InternalInfo>[16];
+		List<InternalInfo>[] animations = new List<InternalInfo>[16];
 		foreach (InternalInfo info in group.infos) {
 			if (skins[info.layer].frames.Length > 1) {
-				if (aminations[info.layer] == null) {
-					aminations[info.layer] = new List<InternalInfo>(group.infos.Length);
+				if (animations[info.layer] == null) {
+					animations[info.layer] = new List<InternalInfo>(group.infos.Length);
 				}
-				aminations[info.layer].Add(info);
+				animations[info.layer].Add(info);
 			} else {
 				CreateRendererCells(cells, info, skins, skins[info.layer].frames[0], sides);
 			}
 		}
-		for (int i = 0; i < aminations.Length; i++) {
-			if (aminations[i] != null) {
+		for (int i = 0; i < animations.Length; i++) {
+			if (animations[i] != null) {
 				int next = rinfos.Count + skins[i].frames.Length - 1;
 				for (int j = skins[i].frames.Length - 1; j >= 0; j--) {
-					var ncells = new List<StructureRendererCell>(aminations.Length * 24);
-					foreach (InternalInfo info in aminations[i]) {
+					var ncells = new List<StructureRendererCell>(animations.Length * 24);
+					foreach (InternalInfo info in animations[i]) {
 						CreateRendererCells(ncells, info, skins, skins[i].frames[j], sides);
 					}
 					if (ncells.Count > 0) {
