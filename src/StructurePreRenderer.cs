@@ -717,13 +717,13 @@ public class StructurePreRenderer : MonoBehaviour {
 		for (int i = 1; i < group.Count; i++) {
 			InternalGroup nginfoprev = group[i - 1];
 			InternalGroup nginfo = group[i];
-			IntVector3 original = IntVector3.zero;
+			IntVector3 offset = IntVector3.zero;
 			switch (mode) {
-			case StructurePreRenderer.SortMode.SortX : original = new IntVector3( 1,  0,  0); break;
-			case StructurePreRenderer.SortMode.SortY : original = new IntVector3( 0,  1,  0); break;
-			case StructurePreRenderer.SortMode.SortZ : original = new IntVector3( 0,  0,  1); break;
+			case StructurePreRenderer.SortMode.SortX : offset = new IntVector3( 1,  0,  0); break;
+			case StructurePreRenderer.SortMode.SortY : offset = new IntVector3( 0,  1,  0); break;
+			case StructurePreRenderer.SortMode.SortZ : offset = new IntVector3( 0,  0,  1); break;
 			}
-			if (nginfo.first.position - nginfoprev.first.position == original && nginfo.last.position - nginfoprev.last.position == original && skins[nginfo.first.layer] == skins[nginfoprev.first.layer]) {
+			if (nginfo.first.position - nginfoprev.first.position == offset && nginfo.last.position - nginfoprev.last.position == offset && skins[nginfo.first.layer] == skins[nginfoprev.first.layer]) {
 				nglist.Add(nginfo);
 			} else {
 				ninfos.Clear();
@@ -780,13 +780,13 @@ public class StructurePreRenderer : MonoBehaviour {
 		for (int i = 1; i < infos.Count; i++) {
 			InternalInfo infoprev = infos[i - 1];
 			InternalInfo info = infos[i];
-			IntVector3 original = IntVector3.zero;
+			IntVector3 offset = IntVector3.zero;
 			switch (mode) {
-			case StructurePreRenderer.SortMode.SortX : original = new IntVector3( 1,  0,  0); break;
-			case StructurePreRenderer.SortMode.SortY : original = new IntVector3( 0,  1,  0); break;
-			case StructurePreRenderer.SortMode.SortZ : original = new IntVector3( 0,  0,  1); break;
+			case StructurePreRenderer.SortMode.SortX : offset = new IntVector3( 1,  0,  0); break;
+			case StructurePreRenderer.SortMode.SortY : offset = new IntVector3( 0,  1,  0); break;
+			case StructurePreRenderer.SortMode.SortZ : offset = new IntVector3( 0,  0,  1); break;
 			}
-			if (info.position - infoprev.position == original && skins[info.layer] == skins[infoprev.layer]) {
+			if (info.position - infoprev.position == offset && skins[info.layer] == skins[infoprev.layer]) {
 				ginfo.Add(info);
 			} else {
 				InternalGroup ninfo = new InternalGroup();
