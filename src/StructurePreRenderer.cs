@@ -743,11 +743,11 @@ public class StructurePreRenderer : MonoBehaviour {
 		for (int j = 0; j < nglist.Count; j++) {
 			ninfos.AddRange(nglist[j].infos);
 		}
-		InternalGroup ninfo1 = new InternalGroup();
-		ninfo1.infos = ninfos.ToArray();
-		ninfo1.first = ninfos[0];
-		ninfo1.last = ninfos[ninfos.Count - 1];
-		ngroups.Add(ninfo1);
+		InternalGroup lastGroup = new InternalGroup();
+		lastGroup.infos = ninfos.ToArray();
+		lastGroup.first = ninfos[0];
+		lastGroup.last = ninfos[ninfos.Count - 1];
+		ngroups.Add(lastGroup);
 		return ngroups;
 	}
 
@@ -798,11 +798,11 @@ public class StructurePreRenderer : MonoBehaviour {
 				ginfo.Add(info);
 			}
 		}
-		InternalGroup ninfo1 = new InternalGroup();
-		ninfo1.first = ginfo[0];
-		ninfo1.last = ginfo[ginfo.Count - 1];
-		ninfo1.infos = ginfo.ToArray();
-		ngroups.Add(ninfo1);
+		InternalGroup lastGroup = new InternalGroup();
+		lastGroup.first = ginfo[0];
+		lastGroup.last = ginfo[ginfo.Count - 1];
+		lastGroup.infos = ginfo.ToArray();
+		ngroups.Add(lastGroup);
 		return ngroups;
 	}
 	
