@@ -255,30 +255,30 @@ public class StructurePreRenderer : MonoBehaviour {
 		}
 	
 		public EdgeType NeighborQuadrant(Side3D side, int quadrant) {
-			bool useSmart = false, useStraight1 = false, useStraight2 = false; 
+			bool useCorner = false, useStraight1 = false, useStraight2 = false; 
 			switch (quadrant) {
 			case 1:
-				useSmart = HasNeighbor(side, Side2D.TopRight);
+				useCorner = HasNeighbor(side, Side2D.TopRight);
 				useStraight1 = HasNeighbor(side, Side2D.Right);
 				useStraight2 = HasNeighbor(side, Side2D.Top);
 				break;
 			case 2:
-				useSmart = HasNeighbor(side, Side2D.TopLeft);
+				useCorner = HasNeighbor(side, Side2D.TopLeft);
 				useStraight1 = HasNeighbor(side, Side2D.Left);
 				useStraight2 = HasNeighbor(side, Side2D.Top);
 				break;
 			case 3:
-				useSmart = HasNeighbor(side, Side2D.BottomLeft);
+				useCorner = HasNeighbor(side, Side2D.BottomLeft);
 				useStraight1 = HasNeighbor(side, Side2D.Left);
 				useStraight2 = HasNeighbor(side, Side2D.Bottom);
 				break;
 			case 4:
-				useSmart = HasNeighbor(side, Side2D.BottomRight);
+				useCorner = HasNeighbor(side, Side2D.BottomRight);
 				useStraight1 = HasNeighbor(side, Side2D.Right);
 				useStraight2 = HasNeighbor(side, Side2D.Bottom);
 				break;
 			}
-			return useStraight1 ? (useStraight2 ? EdgeType.Both : EdgeType.Vertical) : (useStraight2 ? EdgeType.Horizontal : (useSmart ? EdgeType.Cornor : EdgeType.None));
+			return useStraight1 ? (useStraight2 ? EdgeType.Both : EdgeType.Vertical) : (useStraight2 ? EdgeType.Horizontal : (useCorner ? EdgeType.Cornor : EdgeType.None));
 		}
 		
 		public bool HasEdge(Side3D side) {
@@ -290,30 +290,30 @@ public class StructurePreRenderer : MonoBehaviour {
 		}
 		
 		public EdgeType EdgeQuadrant(Side3D side, int quadrant) {
-			bool useSmart = false, useStraight1 = false, useStraight2 = false; 
+			bool useCorner = false, useStraight1 = false, useStraight2 = false; 
 			switch (quadrant) {
 			case 1:
-				useSmart = EdgeNeighbor(side, Side2D.TopRight);
+				useCorner = EdgeNeighbor(side, Side2D.TopRight);
 				useStraight1 = EdgeNeighbor(side, Side2D.Right);
 				useStraight2 = EdgeNeighbor(side, Side2D.Top);
 				break;
 			case 2:
-				useSmart = EdgeNeighbor(side, Side2D.TopLeft);
+				useCorner = EdgeNeighbor(side, Side2D.TopLeft);
 				useStraight1 = EdgeNeighbor(side, Side2D.Left);
 				useStraight2 = EdgeNeighbor(side, Side2D.Top);
 				break;
 			case 3:
-				useSmart = EdgeNeighbor(side, Side2D.BottomLeft);
+				useCorner = EdgeNeighbor(side, Side2D.BottomLeft);
 				useStraight1 = EdgeNeighbor(side, Side2D.Left);
 				useStraight2 = EdgeNeighbor(side, Side2D.Bottom);
 				break;
 			case 4:
-				useSmart = EdgeNeighbor(side, Side2D.BottomRight);
+				useCorner = EdgeNeighbor(side, Side2D.BottomRight);
 				useStraight1 = EdgeNeighbor(side, Side2D.Right);
 				useStraight2 = EdgeNeighbor(side, Side2D.Bottom);
 				break;
 			}
-			return useStraight1 ? (useStraight2 ? EdgeType.Both : EdgeType.Vertical) : (useStraight2 ? EdgeType.Horizontal : (useSmart ? EdgeType.Cornor : EdgeType.None));
+			return useStraight1 ? (useStraight2 ? EdgeType.Both : EdgeType.Vertical) : (useStraight2 ? EdgeType.Horizontal : (useCorner ? EdgeType.Cornor : EdgeType.None));
 		}
 		
 	}
