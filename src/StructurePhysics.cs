@@ -100,19 +100,19 @@ public class StructurePhysics : MonoBehaviour
 	
 	void CreateTransparentBoxCollider(StructurePhysicsInfo info)
 	{
-		GameObject collider = new GameObject("StructureColider");
-		collider.layer = 9;
-		collider.transform.parent = transform;
-		collider.transform.position = (info.area.min + info.area.max) / 2.0f;
-		BoxCollider col = collider.AddComponent<BoxCollider>();
+		GameObject water = new GameObject("StructureColider");
+		water.layer = 9;
+		water.transform.parent = transform;
+		water.transform.position = (info.area.min + info.area.max) / 2.0f;
+		BoxCollider col = water.AddComponent<BoxCollider>();
 		col.isTrigger = true;
 		col.center = Vector3.zero;
 		col.size = (Vector3)(info.area.max - info.area.min + IntVector3.one) - Vector3.one * 0.01f;
 		
-		WaterEmitter emitter = WaterEmitter.Attach(collider);
+		WaterEmitter emitter = WaterEmitter.Attach(water);
 		emitter.waterLevel = info.area.max.y + 0.5f;
 		
-		colliders.Add(collider);
+		colliders.Add(water);
 		colliderArea.Add(col.bounds);
 	}
 
