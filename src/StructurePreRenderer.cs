@@ -255,30 +255,30 @@ public class StructurePreRenderer : MonoBehaviour {
 		}
 	
 		public EdgeType NeighborQuadrant(Side3D side, int quadrant) {
-			bool useSmart = false, useStraight1 = false, useStraight2 = false; 
+			bool useCorner = false, useStraight1 = false, useStraight2 = false; 
 			switch (quadrant) {
 			case 1:
-				useSmart = HasNeighbor(side, Side2D.TopRight);
+				useCorner = HasNeighbor(side, Side2D.TopRight);
 				useStraight1 = HasNeighbor(side, Side2D.Right);
 				useStraight2 = HasNeighbor(side, Side2D.Top);
 				break;
 			case 2:
-				useSmart = HasNeighbor(side, Side2D.TopLeft);
+				useCorner = HasNeighbor(side, Side2D.TopLeft);
 				useStraight1 = HasNeighbor(side, Side2D.Left);
 				useStraight2 = HasNeighbor(side, Side2D.Top);
 				break;
 			case 3:
-				useSmart = HasNeighbor(side, Side2D.BottomLeft);
+				useCorner = HasNeighbor(side, Side2D.BottomLeft);
 				useStraight1 = HasNeighbor(side, Side2D.Left);
 				useStraight2 = HasNeighbor(side, Side2D.Bottom);
 				break;
 			case 4:
-				useSmart = HasNeighbor(side, Side2D.BottomRight);
+				useCorner = HasNeighbor(side, Side2D.BottomRight);
 				useStraight1 = HasNeighbor(side, Side2D.Right);
 				useStraight2 = HasNeighbor(side, Side2D.Bottom);
 				break;
 			}
-			return useStraight1 ? (useStraight2 ? EdgeType.Both : EdgeType.Vertical) : (useStraight2 ? EdgeType.Horizontal : (useSmart ? EdgeType.Cornor : EdgeType.None));
+			return useStraight1 ? (useStraight2 ? EdgeType.Both : EdgeType.Vertical) : (useStraight2 ? EdgeType.Horizontal : (useCorner ? EdgeType.Cornor : EdgeType.None));
 		}
 		
 		public bool HasEdge(Side3D side) {
@@ -290,30 +290,30 @@ public class StructurePreRenderer : MonoBehaviour {
 		}
 		
 		public EdgeType EdgeQuadrant(Side3D side, int quadrant) {
-			bool useSmart = false, useStraight1 = false, useStraight2 = false; 
+			bool useCorner = false, useStraight1 = false, useStraight2 = false; 
 			switch (quadrant) {
 			case 1:
-				useSmart = EdgeNeighbor(side, Side2D.TopRight);
+				useCorner = EdgeNeighbor(side, Side2D.TopRight);
 				useStraight1 = EdgeNeighbor(side, Side2D.Right);
 				useStraight2 = EdgeNeighbor(side, Side2D.Top);
 				break;
 			case 2:
-				useSmart = EdgeNeighbor(side, Side2D.TopLeft);
+				useCorner = EdgeNeighbor(side, Side2D.TopLeft);
 				useStraight1 = EdgeNeighbor(side, Side2D.Left);
 				useStraight2 = EdgeNeighbor(side, Side2D.Top);
 				break;
 			case 3:
-				useSmart = EdgeNeighbor(side, Side2D.BottomLeft);
+				useCorner = EdgeNeighbor(side, Side2D.BottomLeft);
 				useStraight1 = EdgeNeighbor(side, Side2D.Left);
 				useStraight2 = EdgeNeighbor(side, Side2D.Bottom);
 				break;
 			case 4:
-				useSmart = EdgeNeighbor(side, Side2D.BottomRight);
+				useCorner = EdgeNeighbor(side, Side2D.BottomRight);
 				useStraight1 = EdgeNeighbor(side, Side2D.Right);
 				useStraight2 = EdgeNeighbor(side, Side2D.Bottom);
 				break;
 			}
-			return useStraight1 ? (useStraight2 ? EdgeType.Both : EdgeType.Vertical) : (useStraight2 ? EdgeType.Horizontal : (useSmart ? EdgeType.Cornor : EdgeType.None));
+			return useStraight1 ? (useStraight2 ? EdgeType.Both : EdgeType.Vertical) : (useStraight2 ? EdgeType.Horizontal : (useCorner ? EdgeType.Cornor : EdgeType.None));
 		}
 		
 	}
@@ -332,23 +332,23 @@ public class StructurePreRenderer : MonoBehaviour {
 
 	private static void CreateRendererInfos(List<StructureRendererInfo> rinfos, InternalGroup group, StructureSkin[] skins, Side3Ds sides) {
 		List<StructureRendererCell> cells = new List<StructureRendererCell>(group.infos.Length * 24);
-		List<InternalInfo>[] aminations = new List<InternalInfo>[16];
+		List<InternalInfo>[] animations = new List<InternalInfo>[16];
 		foreach (InternalInfo info in group.infos) {
 			if (skins[info.layer].frames.Length > 1) {
-				if (aminations[info.layer] == null) {
-					aminations[info.layer] = new List<InternalInfo>(group.infos.Length);
+				if (animations[info.layer] == null) {
+					animations[info.layer] = new List<InternalInfo>(group.infos.Length);
 				}
-				aminations[info.layer].Add(info);
+				animations[info.layer].Add(info);
 			} else {
 				CreateRendererCells(cells, info, skins, skins[info.layer].frames[0], sides);
 			}
 		}
-		for (int i = 0; i < aminations.Length; i++) {
-			if (aminations[i] != null) {
+		for (int i = 0; i < animations.Length; i++) {
+			if (animations[i] != null) {
 				int next = rinfos.Count + skins[i].frames.Length - 1;
 				for (int j = skins[i].frames.Length - 1; j >= 0; j--) {
-					var ncells = new List<StructureRendererCell>(aminations.Length * 24);
-					foreach (InternalInfo info in aminations[i]) {
+					var ncells = new List<StructureRendererCell>(animations.Length * 24);
+					foreach (InternalInfo info in animations[i]) {
 						CreateRendererCells(ncells, info, skins, skins[i].frames[j], sides);
 					}
 					if (ncells.Count > 0) {
@@ -717,13 +717,13 @@ public class StructurePreRenderer : MonoBehaviour {
 		for (int i = 1; i < group.Count; i++) {
 			InternalGroup nginfoprev = group[i - 1];
 			InternalGroup nginfo = group[i];
-			IntVector3 original = IntVector3.zero;
+			IntVector3 offset = IntVector3.zero;
 			switch (mode) {
-			case StructurePreRenderer.SortMode.SortX : original = new IntVector3( 1,  0,  0); break;
-			case StructurePreRenderer.SortMode.SortY : original = new IntVector3( 0,  1,  0); break;
-			case StructurePreRenderer.SortMode.SortZ : original = new IntVector3( 0,  0,  1); break;
+			case StructurePreRenderer.SortMode.SortX : offset = new IntVector3( 1,  0,  0); break;
+			case StructurePreRenderer.SortMode.SortY : offset = new IntVector3( 0,  1,  0); break;
+			case StructurePreRenderer.SortMode.SortZ : offset = new IntVector3( 0,  0,  1); break;
 			}
-			if (nginfo.first.position - nginfoprev.first.position == original && nginfo.last.position - nginfoprev.last.position == original && skins[nginfo.first.layer] == skins[nginfoprev.first.layer]) {
+			if (nginfo.first.position - nginfoprev.first.position == offset && nginfo.last.position - nginfoprev.last.position == offset && skins[nginfo.first.layer] == skins[nginfoprev.first.layer]) {
 				nglist.Add(nginfo);
 			} else {
 				ninfos.Clear();
@@ -743,11 +743,11 @@ public class StructurePreRenderer : MonoBehaviour {
 		for (int j = 0; j < nglist.Count; j++) {
 			ninfos.AddRange(nglist[j].infos);
 		}
-		InternalGroup ninfo1 = new InternalGroup();
-		ninfo1.infos = ninfos.ToArray();
-		ninfo1.first = ninfos[0];
-		ninfo1.last = ninfos[ninfos.Count - 1];
-		ngroups.Add(ninfo1);
+		InternalGroup lastGroup = new InternalGroup();
+		lastGroup.infos = ninfos.ToArray();
+		lastGroup.first = ninfos[0];
+		lastGroup.last = ninfos[ninfos.Count - 1];
+		ngroups.Add(lastGroup);
 		return ngroups;
 	}
 
@@ -780,13 +780,13 @@ public class StructurePreRenderer : MonoBehaviour {
 		for (int i = 1; i < infos.Count; i++) {
 			InternalInfo infoprev = infos[i - 1];
 			InternalInfo info = infos[i];
-			IntVector3 original = IntVector3.zero;
+			IntVector3 offset = IntVector3.zero;
 			switch (mode) {
-			case StructurePreRenderer.SortMode.SortX : original = new IntVector3( 1,  0,  0); break;
-			case StructurePreRenderer.SortMode.SortY : original = new IntVector3( 0,  1,  0); break;
-			case StructurePreRenderer.SortMode.SortZ : original = new IntVector3( 0,  0,  1); break;
+			case StructurePreRenderer.SortMode.SortX : offset = new IntVector3( 1,  0,  0); break;
+			case StructurePreRenderer.SortMode.SortY : offset = new IntVector3( 0,  1,  0); break;
+			case StructurePreRenderer.SortMode.SortZ : offset = new IntVector3( 0,  0,  1); break;
 			}
-			if (info.position - infoprev.position == original && skins[info.layer] == skins[infoprev.layer]) {
+			if (info.position - infoprev.position == offset && skins[info.layer] == skins[infoprev.layer]) {
 				ginfo.Add(info);
 			} else {
 				InternalGroup ninfo = new InternalGroup();
@@ -798,11 +798,11 @@ public class StructurePreRenderer : MonoBehaviour {
 				ginfo.Add(info);
 			}
 		}
-		InternalGroup ninfo1 = new InternalGroup();
-		ninfo1.first = ginfo[0];
-		ninfo1.last = ginfo[ginfo.Count - 1];
-		ninfo1.infos = ginfo.ToArray();
-		ngroups.Add(ninfo1);
+		InternalGroup lastGroup = new InternalGroup();
+		lastGroup.first = ginfo[0];
+		lastGroup.last = ginfo[ginfo.Count - 1];
+		lastGroup.infos = ginfo.ToArray();
+		ngroups.Add(lastGroup);
 		return ngroups;
 	}
 	
