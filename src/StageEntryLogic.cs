@@ -7,9 +7,9 @@ public class StageEntryLogic : MonoBehaviour
 
     private void Awake()
     {
-        bool b1 = ProgressSingleton.EnterScene(entryId);
-        bool b2 = ProgressSingleton.EnterScene(-1);
-        if (b1 || b2)
+        bool entered = ProgressSingleton.EnterScene(entryId);
+        bool started = ProgressSingleton.EnterScene(ProgressSingleton.START_ENTRY);
+        if (entered || started)
         {
             InputSingleton.layer = 2;
             switch (ProgressSingleton.GameData.PlayerType)
@@ -22,7 +22,7 @@ public class StageEntryLogic : MonoBehaviour
                     break;
             }
         }
-        if (b2)
+        if (started)
         {
             Commenter commenter = Commenter.Attach(gameObject);
             StageStartEffect.Raise(commenter.text[0]);
