@@ -8,7 +8,7 @@ public class EntryLogic : MonoBehaviour
     private void Awake()
     {
         if (!ProgressSingleton.EnterScene(entryId)) return;
-        InputSingleton.layer = 2;
+        InputSingleton.layer = InputSingleton.PLAYER_LAYER;
         switch (ProgressSingleton.GameData.PlayerType)
         {
             case PlayerType.Io:

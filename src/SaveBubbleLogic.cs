@@ -16,7 +16,7 @@ public class SaveBubbleLogic : MonoBehaviour {
 		}
 		if(ProgressSingleton.EnterScene(entryId)){
 			collider.enabled = false;
-			InputSingleton.layer = 2;
+			InputSingleton.layer = InputSingleton.PLAYER_LAYER;
 			switch (ProgressSingleton.GameData.PlayerType){
 			case PlayerType.Io:
 				Instantiate(Resources.Load("General/Charactors/Players/Io/Io"), transform.position, Quaternion.identity);

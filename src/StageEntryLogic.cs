@@ -11,7 +11,7 @@ public class StageEntryLogic : MonoBehaviour
         bool started = ProgressSingleton.EnterScene(ProgressSingleton.START_ENTRY);
         if (entered || started)
         {
-            InputSingleton.layer = 2;
+            InputSingleton.layer = InputSingleton.PLAYER_LAYER;
             switch (ProgressSingleton.GameData.PlayerType)
             {
                 case PlayerType.Io:

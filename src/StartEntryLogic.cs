@@ -7,7 +7,7 @@ public class StartEntryLogic : MonoBehaviour
 
     private void Awake()
     {
-        InputSingleton.layer = 2;
+        InputSingleton.layer = InputSingleton.PLAYER_LAYER;
         switch (ProgressSingleton.GameData.PlayerType)
         {
             case PlayerType.Io:
