@@ -28,11 +28,11 @@ public class SlideBlockLogic : MonoBehaviour {
 
 		switch (state) {
 		case PushState.Interpolate:
-			var vector = origin - transform.position;
-			if (vector.sqrMagnitude < 0.001f) {
+			var toOrigin = origin - transform.position;
+			if (toOrigin.sqrMagnitude < 0.001f) {
 				state = PushState.Move;
 			} else {
-				transform.position += Vector3.ClampMagnitude (vector, SPEED * Time.deltaTime);
+				transform.position += Vector3.ClampMagnitude (toOrigin, SPEED * Time.deltaTime);
 			}
 			break;
 		case PushState.Move:
