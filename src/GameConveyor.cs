@@ -270,9 +270,9 @@ public class GameConveyor : MonoBehaviour
                 new Vector3(0.5f, -0.499f, -0.5f)
             };
             float texytrans = 0.0005f;
-            int num = (int)conveyors[i].type;
-            float u = (num % 4) / 4f;
-            float v = (4 - num / 4) / 4f - texytrans;
+            int cell = (int)conveyors[i].type;
+            float u = (cell % 4) / 4f;
+            float v = (4 - cell / 4) / 4f - texytrans;
             float tu = 0.25f;
             float tv = 0.25f - texytrans;
             mesh.uv = new Vector2[]
@@ -295,7 +295,7 @@ public class GameConveyor : MonoBehaviour
             combinee.Add(instance);
         }
         List<Mesh> meshes = new List<Mesh>();
-        int a = 0;
+        int start = 0;
         int vertc = 0, indc = 0;
         for (int i = 0; i < combinee.Count; i++)
         {
@@ -304,9 +304,9 @@ public class GameConveyor : MonoBehaviour
             if (vertc + meshVertC > VERT_MAX || indc + meshIndC > INDEX_MAX)
             {
                 Mesh combined = new Mesh();
-                combined.CombineMeshes(combinee.GetRange(a, i - a).ToArray());
+                combined.CombineMeshes(combinee.GetRange(start, i - start).ToArray());
                 meshes.Add(combined);
-                a = i;
+                start = i;
                 vertc = meshVertC;
                 indc = meshIndC;
             }
@@ -317,7 +317,7 @@ public class GameConveyor : MonoBehaviour
             }
         }
         Mesh lastMesh = new Mesh();
-        lastMesh.CombineMeshes(combinee.GetRange(a, combinee.Count - a).ToArray());
+        lastMesh.CombineMeshes(combinee.GetRange(start, combinee.Count - start).ToArray());
         meshes.Add(lastMesh);
 
         renderers = new List<GameObject>(meshes.Count);
@@ -361,7 +361,7 @@ public class GameConveyor : MonoBehaviour
         List<Vector2> uvs = new List<Vector2>();
         adviserMesh.Clear();
         float texytrans = 0.0005f;
-        int num2 = 1;
+        int quadCount = 1;
         float tu = 0.25f;
         float tv = 0.25f - texytrans;
         verts.AddRange(new Vector3[]
@@ -398,7 +398,7 @@ public class GameConveyor : MonoBehaviour
                     second + new Vector2(0f, -tv),
                     second + new Vector2(tu, -tv)
                 });
-                num2++;
+                quadCount++;
             }
             else if (conveyor.position + IntVector3.right == conveyors[i].position)
             {
@@ -409,15 +409,15 @@ public class GameConveyor : MonoBehaviour
                     new Vector3(0.5f, -0.498f, -0.5f),
                     new Vector3(1.5f, -0.498f, -0.5f)
                 });
-                Vector2 second2 = new Vector2(((int)conveyors[i].type % 4) / 4f, (4 - ((int)conveyors[i].type) / 4) / 4f - texytrans);
+                Vector2 second = new Vector2(((int)conveyors[i].type % 4) / 4f, (4 - ((int)conveyors[i].type) / 4) / 4f - texytrans);
                 uvs.AddRange(new Vector2[]
                 {
-                    second2,
-                    second2 + new Vector2(tu, 0f),
-                    second2 + new Vector2(0f, -tv),
-                    second2 + new Vector2(tu, -tv)
+                    second,
+                    second + new Vector2(tu, 0f),
+                    second + new Vector2(0f, -tv),
+                    second + new Vector2(tu, -tv)
                 });
-                num2++;
+                quadCount++;
             }
             else if (conveyor.position + IntVector3.back == conveyors[i].position)
             {
@@ -428,15 +428,15 @@ public class GameConveyor : MonoBehaviour
                     new Vector3(-0.5f, -0.498f, -1.5f),
                     new Vector3(0.5f, -0.498f, -1.5f)
                 });
-                Vector2 second3 = new Vector2(((int)conveyors[i].type % 4) / 4f, (4 - ((int)conveyors[i].type) / 4) / 4f - texytrans);
+                Vector2 second = new Vector2(((int)conveyors[i].type % 4) / 4f, (4 - ((int)conveyors[i].type) / 4) / 4f - texytrans);
                 uvs.AddRange(new Vector2[]
                 {
-                    second3,
-                    second3 + new Vector2(tu, 0f),
-                    second3 + new Vector2(0f, -tv),
-                    second3 + new Vector2(tu, -tv)
+                    second,
+                    second + new Vector2(tu, 0f),
+                    second + new Vector2(0f, -tv),
+                    second + new Vector2(tu, -tv)
                 });
-                num2++;
+                quadCount++;
             }
             else if (conveyor.position + IntVector3.front == conveyors[i].position)
             {
@@ -447,29 +447,29 @@ public class GameConveyor : MonoBehaviour
                     new Vector3(-0.5f, -0.498f, 0.5f),
                     new Vector3(0.5f, -0.498f, 0.5f)
                 });
-                Vector2 second4 = new Vector2(((int)conveyors[i].type % 4) / 4f, (4 - ((int)conveyors[i].type) / 4) / 4f - texytrans);
+                Vector2 second = new Vector2(((int)conveyors[i].type % 4) / 4f, (4 - ((int)conveyors[i].type) / 4) / 4f - texytrans);
                 uvs.AddRange(new Vector2[]
                 {
-                    second4,
-                    second4 + new Vector2(tu, 0f),
-                    second4 + new Vector2(0f, -tv),
-                    second4 + new Vector2(tu, -tv)
+                    second,
+                    second + new Vector2(tu, 0f),
+                    second + new Vector2(0f, -tv),
+                    second + new Vector2(tu, -tv)
                 });
-                num2++;
+                quadCount++;
             }
         }        
         adviserMesh.vertices = verts.ToArray();
         List<int> indices = new List<int>();
-        for (int i = 0; i < num2; i++)
+        for (int i = 0; i < quadCount; i++)
         {
             indices.AddRange(new int[] { 
                 i * 4, i * 4 + 1, i * 4 + 2, 
                 i * 4 + 3, i * 4 + 2, i * 4 + 1 });
         }
         adviserMesh.triangles = indices.ToArray();
-        Vector3[] normals4 = new Vector3[verts.Count];
-        for (int i = 0; i < normals4.Length; i++) normals4[i] = Vector3.up;
-        adviserMesh.normals = normals4;
+        Vector3[] normals = new Vector3[verts.Count];
+        for (int i = 0; i < normals.Length; i++) normals[i] = Vector3.up;
+        adviserMesh.normals = normals;
         adviserMesh.uv = uvs.ToArray();
     }
 }
