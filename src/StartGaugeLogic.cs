@@ -26,7 +26,7 @@ public class StartGaugeLogic : MonoBehaviour {
 	float timer;
 
 	// ゲージ拡張演出の時間
-	float timer2 = 1;
+	float expandTimer = 1;
 
 	// 対象レベル番号
 	public int stage;
@@ -72,7 +72,7 @@ public class StartGaugeLogic : MonoBehaviour {
 				Vector2 pos = new Vector2 (0.06f, 0.07f);
 				float r = 0.04f;
 				if (engaugeStar1) {
-					r = 0.09f - 0.2f * (timer2 - 0.5f) * (timer2 - 0.5f);
+					r = 0.09f - 0.2f * (expandTimer - 0.5f) * (expandTimer - 0.5f);
 				}
 				gaugeStars.AddRectangle (new Rect (GraphicsSingleton.Transpose (new Rect (pos.x - r, pos.y - r, 2 * r, 2 * r), Side2D.TopLeft)), new Rect (ProgressSingleton.GameData.HasLevel(stage,1) ? 1f / 4 : 3f / 8, 0, 1f / 8, 1f / 8));
 			}
@@ -80,7 +80,7 @@ public class StartGaugeLogic : MonoBehaviour {
 				Vector2 pos = new Vector2 (0.14f, 0.07f);
 				float r = 0.04f;
 				if (engaugeStar2) {
-					r = 0.09f - 0.2f * (timer2 - 0.5f) * (timer2 - 0.5f);
+					r = 0.09f - 0.2f * (expandTimer - 0.5f) * (expandTimer - 0.5f);
 				}
 				gaugeStars.AddRectangle (new Rect (GraphicsSingleton.Transpose (new Rect (pos.x - r, pos.y - r, 2 * r, 2 * r), Side2D.TopLeft)), new Rect (ProgressSingleton.GameData.HasLevel(stage,2) ? 1f / 4 : 3f / 8, 0, 1f / 8, 1f / 8));
 			}
@@ -88,13 +88,13 @@ public class StartGaugeLogic : MonoBehaviour {
 				Vector2 pos = new Vector2 (0.22f, 0.07f);
 				float r = 0.04f;
 				if (engaugeStar3) {
-					r = 0.09f - 0.2f * (timer2 - 0.5f) * (timer2 - 0.5f);
+					r = 0.09f - 0.2f * (expandTimer - 0.5f) * (expandTimer - 0.5f);
 				}
 				gaugeStars.AddRectangle (new Rect (GraphicsSingleton.Transpose (new Rect (pos.x - r, pos.y - r, 2 * r, 2 * r), Side2D.TopLeft)), new Rect (ProgressSingleton.GameData.HasLevel(stage,3) ? 1f / 4 : 3f / 8, 0, 1f / 8, 1f / 8));
 			}
 			gaugeTime.position = GraphicsSingleton.Transpose(new Vector2(0.28f,0.045f),Side2D.TopLeft);
 			if (engaugeTime) {
-				gaugeTime.size = 0.25f - 0.4f * (timer2 - 0.5f) * (timer2 - 0.5f);
+				gaugeTime.size = 0.25f - 0.4f * (expandTimer - 0.5f) * (expandTimer - 0.5f);
 			}
 		}else{
 			gaugeBase.Clear ();
@@ -102,7 +102,7 @@ public class StartGaugeLogic : MonoBehaviour {
 			gaugeBase.AddRectangle (new Rect(GraphicsSingleton.Transpose(new Rect(0.2f,0.01f,0.06f,0.12f),Side2D.TopLeft)), new Rect (3f / 16, 0, 1f / 16, 1f / 8));
 			gaugeTime.position = GraphicsSingleton.Transpose(new Vector2(0.03f,0.045f),Side2D.TopLeft);
 			if (engaugeTime) {
-				gaugeTime.size = 0.25f - 0.4f * (timer2 - 0.5f) * (timer2 - 0.5f);
+				gaugeTime.size = 0.25f - 0.4f * (expandTimer - 0.5f) * (expandTimer - 0.5f);
 			}
 		}
 
@@ -118,7 +118,7 @@ public class StartGaugeLogic : MonoBehaviour {
 			gaugeTime.text = "00:00";
 		} else {
 			DateTime dateTime = new DateTime (0);
-			dateTime = dateTime.AddSeconds ((double)ProgressSingleton.GameData.TimeRecord (stage));
+			dateTime = dateTime.AddSeconds (ProgressSingleton.GameData.TimeRecord (stage));
 			gaugeTime.text = dateTime.ToString ("mm:ss");
 		}
 
@@ -134,8 +134,8 @@ public class StartGaugeLogic : MonoBehaviour {
 			}
 			timer -= Time.deltaTime;
 		}
-		if (timer2 > 0) {
-			timer2 -= Time.deltaTime;
+		if (expandTimer > 0) {
+			expandTimer -= Time.deltaTime;
 		}
 		prestate = listener.Positive;
 	}
