@@ -21,10 +21,10 @@ public class BoundBubbleLogic : MonoBehaviour {
 				SoundSingleton.Play(boundSound, transform.position);
 				timer = period;
 			}
-			var area = playerListener.playerObject.transform.position - transform.position;
-			if(area != Vector3.zero){
-				area = Vector3.Normalize(area) * speed;
-				playerListener.playerObject.rigidbody.velocity = area;
+			var bounce = playerListener.playerObject.transform.position - transform.position;
+			if(bounce != Vector3.zero){
+				bounce = Vector3.Normalize(bounce) * speed;
+				playerListener.playerObject.rigidbody.velocity = bounce;
 			}
 		}
 		timer -= Time.deltaTime;
