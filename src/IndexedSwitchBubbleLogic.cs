@@ -8,7 +8,7 @@ public class IndexedSwitchBubbleLogic : MonoBehaviour {
 	private AudioClip offClip;
 	private AudioClip onClip;
 	private GameObject surface;
-	private GameObject obj;
+	private GameObject indexObject;
 	private TextureCell indexer;
 	public string key = "Switch1";
 
@@ -20,8 +20,8 @@ public class IndexedSwitchBubbleLogic : MonoBehaviour {
 		ShadowCaster.Attach (gameObject);
 		attackListener = AttackListener.Attach (gameObject);
 		surface = transform.FindChild ("SwitchSurface").gameObject;
-		obj = transform.FindChild ("SwitchIndex").gameObject;
-		indexer = TextureCell.Attach (obj);
+		indexObject = transform.FindChild ("SwitchIndex").gameObject;
+		indexer = TextureCell.Attach (indexObject);
 		indexer.verticalCount = 4;
 		indexer.horizontalCount = 4;
 		prestate = ProgressSingleton.SceneUserData.GetBool (key);
@@ -31,9 +31,9 @@ public class IndexedSwitchBubbleLogic : MonoBehaviour {
 		if (attackListener.damage > 0 && !ProgressSingleton.SceneUserData.GetBool (key)) {
 			ProgressSingleton.SceneUserData.SetBool(key, true);
 		}
-		var value = ProgressSingleton.SceneUserData.GetInt (key + "_Count");
-		obj.SetActive (value > 0);
-		indexer.index = value;
+		var count = ProgressSingleton.SceneUserData.GetInt (key + "_Count");
+		indexObject.SetActive (count > 0);
+		indexer.index = count;
 		if (ProgressSingleton.SceneUserData.GetBool (key) != prestate) {
 			if (prestate) {
 				SoundSingleton.Play (offClip);
