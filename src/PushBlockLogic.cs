@@ -39,8 +39,8 @@ public class PushBlockLogic : MonoBehaviour
 
     private void FixedUpdate()
     {
-        Vector3 playerPosition = WorldSingleton.playerPosition - transform.position;
-        if (playerPosition.y > 0.5f)
+        Vector3 playerOffset = WorldSingleton.playerPosition - transform.position;
+        if (playerOffset.y > 0.5f)
         {
             collider.material = floorMaterial;
         }
@@ -82,7 +82,7 @@ public class PushBlockLogic : MonoBehaviour
             case PushState.Stop:
                 if (WorldSingleton.Lockable(origin + new IntVector3(1, 0, 0))
                     && WorldSingleton.Lockable(origin + new IntVector3(-1, 0, 0))
-                    && playerPosition.y < 0.5f)
+                    && playerOffset.y < 0.5f)
                 {
                     rigidbody.constraints &= ~RigidbodyConstraints.FreezePositionX;
                 }
@@ -92,7 +92,7 @@ public class PushBlockLogic : MonoBehaviour
                 }
                 if (WorldSingleton.Lockable(origin + new IntVector3(0, 0, 1))
                     && WorldSingleton.Lockable(origin + new IntVector3(0, 0, -1))
-                    && playerPosition.y < 0.5f)
+                    && playerOffset.y < 0.5f)
                 {
                     rigidbody.constraints &= ~RigidbodyConstraints.FreezePositionZ;
                 }
