@@ -20,12 +20,12 @@ public class BossEntryLogic : MonoBehaviour
     {
         if (ProgressSingleton.EnterScene(entryId))
         {
-            InputSingleton.layer = 2;
+            InputSingleton.layer = InputSingleton.PLAYER_LAYER;
             Instantiate(Resources.Load("General/Charactors/Players/Io/Io"), transform.position, Quaternion.identity);
         }
         else if (ProgressSingleton.GameData.Entry == -1)
         {
-            InputSingleton.layer = 2;
+            InputSingleton.layer = InputSingleton.PLAYER_LAYER;
             Instantiate(Resources.Load("General/Charactors/Players/Io/Io"), transform.position, Quaternion.identity);
             ProgressSingleton.GameData.Entry = entryId;
             ProgressSingleton.Save();
