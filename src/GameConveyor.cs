@@ -244,7 +244,7 @@ public class GameConveyor : MonoBehaviour
         {
             GameObject obj = new GameObject("ConveyorCollider");
             obj.hideFlags = HideFlags.HideInHierarchy;
-            obj.layer = 10;
+            obj.layer = (int)Layer.Physics;
             BoxCollider collider = obj.AddComponent<BoxCollider>();
             collider.isTrigger = false;
             collider.sharedMaterial = conveyorPhysicMaterial;
