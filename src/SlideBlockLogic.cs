@@ -23,7 +23,7 @@ public class SlideBlockLogic : MonoBehaviour {
 	}
 
 	private void FixedUpdate () {
-		var movement = transform.position - (Vector3)origin;
+		var movement = transform.position - origin;
 		var assist = movement.magnitude * 0.02f;
 
 		switch (state) {
