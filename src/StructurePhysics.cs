@@ -121,7 +121,7 @@ public class StructurePhysics : MonoBehaviour
 		GameObject slope = new GameObject("StructureColider");
 		slope.layer = (int)Layer.Physics;
 		slope.transform.parent = transform;
-		slope.transform.position = (Vector3)info.area.min;
+		slope.transform.position = info.area.min;
 		MeshCollider col = slope.AddComponent<MeshCollider>();
 		col.sharedMesh = Resources.Load<Mesh>("General/res/Meshes/slope");
 		col.isTrigger = false;
